@@ -1,4 +1,3 @@
-using JsonClasses;
 using System;
 using System.IO;
 using System.Reflection;

@@ -1,0 +1,78 @@
+using System;
+using System.Data.Odbc;
+using System.Diagnostics;
+using System.IO;
+
+namespace IXLAVO.Tests
+{
+    /// <summary>
+    /// Paths of the built programs, running them under Mono, and company files for the SQLite
+    /// ODBC stand-in driver that setup.sh registers as MYOAU1001.
+    /// </summary>
+    static class TestSupport
+    {
+        public const string MYOBDriver = "MYOAU1001";
+
+        public static string RepoRoot
+        {
+            get
+            {
+                string dir = AppDomain.CurrentDomain.BaseDirectory;
+                while (!File.Exists(Path.Combine(dir, "IXLAVO.sln")))
+                {
+                    dir = Path.GetDirectoryName(dir.TrimEnd('/'));
+                }
+                return dir;
+            }
+        }
+
+        public static string Bin
+        {
+            get { return Path.Combine(RepoRoot, "bin"); }
+        }
+
+        public static string NewFolder()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "ixlavo-tests", Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            return dir;
+        }
+
+        public static int RunProgram(string exe, string arguments, out string stdout, out string stderr)
+        {
+            ProcessStartInfo info = new ProcessStartInfo("mono", "\"" + Path.Combine(Bin, exe) + "\" " + arguments)
+            {
+                UseShellExecute = false,
+                RedirectStandardOutput = true,
+                RedirectStandardError = true
+            };
+            using (Process process = Process.Start(info))
+            {
+                var err = process.StandardError.ReadToEndAsync();
+                stdout = process.StandardOutput.ReadToEnd();
+                process.WaitForExit();
+                stderr = err.Result;
+                return process.ExitCode;
+            }
+        }
+
+        /// <summary>
+        /// Creates an SQLite company file and runs the given statements in it.
+        /// </summary>
+        public static string CreateCompanyFile(string path, params string[] statements)
+        {
+            using (OdbcConnection connection = new OdbcConnection(string.Format("Driver={{{0}}};Database={1}", MYOBDriver, path)))
+            {
+                connection.Open();
+                foreach (string sql in statements)
+                {
+                    using (OdbcCommand command = new OdbcCommand(sql, connection))
+                    {
+                        command.ExecuteNonQuery();
+                    }
+                }
+            }
+            return path;
+        }
+    }
+}
