@@ -4,5 +4,5 @@ set -euo pipefail
 cd "$(dirname "$0")"
 ./setup.sh
 export MONO_IOMAP=all
-dotnet build IXLAVO.sln
+dotnet build IXLAVO.slnx
 xvfb-run -a dotnet test tests/IXLAVO.Tests.csproj --no-build "$@"

@@ -18,7 +18,7 @@ namespace IXLAVO.Tests
             get
             {
                 string dir = AppDomain.CurrentDomain.BaseDirectory;
-                while (!File.Exists(Path.Combine(dir, "IXLAVO.sln")))
+                while (!File.Exists(Path.Combine(dir, "IXLAVO.slnx")))
                 {
                     dir = Path.GetDirectoryName(dir.TrimEnd('/'));
                 }
