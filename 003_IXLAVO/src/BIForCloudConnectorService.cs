@@ -14,11 +14,13 @@ using System.Text;
 using System.Text.RegularExpressions;
 using System.Threading;
 using ETLLib;
+using IXLAVO.Properties;
 using Newtonsoft.Json;
 
 
 namespace IXLAVO
 {
+    using ComLibs;
     /// <summary>
     /// Windows service that polls the cloud service for pending extract jobs, checks each company
     /// file and its login, runs the extract, and reports each job's outcome back to the server.
@@ -92,7 +94,6 @@ namespace IXLAVO
                               , Properties.Settings.Default.MYOBODBCDriverSignature // Verfy ODBC Driver installed
                               , Properties.Settings.Default.IRDBImportConnectionString // IRDB Import Connection String
                               , Properties.Settings.Default.IRDBTemplate // IRDB Template
-                              , Properties.Settings.Default.CustomSQLTemplate // ODBC Driver Custom SQL Template
                               , Properties.Settings.Default.AdvancedIRDBTemplate // Advanced IRDB Template
                               , Properties.Settings.Default.BIForMYOBParentURL // BIForMYOB Parent URL
                               , Properties.Settings.Default.Force32BitLoad // Force use of 32-bit machine code
