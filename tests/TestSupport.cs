@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Data.Odbc;
 using System.Diagnostics;
 using System.IO;
@@ -38,7 +39,10 @@ namespace IXLAVO.Tests
             return dir;
         }
 
-        public static int RunProgram(string exe, string arguments, out string stdout, out string stderr)
+        /// <summary>
+        /// Runs a program of bin/ under Mono; environment adds variables for that process only.
+        /// </summary>
+        public static int RunProgram(string exe, string arguments, out string stdout, out string stderr, IDictionary<string, string> environment = null)
         {
             ProcessStartInfo info = new ProcessStartInfo("mono", "\"" + Path.Combine(Bin, exe) + "\" " + arguments)
             {
@@ -46,6 +50,13 @@ namespace IXLAVO.Tests
                 RedirectStandardOutput = true,
                 RedirectStandardError = true
             };
+            if (environment != null)
+            {
+                foreach (KeyValuePair<string, string> variable in environment)
+                {
+                    info.EnvironmentVariables[variable.Key] = variable.Value;
+                }
+            }
             using (Process process = Process.Start(info))
             {
                 var err = process.StandardError.ReadToEndAsync();
