@@ -14,8 +14,8 @@ namespace IXLAVO.Tests
         public static Lib NewComLibs(string applicationPath)
         {
             return new Lib("CloudConnector", "Cloud Connector", "ODBC",
-                "Driver={{{0}}};Database={1};UID={2};PWD={3};DRIVER_COMPLETION=DRIVER_PROMPT",
-                "Driver={{{0}}};Database={1};UID={2};PWD={3};DRIVER_COMPLETION=DRIVER_NOPROMPT",
+                "Driver={{{0}}};Database={1};UID={2};PWD={3};NoCreat=1;DRIVER_COMPLETION=DRIVER_PROMPT",
+                "Driver={{{0}}};Database={1};UID={2};PWD={3};NoCreat=1;DRIVER_COMPLETION=DRIVER_NOPROMPT",
                 "^(MYO|ABSS)", @"^(?<ConnectionType>\w+)\|(?<ConnectionString>.+)$",
                 "MYOB_STD.irdbt", "ODBC.irdbt", "ODBC.irdbt", "http://127.0.0.1/", "[Driver Manager]", "[28000]",
                 "Cannot create <Directory>: <MESSAGE>", "Cannot download the Extract Template.", "Invalid Company File Connection Selection.",
