@@ -1,6 +1,9 @@
 using System;
 using System.Collections.Generic;
+using System.Data;
 using System.IO;
+using Newtonsoft.Json.Linq;
+using StandIn;
 using Xunit;
 using Lib = ComLibs.ComLibs;
 
@@ -182,6 +185,81 @@ namespace IXLAVO.Tests
             Assert.Equal("MYOB_PAY.irdbt", lib.GetIRDBtemplateName(basic, new CompanyDefinition { DBType = "MYOB_PAY" }));
             Assert.Equal("ODBC.irdbt", lib.GetIRDBtemplateName(basic, new CompanyDefinition { DBType = "MYOB_AR2012" }));
             Assert.Equal("ODBC.irdbt", lib.GetIRDBtemplateName(new OrganisationDefinition { AdvancedDB = true }, new CompanyDefinition { DBType = "MYOB_STD" }));
+        }
+
+        [Fact]
+        public void CompanySlotsComeFromTheCloudServiceAndErrorsCarryItsMessage()
+        {
+            string folder = TestSupport.NewFolder();
+            string state = Path.Combine(folder, "state.json");
+            ETL_LogDirectory log = new ETL_LogDirectory { LogDirectory = Path.Combine(folder, "Logs") };
+            Lib lib = NewComLibs(null);
+            File.WriteAllText(state, "{\"CompanySlots\":[{\"Slot\":1,\"Used\":true,\"DesktopFile\":true,\"Company\":{\"CompanyName\":\"Clearwater\",\"CompanyCode\":1}}]}");
+            using (StandInServer server = new StandInServer(StandInServer.FreePrefix(), state, null, null))
+            {
+                server.Start();
+                var slots = lib.GetCompanySlotInformation(log, "ORG1", server.Prefix + "api", "key", "sue");
+
+                Assert.True(slots.Status);
+                Assert.Equal("Clearwater", Assert.Single(slots.Value).Company.CompanyName);
+
+                File.WriteAllText(state, "{\"Fail\":{\"Company/Slots\":{\"StatusCode\":401,\"Message\":\"Unknown API key\"}}}");
+                slots = lib.GetCompanySlotInformation(log, "ORG1", server.Prefix + "api", "bad", "sue");
+
+                Assert.Equal((false, "Unknown API key", (List<CompanySlotInformation>)null), slots);
+                Assert.Contains("Unknown API key", File.ReadAllText(Path.Combine(log.LogDirectory, "CloudConnector.txt")));
+            }
+        }
+
+        [Fact]
+        public void AccountRightLoginFailuresHaveTheirOwnReasons()
+        {
+            string arl = TestSupport.NewFolder();
+            File.WriteAllText(Path.Combine(arl, "companyfiles.json"), "[{\"Id\":\"cf1\",\"Name\":\"Clearwater\",\"Country\":\"AU\",\"ProductVersion\":\"2019.1\",\"Password\":\"secret\"}," +
+                "{\"Id\":\"cf2\",\"Name\":\"Old\",\"Country\":\"NZ\",\"ProductVersion\":\"2012.3\"}]");
+            Lib lib = NewComLibs(null);
+            string message = null;
+            Func<string, string, string, (bool, Lib.FailureReason)> login = (baseURI, id, password) =>
+            {
+                Lib.FailureReason reason = Lib.FailureReason.UnknownError;
+                return (lib.CanLogIn(id, ref reason, ref message, baseURI, "Administrator", password), reason);
+            };
+            using (StandInServer server = new StandInServer(StandInServer.FreePrefix(), null, arl, null))
+            {
+                server.Start();
+                string baseURI = server.Prefix + "AccountRight";
+                DataTable files = null;
+
+                Assert.Equal((true, Lib.FailureReason.None), login(baseURI, "cf1", "secret"));
+                Assert.Equal((false, Lib.FailureReason.InvalidCredentials), login(baseURI, "cf1", "wrong"));
+                Assert.Equal((false, Lib.FailureReason.NoFailure), login(baseURI, "cf1", null));
+                Assert.Equal((false, Lib.FailureReason.InvalidCompanyFile), login(baseURI, "nope", "secret"));
+                Assert.Equal((false, Lib.FailureReason.InvalidMYOBVersion), login(baseURI, "cf2", null));
+
+                Assert.True(lib.GetCompanyFiles("AU", ref files, new ETL_LogDirectory(), ref message, baseURI, "Administrator", null));
+                Assert.Equal(new object[] { "cf1", "Clearwater", "AU" }, Assert.Single(files.Select()).ItemArray);
+            }
+            Assert.Equal((false, Lib.FailureReason.ConnectionError), login(StandInServer.FreePrefix() + "AccountRight", "cf1", "secret"));
+        }
+
+        [Fact]
+        public void ExceptionReportIsPostedOnlyWithSettings()
+        {
+            using (StandInServer server = new StandInServer(StandInServer.FreePrefix(), null, null, null))
+            {
+                server.Start();
+                DebugSettings settings = new DebugSettings { APIKey = "k1", FromAddress = "cc@example.com", ToAddress = "support@example.com", Subject = "Crash", LogAddress = server.Prefix + "api/Exception/Report" };
+                Exception exception = new InvalidOperationException("Outer failure", new IOException("Disk gone"));
+
+                Lib.SendExceptionMessage(null, TestSupport.Bin, "ORG1", "sue", "1.2.3.4", exception);
+                Lib.SendExceptionMessage(settings, TestSupport.Bin, "ORG1", "sue", "1.2.3.4", exception);
+
+                JObject report = Assert.Single(server.Received("Exception/Report"));
+                Assert.Equal("k1", (string)report["Headers"]["X-APIKey"]);
+                Assert.Equal(new[] { "cc@example.com", "support@example.com", "Crash" }, new[] { (string)report["Body"]["From"], (string)report["Body"]["To"], (string)report["Body"]["Subject"] });
+                Assert.Equal(new ExceptionEmail { OrganisationSerialKey = "ORG1", LoginID = "sue", ApplicationVersion = "1.2.3.4", IPAddress = "", ExceptionMessage = "Outer failure", InnerException = "Disk gone" }.TransformText(),
+                    System.Text.RegularExpressions.Regex.Replace((string)report["Body"]["Body"], "<b>Client IP Address: </b>[^<]*", "<b>Client IP Address: </b>"));
+            }
         }
     }
 }

@@ -636,7 +636,9 @@ namespace ComLibs
                 return false;
             }
 
-            AccountRightLiveInfo info = JsonToObject<AccountRightLiveInfo>(json);
+            // The company-file answer holds the file's details under CompanyFile.
+            JObject answer = JObject.Parse(json);
+            AccountRightLiveInfo info = JsonToObject<AccountRightLiveInfo>((answer["CompanyFile"] ?? answer).ToString());
 
             if (info != null && Version.TryParse(info.ProductVersion, out version) && version.Major < MinimumARLVersion)
             {
