@@ -183,7 +183,7 @@ namespace IXLAVO.Properties {
         
         [global::System.Configuration.ApplicationScopedSettingAttribute()]
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [global::System.Configuration.DefaultSettingValueAttribute("TODO")]
+        [global::System.Configuration.DefaultSettingValueAttribute("^(?<ConnectionType>\\w+)\\|(?<ConnectionString>.+)$")]
         public string IRDBImportConnectionString {
             get {
                 return ((string)(this["IRDBImportConnectionString"]));
@@ -210,7 +210,7 @@ namespace IXLAVO.Properties {
         
         [global::System.Configuration.ApplicationScopedSettingAttribute()]
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [global::System.Configuration.DefaultSettingValueAttribute("TODO")]
+        [global::System.Configuration.DefaultSettingValueAttribute("Driver={{{0}}};Database={1};UID={2};PWD={3};NoCreat=1;DRIVER_COMPLETION=DRIVER_PROMPT")]
         public string MYOBConnectionString {
             get {
                 return ((string)(this["MYOBConnectionString"]));
@@ -219,7 +219,7 @@ namespace IXLAVO.Properties {
         
         [global::System.Configuration.ApplicationScopedSettingAttribute()]
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [global::System.Configuration.DefaultSettingValueAttribute("TODO")]
+        [global::System.Configuration.DefaultSettingValueAttribute("Driver={{{0}}};Database={1};UID={2};PWD={3};NoCreat=1;DRIVER_COMPLETION=DRIVER_NOPROMPT")]
         public string MYOBConnectionStringNoPrompt {
             get {
                 return ((string)(this["MYOBConnectionStringNoPrompt"]));
@@ -228,7 +228,7 @@ namespace IXLAVO.Properties {
         
         [global::System.Configuration.ApplicationScopedSettingAttribute()]
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [global::System.Configuration.DefaultSettingValueAttribute("TODO")]
+        [global::System.Configuration.DefaultSettingValueAttribute("[28000]")]
         public string MYOBInvalidLoginDriverMessage {
             get {
                 return ((string)(this["MYOBInvalidLoginDriverMessage"]));
@@ -237,7 +237,7 @@ namespace IXLAVO.Properties {
         
         [global::System.Configuration.ApplicationScopedSettingAttribute()]
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [global::System.Configuration.DefaultSettingValueAttribute("TODO")]
+        [global::System.Configuration.DefaultSettingValueAttribute("[Driver Manager]")]
         public string MYOBInvalidODBCDriverMessage {
             get {
                 return ((string)(this["MYOBInvalidODBCDriverMessage"]));
@@ -246,7 +246,7 @@ namespace IXLAVO.Properties {
         
         [global::System.Configuration.ApplicationScopedSettingAttribute()]
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [global::System.Configuration.DefaultSettingValueAttribute("TODO")]
+        [global::System.Configuration.DefaultSettingValueAttribute("^(MYO|ABSS)")]
         public string MYOBODBCDriverSignature {
             get {
                 return ((string)(this["MYOBODBCDriverSignature"]));
@@ -255,7 +255,7 @@ namespace IXLAVO.Properties {
         
         [global::System.Configuration.ApplicationScopedSettingAttribute()]
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [global::System.Configuration.DefaultSettingValueAttribute("TODO")]
+        [global::System.Configuration.DefaultSettingValueAttribute("ODBC")]
         public string MYOBProviderModel {
             get {
                 return ((string)(this["MYOBProviderModel"]));
