@@ -18,6 +18,7 @@ using Microsoft.Win32;
 #endregion
 
 namespace IXLAVO {
+    using ComLibs;
     public partial class App {
         /// <summary>
         /// Static so the mutex stays referenced, and owned, for the whole process life. If it were

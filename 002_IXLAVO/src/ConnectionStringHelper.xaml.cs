@@ -9,6 +9,7 @@ using System.Windows.Controls;
 
 namespace IXLAVO
 {
+    using ComLibs;
     /// <summary>
     /// Interaction logic for ConnectionStringHelper.xaml
     /// </summary>

@@ -16,8 +16,8 @@ using System.Windows.Documents;
 using System.ComponentModel;
 using System.Windows.Threading;
 using System.ServiceModel;
-
-using BIForMYOBMYOBAPI;
+using ETLLib;
+using ucCompanyExtract = IXLAVO.User_Controls.ucCompany;
 
 namespace IXLAVO
 {
@@ -547,13 +547,13 @@ namespace IXLAVO
                     ucCompanyExtract companyExtract;
                     if (CompanySlots[slotID].Used)
                     {
-                        companyExtract = new User_Controls.ucCompanyExtract(slotID,  Organisation, CompanySlots[slotID].Company);
+                        companyExtract = new User_Controls.ucCompany(slotID, slotID + 1, Organisation, CompanySlots[slotID].Company);
                     }
                     else
                     {
                         // Unused slots still get a row, with a null company, so the index
                         // alignment survives gaps.
-                        companyExtract = new User_Controls.ucCompanyExtract(slotID,  Organisation, null);
+                        companyExtract = new User_Controls.ucCompany(slotID, slotID + 1, Organisation);
                     }
 
                     // Names are 1-based, so slot 0 is "ucCompanyExtract1".

@@ -5,6 +5,7 @@ using System.Windows;
 #endregion
 
 namespace IXLAVO {
+    using ComLibs;
     public partial class MYOBLogin {
         /// <summary>
         /// Default dialog: the user name is prefilled as Administrator, there is no API base URI,
@@ -107,7 +108,7 @@ namespace IXLAVO {
             string LoggedInCompanyFile                = null;
             // Passed by ref and starts as InvalidCredentials, so a failed check that leaves it
             // unchanged shows the invalid-password message.
-            ComLibs.FailureReason FailureReason       = ComLibs.FailureReason.InvalidCredentials;
+            ComLibs.FailureReason FailureReason       = global::ComLibs.ComLibs.FailureReason.InvalidCredentials;
             ComLibs ComLibs                           = InitialiseComLibs();
 
             // The online branch checks the UserName property, not the text box, and copies only

@@ -1,7 +1,6 @@
 using ComLibs;
-using Extract;
+using Extract = ETLLib;
 using Hardcodet.Wpf.TaskbarNotification;
-using IXLAVO.Models;
 using Microsoft.Win32;
 using Newtonsoft.Json;
 using System;

@@ -7,6 +7,7 @@ using System.Reflection;
 
 namespace IXLAVO
 {
+    using ComLibs;
     /// <summary>
     /// Class that will manually start and perform a MYOB manual sync
     /// </summary>

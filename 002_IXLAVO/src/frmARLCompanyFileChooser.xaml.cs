@@ -10,6 +10,7 @@ using Telerik.Windows.Data;
 
 namespace IXLAVO
 {
+    using ComLibs;
     public partial class ARLCompanyFileChooser : Window
     {
         public ETL_LogDirectory LogDirectory { get; set; }

@@ -7,6 +7,7 @@ using System.Windows.Controls;
 
 namespace IXLAVO
 {
+    using ComLibs;
     public partial class ApplicationUpdate : Window
     {
         #region | Properties |

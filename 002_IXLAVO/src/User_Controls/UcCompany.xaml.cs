@@ -1,5 +1,3 @@
-using IRDBInterfaces;
-using IXLAVO.Extract;
 using IXLAVO.wsUploadFile;
 using IWshRuntimeLibrary;
 using Newtonsoft.Json;
