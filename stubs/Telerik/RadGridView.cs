@@ -19,8 +19,9 @@ using Telerik.Windows.Data;
 namespace Telerik.Windows.Controls
 {
     /// <summary>
-    /// A grid of rows bound to ItemsSource.
+    /// A grid of rows bound to ItemsSource; its markup content is its columns.
     /// </summary>
+    [ContentProperty("Columns")]
     public class RadGridView : DataGrid
     {
         /// <summary>
