@@ -32,7 +32,7 @@ namespace IXLAVO {
         private bool               loginPollMode                         = false;
         private bool               inSync                                = false;
         private bool               warnMessage                           = false;
-        private int                PollInterval                          = Properties.Settings.Default.PollPeriodMinutes;
+        private int                PollInterval                          = IXLAVO.Properties.Settings.Default.PollPeriodMinutes;
         private OrganisationDefinition Organisation                      = new OrganisationDefinition();
 
         /// <summary>
@@ -53,30 +53,30 @@ namespace IXLAVO {
         /// </summary>
         private ComLibs InitialiseComLibs() {
             return new ComLibs(System.Reflection.Assembly.GetExecutingAssembly().GetName().Name,
-                               Properties.Resources.ApplicationName,
-                               Properties.Settings.Default.MYOBProviderModel,
-                               Properties.Settings.Default.MYOBConnectionString,
-                               Properties.Settings.Default.MYOBConnectionStringNoPrompt,
-                               Properties.Settings.Default.MYOBODBCDriverSignature,
-                               Properties.Settings.Default.IRDBImportConnectionString,
-                               Properties.Settings.Default.IRDBTemplate,
-                               Properties.Settings.Default.CustomSQLTemplate,
-                               Properties.Settings.Default.AdvancedIRDBTemplate,
-                               Properties.Settings.Default.BIForMYOBParentURL,
-                               Properties.Settings.Default.MYOBInvalidODBCDriverMessage,
-                               Properties.Settings.Default.MYOBInvalidLoginDriverMessage,
-                               Properties.Resources.CannotCreateDirectoryMessage,
-                               Properties.Resources.CannotDownloadExtractTemplateMessage,
-                               Properties.Resources.InvalidCompanyFileConnection,
-                               Properties.Resources.NoCompanyFileDataDownloaded,
-                               Properties.Resources.NoCompanyFilesFound,
-                               Properties.Resources.InvalidCountryMessage,
-                               Properties.Settings.Default.BetaVersion,
-                               Properties.Settings.Default.DevBIForMYOBParentURL,
+                               IXLAVO.Properties.Resources.ApplicationName,
+                               IXLAVO.Properties.Settings.Default.MYOBProviderModel,
+                               IXLAVO.Properties.Settings.Default.MYOBConnectionString,
+                               IXLAVO.Properties.Settings.Default.MYOBConnectionStringNoPrompt,
+                               IXLAVO.Properties.Settings.Default.MYOBODBCDriverSignature,
+                               IXLAVO.Properties.Settings.Default.IRDBImportConnectionString,
+                               IXLAVO.Properties.Settings.Default.IRDBTemplate,
+                               IXLAVO.Properties.Settings.Default.CustomSQLTemplate,
+                               IXLAVO.Properties.Settings.Default.AdvancedIRDBTemplate,
+                               IXLAVO.Properties.Settings.Default.BIForMYOBParentURL,
+                               IXLAVO.Properties.Settings.Default.MYOBInvalidODBCDriverMessage,
+                               IXLAVO.Properties.Settings.Default.MYOBInvalidLoginDriverMessage,
+                               IXLAVO.Properties.Resources.CannotCreateDirectoryMessage,
+                               IXLAVO.Properties.Resources.CannotDownloadExtractTemplateMessage,
+                               IXLAVO.Properties.Resources.InvalidCompanyFileConnection,
+                               IXLAVO.Properties.Resources.NoCompanyFileDataDownloaded,
+                               IXLAVO.Properties.Resources.NoCompanyFilesFound,
+                               IXLAVO.Properties.Resources.InvalidCountryMessage,
+                               IXLAVO.Properties.Settings.Default.BetaVersion,
+                               IXLAVO.Properties.Settings.Default.DevBIForMYOBParentURL,
                                Globals.DevServerMode,
                                Globals.CountrySubstitutions,
-                               Properties.Settings.Default.SettingsINIFile,
-                               Properties.Resources.ApplicationName
+                               IXLAVO.Properties.Settings.Default.SettingsINIFile,
+                               IXLAVO.Properties.Resources.ApplicationName
                 );
         }
 
@@ -92,14 +92,14 @@ namespace IXLAVO {
             ComLibs ComLibs                                    = null;
             // Watches only the settings file name in the application folder, for last-write
             // changes. Events stay off until the switches are parsed.
-            FileSystemWatcher iniWatcher                       = new FileSystemWatcher(ApplicationPath, Properties.Settings.Default.SettingsINIFile);
+            FileSystemWatcher iniWatcher                       = new FileSystemWatcher(ApplicationPath, IXLAVO.Properties.Settings.Default.SettingsINIFile);
 
             iniWatcher.NotifyFilter                            = NotifyFilters.LastWrite;
             iniWatcher.Changed                                 += iniWatcher_Changed;
             Globals.DevServerMode                              = false;
             // This is a static call through the type name. The local named ComLibs is still null
             // here.
-            Globals.CountrySubstitutions                       = ComLibs.JsonToObject<CountrySubstitutions>(Properties.Settings.Default.CountrySubstitution);
+            Globals.CountrySubstitutions                       = ComLibs.JsonToObject<CountrySubstitutions>(IXLAVO.Properties.Settings.Default.CountrySubstitution);
             // Hooked before the instance check and settings reads, so failures from there on are
             // also logged and reported.
             CurrentDomain.UnhandledException                   += currentDomain_UnhandledException;
@@ -111,18 +111,18 @@ namespace IXLAVO {
                 // ownership.
                 instanceMutex                                  = new Mutex(true, "Local\\612A1A47-8937-43AC-8B45-EBBD275998C4", out NoExistingInstance);
                 if (!NoExistingInstance) {
-                    MessageBox.Show("Another instance of this application is already running.\n\nApplication will now exit.", Properties.Resources.ApplicationName, MessageBoxButton.OK, MessageBoxImage.Error);
+                    MessageBox.Show("Another instance of this application is already running.\n\nApplication will now exit.", IXLAVO.Properties.Resources.ApplicationName, MessageBoxButton.OK, MessageBoxImage.Error);
                     // Environment.Exit ends the process at once, without the normal WPF shutdown.
                     Environment.Exit(-1);
                 }
             }
             catch (Exception ex) {
-                MessageBox.Show("An error has occurred while verifying if another instance of this application is running.\n\nApplication will now exit.", Properties.Resources.ApplicationName, MessageBoxButton.OK, MessageBoxImage.Error);
+                MessageBox.Show("An error has occurred while verifying if another instance of this application is running.\n\nApplication will now exit.", IXLAVO.Properties.Resources.ApplicationName, MessageBoxButton.OK, MessageBoxImage.Error);
                 window.WriteLogEntry(String.Format("An error has occurred while verifying if another instance of this application is running.\n\nException: {0}", ex.Message));
                 Environment.Exit(-1);
             }
 
-            if (Properties.Settings.Default.IgnoreCertificateErrors==true) {
+            if (IXLAVO.Properties.Settings.Default.IgnoreCertificateErrors==true) {
                 ServicePointManager.ServerCertificateValidationCallback = (sender_, cert, chain, errors) => {return errors == SslPolicyErrors.None;};
             }
 
@@ -153,17 +153,17 @@ namespace IXLAVO {
 
             if (Silent) {
                 tb             = (TaskbarIcon) FindResource("TrayIcon");
-                tb.ToolTipText = String.Format("{0} - {1}", Properties.Resources.ApplicationName, String.Format("Version: {0} {1}", Version.ToString(), (Properties.Settings.Default.BetaVersion ? String.Format(" (Beta)", String.Empty) : String.Empty)));
+                tb.ToolTipText = String.Format("{0} - {1}", IXLAVO.Properties.Resources.ApplicationName, String.Format("Version: {0} {1}", Version.ToString(), (IXLAVO.Properties.Settings.Default.BetaVersion ? String.Format(" (Beta)", String.Empty) : String.Empty)));
             }
 
-            if (!File.Exists(Path.Combine(ApplicationPath, Properties.Settings.Default.SettingsINIFile))) {
-                MessageBox.Show(string.Format(Properties.Resources.INIFileMissing, Path.Combine(ApplicationPath, Properties.Settings.Default.SettingsINIFile)), Properties.Resources.ApplicationName, MessageBoxButton.OK, MessageBoxImage.Error);
+            if (!File.Exists(Path.Combine(ApplicationPath, IXLAVO.Properties.Settings.Default.SettingsINIFile))) {
+                MessageBox.Show(string.Format(IXLAVO.Properties.Resources.INIFileMissing, Path.Combine(ApplicationPath, IXLAVO.Properties.Settings.Default.SettingsINIFile)), IXLAVO.Properties.Resources.ApplicationName, MessageBoxButton.OK, MessageBoxImage.Error);
                 Environment.Exit(-1);
             }
 
             // In RuntimeMode S or L, the Sync key is reset to N at every start.
-            if (ComLibs.ReadINIFile(Path.Combine(ApplicationPath, Properties.Settings.Default.SettingsINIFile), Properties.Resources.ApplicationName, "RuntimeMode").Equals("S", StringComparison.CurrentCultureIgnoreCase)||ComLibs.ReadINIFile(Path.Combine(ApplicationPath, Properties.Settings.Default.SettingsINIFile), Properties.Resources.ApplicationName, "RuntimeMode").Equals("L", StringComparison.CurrentCultureIgnoreCase)) {
-                ComLibs.UpdateINIFile(Path.Combine(ApplicationPath, Properties.Settings.Default.SettingsINIFile), Properties.Resources.ApplicationName, "Sync", "N");
+            if (ComLibs.ReadINIFile(Path.Combine(ApplicationPath, IXLAVO.Properties.Settings.Default.SettingsINIFile), IXLAVO.Properties.Resources.ApplicationName, "RuntimeMode").Equals("S", StringComparison.CurrentCultureIgnoreCase)||ComLibs.ReadINIFile(Path.Combine(ApplicationPath, IXLAVO.Properties.Settings.Default.SettingsINIFile), IXLAVO.Properties.Resources.ApplicationName, "RuntimeMode").Equals("L", StringComparison.CurrentCultureIgnoreCase)) {
+                ComLibs.UpdateINIFile(Path.Combine(ApplicationPath, IXLAVO.Properties.Settings.Default.SettingsINIFile), IXLAVO.Properties.Resources.ApplicationName, "Sync", "N");
             }
 
             // Stored credentials are checked only in silent or sync mode, and only when an auth
@@ -171,7 +171,7 @@ namespace IXLAVO {
             if (Silent || DoSync) {
                 if (window.AuthFileExists()) {
                     if (!window.CanLogIn()) {
-                        MessageBox.Show(Properties.Resources.InvalidCredentials, Properties.Resources.ApplicationName, MessageBoxButton.OK, MessageBoxImage.Warning);
+                        MessageBox.Show(IXLAVO.Properties.Resources.InvalidCredentials, IXLAVO.Properties.Resources.ApplicationName, MessageBoxButton.OK, MessageBoxImage.Warning);
                         Environment.Exit(-1);
                     }
                 }
@@ -215,7 +215,7 @@ namespace IXLAVO {
             warnMessage                                        = false;
 
             // Polling runs only in RuntimeMode L. A missing key counts as not L.
-            if (ComLibs.ReadINIFile(Path.Combine(ApplicationPath, Properties.Settings.Default.SettingsINIFile), Properties.Resources.ApplicationName, "RuntimeMode") != null && ComLibs.ReadINIFile(Path.Combine(ApplicationPath, Properties.Settings.Default.SettingsINIFile), Properties.Resources.ApplicationName, "RuntimeMode").Equals("L", StringComparison.CurrentCultureIgnoreCase)) {
+            if (ComLibs.ReadINIFile(Path.Combine(ApplicationPath, IXLAVO.Properties.Settings.Default.SettingsINIFile), IXLAVO.Properties.Resources.ApplicationName, "RuntimeMode") != null && ComLibs.ReadINIFile(Path.Combine(ApplicationPath, IXLAVO.Properties.Settings.Default.SettingsINIFile), IXLAVO.Properties.Resources.ApplicationName, "RuntimeMode").Equals("L", StringComparison.CurrentCultureIgnoreCase)) {
                 loginPollMode                                  = true;
             }
             else {
@@ -223,7 +223,7 @@ namespace IXLAVO {
             }
 
             // inSync is true only when Sync reads L. Ticks skip job checks while it is set.
-            if (ComLibs.ReadINIFile(Path.Combine(ApplicationPath, Properties.Settings.Default.SettingsINIFile), Properties.Resources.ApplicationName, "Sync") != null && ComLibs.ReadINIFile(Path.Combine(ApplicationPath, Properties.Settings.Default.SettingsINIFile), Properties.Resources.ApplicationName, "Sync").Equals("L", StringComparison.CurrentCultureIgnoreCase)) {
+            if (ComLibs.ReadINIFile(Path.Combine(ApplicationPath, IXLAVO.Properties.Settings.Default.SettingsINIFile), IXLAVO.Properties.Resources.ApplicationName, "Sync") != null && ComLibs.ReadINIFile(Path.Combine(ApplicationPath, IXLAVO.Properties.Settings.Default.SettingsINIFile), IXLAVO.Properties.Resources.ApplicationName, "Sync").Equals("L", StringComparison.CurrentCultureIgnoreCase)) {
                 inSync                                         = true;
             }
             else {
@@ -251,12 +251,12 @@ namespace IXLAVO {
             // The crash report is sent only when the service answers. The local log entry is
             // written either way.
             if (CheckInternetConnectivity()) {
-                DebugSettings debugSettings                    = ComLibs.JsonToObject<DebugSettings>(Encoding.UTF8.GetString(Convert.FromBase64String(LogEnc.Decrypt(Properties.Settings.Default.DebugInfo, "<encryption-key>"))));
+                DebugSettings debugSettings                    = ComLibs.JsonToObject<DebugSettings>(Encoding.UTF8.GetString(Convert.FromBase64String(LogEnc.Decrypt(IXLAVO.Properties.Settings.Default.DebugInfo, "<encryption-key>"))));
                 ComLibs.SendExceptionMessage(debugSettings, ApplicationPath, Globals.OrganisationSerialKey, Globals.LoginID, Globals.ApplicationVersion, e);
             }
 
             window.WriteExceptionLogEntry(String.Format("{0}\r\n{1}\r\nInner Exception:{2}\r\n{3}", e.Message, e.StackTrace, e.InnerException!=null ? e.InnerException.Message : "(None)", e.InnerException!=null ? e.InnerException.StackTrace : string.Empty));
-            MessageBox.Show(Properties.Resources.ApplicationTerminatedMessage, Properties.Resources.ApplicationName, MessageBoxButton.OK, MessageBoxImage.Error);
+            MessageBox.Show(IXLAVO.Properties.Resources.ApplicationTerminatedMessage, IXLAVO.Properties.Resources.ApplicationName, MessageBoxButton.OK, MessageBoxImage.Error);
             Environment.Exit(-1);
         }
 
@@ -266,7 +266,7 @@ namespace IXLAVO {
         /// </summary>
         private void StartPolling() {
             string WorkingOrganisation                       = null;
-            int    PollIntervalMins                          = Properties.Settings.Default.PollPeriodMinutes;
+            int    PollIntervalMins                          = IXLAVO.Properties.Settings.Default.PollPeriodMinutes;
 
             IntervalTimer                                    = new DispatcherTimer();
             Timer                                            = new DispatcherTimer();
@@ -278,7 +278,7 @@ namespace IXLAVO {
 
             // Polling cannot run without an organisation, so a failed lookup ends the process.
             if (!Success) {
-                MessageBox.Show(string.Format(Properties.Resources.CannotSelectOrganisationError, WorkingOrganisation), Properties.Resources.ApplicationName, MessageBoxButton.OK, MessageBoxImage.Error);
+                MessageBox.Show(string.Format(IXLAVO.Properties.Resources.CannotSelectOrganisationError, WorkingOrganisation), IXLAVO.Properties.Resources.ApplicationName, MessageBoxButton.OK, MessageBoxImage.Error);
                 Environment.Exit(-1);
             }
 
@@ -286,7 +286,7 @@ namespace IXLAVO {
             (bool Success2, int NewPollInterval)             = window.GetPollInterval();
 
             if (!Success2) {
-                PollIntervalMins                             = Properties.Settings.Default.PollPeriodMinutes;
+                PollIntervalMins                             = IXLAVO.Properties.Settings.Default.PollPeriodMinutes;
             }
             else {
                 PollIntervalMins                             = NewPollInterval;
@@ -313,11 +313,11 @@ namespace IXLAVO {
         }
 
         private void IntervalTimer_Tick(object sender, EventArgs e) {
-            int PollIntervalMins                              = Properties.Settings.Default.PollPeriodMinutes;
+            int PollIntervalMins                              = IXLAVO.Properties.Settings.Default.PollPeriodMinutes;
             (bool Success, int NewPollInterval)               = window.GetPollInterval();
 
             if (!Success) {
-                PollIntervalMins                              = Properties.Settings.Default.PollPeriodMinutes;
+                PollIntervalMins                              = IXLAVO.Properties.Settings.Default.PollPeriodMinutes;
             } else {
                 PollIntervalMins                              = NewPollInterval;
             }
@@ -364,7 +364,7 @@ namespace IXLAVO {
             if (NetworkInterface.GetIsNetworkAvailable()) {
                 using (WebClient client = new WebClient()) {
                     try {
-                        string            url                   = string.Format("{0}/{1}", Globals.DevServerMode ? Properties.Settings.Default.DevBIForMYOBWSURL : Properties.Settings.Default.BIForMYOBWSURL, "Connectivity/Check");
+                        string            url                   = string.Format("{0}/{1}", Globals.DevServerMode ? IXLAVO.Properties.Settings.Default.DevBIForMYOBWSURL : IXLAVO.Properties.Settings.Default.BIForMYOBWSURL, "Connectivity/Check");
 
                         client.OpenRead(url);
                         return true;
