@@ -195,7 +195,7 @@ namespace IXLAVO.Properties {
         
         [global::System.Configuration.ApplicationScopedSettingAttribute()]
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [global::System.Configuration.DefaultSettingValueAttribute("MYOB")]
+        [global::System.Configuration.DefaultSettingValueAttribute("ODBC")]
         public string MYOBProviderModel {
             get {
                 return ((string)(this["MYOBProviderModel"]));
@@ -204,7 +204,7 @@ namespace IXLAVO.Properties {
         
         [global::System.Configuration.ApplicationScopedSettingAttribute()]
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [global::System.Configuration.DefaultSettingValueAttribute("Driver={{{0}}};Database={1};UID={2};PWD={3}")]
+        [global::System.Configuration.DefaultSettingValueAttribute("Driver={{{0}}};Database={1};UID={2};PWD={3};NoCreat=1;DRIVER_COMPLETION=DRIVER_PROMPT")]
         public string MYOBConnectionString {
             get {
                 return ((string)(this["MYOBConnectionString"]));
@@ -213,7 +213,7 @@ namespace IXLAVO.Properties {
         
         [global::System.Configuration.ApplicationScopedSettingAttribute()]
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [global::System.Configuration.DefaultSettingValueAttribute("Driver={{{0}}};Database={1};UID={2};PWD={3}")]
+        [global::System.Configuration.DefaultSettingValueAttribute("Driver={{{0}}};Database={1};UID={2};PWD={3};NoCreat=1;DRIVER_COMPLETION=DRIVER_NOPROMPT")]
         public string MYOBConnectionStringNoPrompt {
             get {
                 return ((string)(this["MYOBConnectionStringNoPrompt"]));
@@ -231,7 +231,7 @@ namespace IXLAVO.Properties {
         
         [global::System.Configuration.ApplicationScopedSettingAttribute()]
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [global::System.Configuration.DefaultSettingValueAttribute("^(?<ConnectionType>ODBC|SQLSERVER):(?<ConnectionString>.+)$")]
+        [global::System.Configuration.DefaultSettingValueAttribute("^(?<ConnectionType>\\w+)\\|(?<ConnectionString>.+)$")]
         public string IRDBImportConnectionString {
             get {
                 return ((string)(this["IRDBImportConnectionString"]));
@@ -240,7 +240,7 @@ namespace IXLAVO.Properties {
         
         [global::System.Configuration.ApplicationScopedSettingAttribute()]
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [global::System.Configuration.DefaultSettingValueAttribute("{0}:{1}")]
+        [global::System.Configuration.DefaultSettingValueAttribute("{0}|{1}")]
         public string IRDBConnectionString {
             get {
                 return ((string)(this["IRDBConnectionString"]));
@@ -285,7 +285,7 @@ namespace IXLAVO.Properties {
         
         [global::System.Configuration.ApplicationScopedSettingAttribute()]
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [global::System.Configuration.DefaultSettingValueAttribute("Data source name not found")]
+        [global::System.Configuration.DefaultSettingValueAttribute("[Driver Manager]")]
         public string MYOBInvalidODBCDriverMessage {
             get {
                 return ((string)(this["MYOBInvalidODBCDriverMessage"]));
@@ -294,7 +294,7 @@ namespace IXLAVO.Properties {
         
         [global::System.Configuration.ApplicationScopedSettingAttribute()]
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [global::System.Configuration.DefaultSettingValueAttribute("password")]
+        [global::System.Configuration.DefaultSettingValueAttribute("[28000]")]
         public string MYOBInvalidLoginDriverMessage {
             get {
                 return ((string)(this["MYOBInvalidLoginDriverMessage"]));
