@@ -282,7 +282,7 @@ namespace IXLAVO.Properties {
         
         [global::System.Configuration.ApplicationScopedSettingAttribute()]
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [global::System.Configuration.DefaultSettingValueAttribute("")]
+        [global::System.Configuration.DefaultSettingValueAttribute("master")]
         public string SQLServer_SchemaDB {
             get {
                 return ((string)(this["SQLServer_SchemaDB"]));
