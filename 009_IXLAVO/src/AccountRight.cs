@@ -7,10 +7,12 @@ using System.Linq;
 using System.Net;
 using System.Text;
 using System.Windows.Forms;
-using IXLAVO.JSON_Classes.System;
+using IXLAVO.JSON_Classes.SystemInfo;
 
 namespace IXLAVO
 {
+    using ComLibs;
+
     /// <summary>
     /// Reads custom list names from a local company file and writes them to the system database.
     /// </summary>

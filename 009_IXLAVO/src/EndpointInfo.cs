@@ -1,6 +1,6 @@
 using IXLAVO.Properties;
 using System.Windows.Forms;
-using IXLAVO.JSON_Classes.System;
+using IXLAVO.JSON_Classes.SystemInfo;
 
 namespace IXLAVO
 {

@@ -9,10 +9,12 @@ using System.Text.RegularExpressions;
 using System.Threading;
 using System.Windows.Forms;
 using irdb;
-using IXLAVO.JSON_Classes.System;
+using IXLAVO.JSON_Classes.SystemInfo;
 
 namespace IXLAVO
 {
+    using ComLibs;
+
     /// <summary>
     /// Defines the <see cref="JSON" />.
     /// </summary>
@@ -39,6 +41,19 @@ namespace IXLAVO
             Download,
             Insert
         }
+
+        /// <summary>
+        /// Column types named in DBFieldProperty attributes, the same as the literal ColumnType of
+        /// those columns elsewhere. DB_CHAR takes a "(n)" width.
+        /// </summary>
+        public const string DB_GUID = "GUID";
+        public const string DB_DECIMAL = "DECIMAL(28,0)";
+        public const string DB_CHAR = "CHAR";
+        public const string DB_MONEY = "DECIMAL(13,2)";
+        public const string DB_DATETIME = "DATETIME";
+        public const string DB_BOOLEAN = "BOOLEAN";
+        public const string DB_INTEGER = "INTEGER";
+        public const string DB_DOUBLE = "DOUBLE";
 
         /// <summary>
         /// Gets or sets the CallingBinaryName.
@@ -715,7 +730,7 @@ namespace IXLAVO
         /// <param name="userName">The userName<see cref="string"/>.</param>
         /// <param name="password">The password<see cref="string"/>.</param>
         /// <returns>The <see cref="bool"/>.</returns>
-        public static bool GetAccountRightLiveDBInfo(string companyUID, ref AccountRightLiveInfo dbInfo,
+        public static bool GetAccountRightLiveDBInfo(string companyUID, ref JSON_Classes.SystemInfo.AccountRightLiveInfo dbInfo,
             ref string returnMessage, string userName = "Administrator", string password = null)
         {
             // Fetches the company file description from APIBaseURI plus the company UID. On a
@@ -732,7 +747,7 @@ namespace IXLAVO
             if (!ComLibs.DownloadJSONData(APIBaseURL, userName, password, null, ref json, ref returnMessage, ref APIFailureReason, ref dataLength))
                 return false;
 
-            dbInfo = ComLibs.JsonToObject<AccountRightLiveInfo>(json);
+            dbInfo = ComLibs.JsonToObject<JSON_Classes.SystemInfo.AccountRightLiveInfo>(json);
 
 
             return success;
@@ -754,7 +769,7 @@ namespace IXLAVO
         /// <returns>The <see cref="bool"/>.</returns>
         public static bool MigrateData(
             CompanyDefinition company,
-            AccountRightLiveInfo companyFileInfo, 
+            JSON_Classes.SystemInfo.AccountRightLiveInfo companyFileInfo, 
             Dictionary<string,TableInfo> tables, List<ConnectionExtractTable> endpoints, string extractFileName,
             List<int> APIBatchSize, int? APITimeoutSeconds, int? maxRetryCount, ref string returnMessage, bool processAllEndpoints = false)
         {
@@ -962,7 +977,7 @@ namespace IXLAVO
                 if (!type.IsClass)
                     continue;
 
-                // This is a substring match, so nested namespaces such as IR.JSON_Classes.System
+                // This is a substring match, so nested namespaces such as IR.JSON_Classes.SystemInfo
                 // are included.
                 if (!type.Namespace.Contains("JSON_Classes"))
                     continue;

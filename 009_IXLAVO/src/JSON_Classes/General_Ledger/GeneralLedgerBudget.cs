@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Runtime.Serialization;
 using System.Xml.Serialization;
 using IXLAVO.JSON_Classes.Common;
-using IR.Components;
 
 namespace IXLAVO.JSON_Classes.General_Ledger
 { 

@@ -7,10 +7,8 @@ using System.Data.SqlClient;
 using System.Data.OleDb;
 using System.Windows.Forms;
 using IXLAVO;
-using IRLib;
 using IXLAVO.JSON_Classes.Common;
 using IXLAVO.JSON_Classes.Contact;
-using IXLAVO.JSON_Classes.Enumerations;
 
 namespace IXLAVO.JSON_Classes.General_Ledger
 {
@@ -93,5 +91,50 @@ namespace IXLAVO.JSON_Classes.General_Ledger
           )]
         [DataMemberAttribute(Name = "Lines")]
         public List<JournalTransactionLine> Line { get; set; }
+    }
+    /// <summary>
+    /// One line of a journal transaction, a child table filled only through
+    /// JournalTransaction.Line, which copies the journal's JournalTransaction_UID into each line.
+    /// </summary>
+    [Serializable()]
+    [DataContractAttribute]
+    [DBTableProperty(TableName = "JournalTransactionLine", IncludeInExtract = true)]
+    public class JournalTransactionLine
+    {
+        /// <remarks/>
+        [DBFieldProperty(ColumnName = "JournalTransaction_UID", ColumnType = "GUID")]
+        public Guid JournalTransaction_UID { get; set; }
+
+        /// <remarks/>
+        [DBFieldProperty(ColumnName = "JournalTransaction_ID", ColumnType = "DECIMAL(28,0)")]
+        public decimal JournalTransaction_ID
+        {
+            get { return JSON.GUIDToLongIntHash(JournalTransaction_UID);}
+        }
+
+        /// <remarks/>
+        [DBFieldProperty(ColumnName = "Account_ID", ColumnType = "DECIMAL(28,0)", ChildColumnName = "ID")]
+        [DataMemberAttribute(Name = "Account")]
+        public AccountLink Account_UID { get; set; }
+        /// <remarks/>
+        [DBFieldProperty(ColumnName = "Amount", ColumnType = "DECIMAL(18,6)")]
+        [DataMemberAttribute(Name = "Amount", IsRequired = false)]
+        public decimal Amount { get; set; }
+        /// <remarks/>
+        [DBFieldProperty(ColumnName = "IsCredit", ColumnType = "BOOLEAN")]
+        [DataMemberAttribute(Name = "IsCredit")]
+        public bool IsCredit { get; set; }
+        /// <remarks/>
+        [DBFieldProperty(ColumnName = "Job_ID", ColumnType = "DECIMAL(28,0)", ChildColumnName = "ID")]
+        [DataMemberAttribute(Name = "Job")]
+        public JobLink Job_UID { get; set; }
+        /// <remarks/>
+        [DBFieldProperty(ColumnName = "LineDescription", ColumnType = "CHAR(255)")]
+        [DataMemberAttribute(Name = "LineDescription")]
+        public string LineDescription { get; set; }
+        /// <remarks/>
+        [DBFieldProperty(ColumnName = "ReconciledDate", ColumnType = "DATETIME")]
+        [DataMemberAttribute(Name = "ReconciledDate", IsRequired = false)]
+        public DateTime ReconciledDate { get; set; }
     }
 }

@@ -6,9 +6,7 @@ using System.Data.SqlClient;
 using System.Data.OleDb;
 using System.Windows.Forms;
 using IXLAVO;
-using IRLib;
 using IXLAVO.JSON_Classes.Common;
-using IXLAVO.JSON_Classes.Enumerations;
 
 namespace IXLAVO.JSON_Classes.General_Ledger
 {

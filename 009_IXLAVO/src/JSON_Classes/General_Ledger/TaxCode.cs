@@ -7,9 +7,7 @@ using System.Data.SqlClient;
 using System.Data.OleDb;
 using System.Windows.Forms;
 using IXLAVO;
-using IRLib;
 using IXLAVO.JSON_Classes.Common;
-using IXLAVO.JSON_Classes.Enumerations;
 using IXLAVO.JSON_Classes.Contact;
 
 namespace IXLAVO.JSON_Classes.General_Ledger

@@ -70,17 +70,17 @@ namespace IXLAVO.JSON_Classes.Inventory
     [DataMember(Name = "CustomList1")]
     [DBSecondaryTableProperty(Type = typeof(CustomList), IsCustomList = true, CustomListType = "InventoryItem", CustomListName = "ItemList1",
     PrimaryKey1 = "CustomList_UID", PrimaryKey1Type = DBSecondaryTablePropertyAttribute.PrimaryKeyValueType.Column, PrimaryKey1Value = "Item_UID")]
-    public CustomList CustomList1 { get; set; }
+    public Common.CustomList CustomList1 { get; set; }
 
     [DataMember(Name = "CustomList2")]
     [DBSecondaryTableProperty(Type = typeof(CustomList), IsCustomList = true, CustomListType = "InventoryItem", CustomListName = "ItemList2",
     PrimaryKey1 = "CustomList_UID", PrimaryKey1Type = DBSecondaryTablePropertyAttribute.PrimaryKeyValueType.Column, PrimaryKey1Value = "Item_UID")]
-    public CustomList CustomList2 { get; set; }
+    public Common.CustomList CustomList2 { get; set; }
 
     [DataMember(Name = "CustomList3")]
     [DBSecondaryTableProperty(Type = typeof(CustomList), IsCustomList = true, CustomListType = "InventoryItem", CustomListName = "ItemList3",
     PrimaryKey1 = "CustomList_UID", PrimaryKey1Type = DBSecondaryTablePropertyAttribute.PrimaryKeyValueType.Column, PrimaryKey1Value = "Item_UID")]
-    public CustomList CustomList3 { get; set; }
+    public Common.CustomList CustomList3 { get; set; }
 
 
     /// <summary>

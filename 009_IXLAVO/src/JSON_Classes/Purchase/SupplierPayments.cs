@@ -119,7 +119,7 @@ namespace IXLAVO.JSON_Classes.Purchase
         [DBSecondaryTableProperty(
             Type = typeof(SupplierPaymentLines),
             PrimaryKey1 = "SupplierPayment_UID",
-            PrimaryKey1Type = DBSecondaryTableProperty.PrimaryKeyValueType.Column,
+            PrimaryKey1Type = DBSecondaryTablePropertyAttribute.PrimaryKeyValueType.Column,
             PrimaryKey1Value = "SupplierPayment_UID")]
         [DataMember(Name = "Lines")]
         public List<SupplierPaymentLines> Lines { get; set; }

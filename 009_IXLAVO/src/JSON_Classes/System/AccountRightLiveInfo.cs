@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Runtime.Serialization;
 
-namespace IXLAVO.JSON_Classes.System
+namespace IXLAVO.JSON_Classes.SystemInfo
 {
     /// <summary>
     /// One entry of the online company-file list: the file itself plus its resource names.

@@ -1,7 +1,7 @@
 using System;
 using System.Runtime.Serialization;
 
-namespace IXLAVO.JSON_Classes.System
+namespace IXLAVO.JSON_Classes.SystemInfo
 {
     /// <summary>
     /// Mapped as a single object: ParentContainer is the class itself, and no primary key is

@@ -1,7 +1,7 @@
 using System;
 using System.Runtime.Serialization;
 
-namespace IXLAVO.JSON_Classes.System
+namespace IXLAVO.JSON_Classes.SystemInfo
 {
     /// <summary>
     /// JSON "Id" and "Uri" map to ID and URI; the member names differ from the JSON names.

@@ -1,7 +1,7 @@
 using System;
 using System.Runtime.Serialization;
 
-namespace IXLAVO.JSON_Classes.System
+namespace IXLAVO.JSON_Classes.SystemInfo
 {
     /// <summary>
     /// Code and display name pair, nested inside CompanyFile.

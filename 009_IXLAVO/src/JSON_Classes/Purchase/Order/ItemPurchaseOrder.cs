@@ -83,7 +83,7 @@ namespace IXLAVO.JSON_Classes.Purchase.Order
         [DBSecondaryTableProperty(
             Type = typeof(ItemPurchaseOrderLine),
             PrimaryKey1 = "ItemPurchaseOrder_UID",
-            PrimaryKey1Type = DBSecondaryTableProperty.PrimaryKeyValueType.Column,
+            PrimaryKey1Type = DBSecondaryTablePropertyAttribute.PrimaryKeyValueType.Column,
             PrimaryKey1Value = "ItemPurchaseOrder_UID")]
         [DataMember(Name = "Lines")]
         public List<ItemPurchaseOrderLine> Lines { get; set; }

@@ -65,7 +65,7 @@ namespace IXLAVO.JSON_Classes.Purchase.Order
         [DBSecondaryTableProperty(
             Type = typeof(ProfessionalPurchaseOrderLine),
             PrimaryKey1 = "ProfessionalPurchaseOrder_UID",
-            PrimaryKey1Type = DBSecondaryTableProperty.PrimaryKeyValueType.Column,
+            PrimaryKey1Type = DBSecondaryTablePropertyAttribute.PrimaryKeyValueType.Column,
             PrimaryKey1Value = "ProfessionalPurchaseOrder_UID")]
         [DataMember(Name = "Lines")]
         public List<ProfessionalPurchaseOrderLine> Lines { get; set; }
