@@ -149,6 +149,30 @@ namespace IXLAVO.Tests
         }
 
         [Fact]
+        public void AccountRightLiveCompanyIsExtractedForTheListedEndpoints()
+        {
+            string arl = Path.Combine(TestSupport.NewFolder(), "arl");
+            string fileId = Guid.NewGuid().ToString();
+            Guid[] customers = { Guid.NewGuid(), Guid.NewGuid() };
+            Directory.CreateDirectory(Path.Combine(arl, fileId, "Contact"));
+            File.WriteAllText(Path.Combine(arl, "companyfiles.json"), new JArray(new JObject { ["Id"] = fileId, ["Name"] = "Clearwater", ["ProductVersion"] = "2019.4", ["Country"] = "AU", ["Password"] = "secret" }).ToString());
+            File.WriteAllText(Path.Combine(arl, fileId, "Contact", "Customer.json"), new JArray(customers.Select(uid => new JObject { ["UID"] = uid, ["CompanyName"] = "Customer" })).ToString());
+            File.WriteAllText(Path.Combine(arl, fileId, "Contact", "Supplier.json"), new JArray(new JObject { ["UID"] = Guid.NewGuid(), ["CompanyName"] = "Supplier" }).ToString());
+            CompanyDefinition company = Company("MYOB_AR2012", fileId);
+            company.AR2012Mode = "L";
+            company.AccountingPassword = "secret";
+            JObject state = new JObject { ["ExtractTables"] = new JArray(new JObject { ["SchemaType"] = "ARL", ["CountryCode"] = "AU", ["Table"] = "/Contact/Customer" }) };
+
+            Run run = Extract(company, state, null, arlFolder: arl);
+
+            Assert.True(run.Result, run.Message);
+            DataSet irdb = Uploaded(run);
+            Assert.Equal(customers, irdb.Tables["Customer"].Rows.Cast<DataRow>().Select(r => (Guid)r["Customer_UID"]));
+            Assert.Empty(irdb.Tables["Supplier"].Rows);
+            Assert.Single(run.Server.Received("Import/Schedule"));
+        }
+
+        [Fact]
         public void OdbcCompanyIsExtractedThroughItsDsnWithThe32BitImporter()
         {
             string folder = TestSupport.NewFolder();
