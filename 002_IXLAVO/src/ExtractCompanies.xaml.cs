@@ -559,6 +559,8 @@ namespace IXLAVO
                     // Names are 1-based, so slot 0 is "ucCompanyExtract1".
                     companyExtract.Name = string.Format("ucCompanyExtract{0}", slotID + 1);
                     companyExtract.SyncButtonPressed += c_SyncButtonPressed;
+                    // This window only extracts: its rows have no Edit (nothing here handles it).
+                    companyExtract.btnEditCompany.Visibility = Visibility.Collapsed;
                     spCompanies.Children.Add(companyExtract);
                 }
 
