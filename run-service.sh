@@ -11,7 +11,7 @@ bin=$PWD/bin
 run=$bin/run
 arl=11111111-2222-3333-4444-555555555555
 rm -rf "$run"
-mkdir -p "$run/arl/$arl/GeneralLedger" "$run/uploads"
+mkdir -p "$run/arl/$arl/Contact" "$run/uploads"
 
 # Sample company file (an SQLite database, opened through the MYOB driver stand-in), and a copy
 # of it as the database of the ODBC DSN CloudConnectorSample.
@@ -34,10 +34,10 @@ export ODBCINI=$run/odbc.ini
 
 # AccountRight Live company file and its data.
 cat > "$run/arl/companyfiles.json" <<JSON
-[{"Id":"$arl","Name":"Sample Live Company","Country":"AU","ProductVersion":"2019.1","UserName":"Administrator","Password":"secret"}]
+[{"Id":"$arl","Name":"Sample Live Company","LibraryPath":"Sample Live Company","Country":"AU","ProductVersion":"2019.1","UserName":"Administrator","Password":"secret"}]
 JSON
 echo '{"CompanyName":"Sample Live Company"}' > "$run/arl/$arl/Company.json"
-echo '[{"UID":"a1","DisplayID":"1-1000","Name":"Cheque Account","CurrentBalance":1250.5}]' > "$run/arl/$arl/GeneralLedger/Account.json"
+echo '[{"UID":"6f1c2a4e-8b3d-4c5e-9a7f-0d2b4c6e8a10","CompanyName":"Acme Pty Ltd","IsIndividual":false,"IsActive":true,"CurrentBalance":420}]' > "$run/arl/$arl/Contact/Customer.json"
 
 # The cloud service's state: organisation, products, three used company slots (company file,
 # AccountRight Live, ODBC DSN), one pending extract job for each, the poll interval.
@@ -59,7 +59,7 @@ cat > "$run/state.json" <<JSON
     $(company 3 103 "Sample ODBC Company" ODBC "ODBC|DSN=CloudConnectorSample" '"SchemaType":"ODBC"')
   ],
   "PendingJobs": [$(job 1 101), $(job 2 102), $(job 3 103)],
-  "ExtractTables": [{"ExtractionID":1,"SchemaType":"ARL","CountryCode":"AU","Table":"GeneralLedger/Account"}],
+  "ExtractTables": [{"ExtractionID":1,"SchemaType":"ARL","CountryCode":"AU","Table":"/Contact/Customer"}],
   "PollInterval": 1
 }
 JSON
@@ -72,4 +72,4 @@ printf '[Cloud Connector]\r\nRuntimeMode=S\r\nSync=N\r\nFingerPrint=%s\r\n' "$fi
 mono "$bin/StandInServer.exe" --prefix http://127.0.0.1:8701/ --state "$run/state.json" --arl "$run/arl" --uploads "$run/uploads" > "$run/server.log" 2>&1 &
 server=$!
 trap 'kill $server 2>/dev/null' EXIT
-mono-service --debug -l:"$run/service.lock" "$bin/BIForCloudConnectorService.exe"
+mono-service --debug -d:"$bin" -l:"$run/service.lock" "$bin/BIForCloudConnectorService.exe"
