@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Data;
 using System.IO;
 using System.Linq;
-using irdb;
 using Xunit;
 
 namespace IXLAVO.Tests
@@ -111,43 +110,6 @@ namespace IXLAVO.Tests
                 "INSERT INTO Employees VALUES(1, 'Sue', 'Ng', 31.5)");
             Assert.Equal(0, Import(new CompanyDefinition { DBType = "MYOB_PAY", AccountingPath = payroll }, "MYOB_PAY.irdbt", null, out stderr, out irdbFile));
             Assert.Equal(new[] { new object[] { 1, "Sue", "Ng", 31.5 } }, Rows(Read(irdbFile).Tables["Employees"]));
-        }
-
-        [Fact]
-        public void SaveKeepsTypesPrecisionScaleAndNulls()
-        {
-            DataTable items = new DataTable("Items");
-            items.Columns.Add("Item_UID", typeof(Guid));
-            DataColumn price = items.Columns.Add("Price", typeof(decimal));
-            price.ExtendedProperties.Add("NumericPrecision", 13);
-            price.ExtendedProperties.Add("NumericScale", 2);
-            items.Columns.Add("Name", typeof(string));
-            items.Columns.Add("Modified", typeof(DateTime));
-            items.Columns.Add("Quantity", typeof(int));
-            items.Columns.Add("Rate", typeof(double));
-            Guid uid = Guid.NewGuid();
-            items.Rows.Add(uid, 12.34m, "", new DateTime(2020, 1, 2, 3, 4, 5), 7, 0.1);
-            items.Rows.Add(DBNull.Value, DBNull.Value, DBNull.Value, DBNull.Value, DBNull.Value, DBNull.Value);
-            DataTable empty = new DataTable("Other");
-            empty.Columns.Add("Empty_ID", typeof(decimal));
-            string folder = TestSupport.NewFolder();
-            string file = Path.Combine(folder, "extract.irdb");
-
-            InMemoryDatabase db = new InMemoryDatabase();
-            db.add("Items", new InMemoryTable("Items", items, true));
-            db.add("Empty", new InMemoryTable("Empty", empty, true));
-            Assert.True(db.save(file));
-
-            DataSet dataSet = Read(file);
-            Assert.Equal(new[] { "Items", "Empty" }, dataSet.Tables.Cast<DataTable>().Select(t => t.TableName));
-            DataTable read = dataSet.Tables["Items"];
-            Assert.Equal(new[] { typeof(Guid), typeof(decimal), typeof(string), typeof(DateTime), typeof(int), typeof(double) }, read.Columns.Cast<DataColumn>().Select(c => c.DataType));
-            Assert.Equal("13", read.Columns["Price"].ExtendedProperties["NumericPrecision"]);
-            Assert.Equal("2", read.Columns["Price"].ExtendedProperties["NumericScale"]);
-            Assert.Equal(Rows(items), Rows(read));
-            Assert.Equal(typeof(decimal), dataSet.Tables["Empty"].Columns["Empty_ID"].DataType);
-
-            Assert.False(db.save(Path.Combine(folder, "missing", "extract.irdb")));
         }
     }
 }

@@ -196,6 +196,8 @@ namespace IXLAVO.Tests
             Assert.Equal(Customers, Rows(irdb, "Customer").Select(r => (Guid)r["Customer_UID"]));
             Assert.Equal(new[] { "Y", "Y", "N" }, Rows(irdb, "Customer").Select(r => r["IsActive"]));
             Assert.Equal((decimal)JSON.GUIDToLongIntHash(Customers[1]), Rows(irdb, "Customer")[1]["Customer_ID"]);
+            Assert.Equal("28", irdb.Tables["Customer"].Columns["Customer_ID"].ExtendedProperties["NumericPrecision"]);
+            Assert.Equal("0", irdb.Tables["Customer"].Columns["Customer_ID"].ExtendedProperties["NumericScale"]);
             Assert.Equal(Customers[0], Rows(irdb, "Address").Single()["Address_UID"]);
             Assert.Equal(new[] { "Customer CustomerList1 Region North " + Customers[0], "InventoryItem ItemList1 Colour Red " + Widget },
                 Rows(irdb, "CustomList").Select(r => String.Format("{0} {1} {2} {3} {4}", r["CustomListType"], r["CustomListName"], r["Label"], r["Value"], r["CustomList_UID"])).OrderBy(r => r));
