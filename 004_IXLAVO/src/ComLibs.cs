@@ -692,7 +692,7 @@ namespace ComLibs
         /// <summary>
         /// The country after the substitutions; when several match, the last one wins.
         /// </summary>
-        private string SubstituteCountry(string country)
+        public string SubstituteCountry(string country)
         {
             string result = country;
 
