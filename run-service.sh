@@ -31,6 +31,8 @@ PY
 cp "$run/Sample.myo" "$run/Sales.db"
 printf '[CloudConnectorSample]\nDriver=MYOAU1001\nDatabase=%s\n' "$run/Sales.db" > "$run/odbc.ini"
 export ODBCINI=$run/odbc.ini
+# The program lists the DSN where Windows keeps user DSNs (Mono's registry, in files).
+csharp -e 'Microsoft.Win32.Registry.CurrentUser.CreateSubKey(@"SOFTWARE\ODBC\ODBC.INI\ODBC Data Sources").SetValue("CloudConnectorSample", "MYOAU1001");'
 
 # AccountRight Live company file and its data.
 cat > "$run/arl/companyfiles.json" <<JSON

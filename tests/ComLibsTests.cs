@@ -20,7 +20,7 @@ namespace IXLAVO.Tests
                 "Driver={{{0}}};Database={1};UID={2};PWD={3};NoCreat=1;DRIVER_COMPLETION=DRIVER_PROMPT",
                 "Driver={{{0}}};Database={1};UID={2};PWD={3};NoCreat=1;DRIVER_COMPLETION=DRIVER_NOPROMPT",
                 "^(MYO|ABSS)", @"^(?<ConnectionType>\w+)\|(?<ConnectionString>.+)$",
-                "MYOB_STD.irdbt", "ODBC.irdbt", "ODBC.irdbt", "http://127.0.0.1/", "[Driver Manager]", "[28000]",
+                "MYOB_STD.irdbt", "ODBC.irdbt", "ODBC.irdbt", "http://127.0.0.1/", "Driver Manager]", "[28000]",
                 "Cannot create <Directory>: <MESSAGE>", "Cannot download the Extract Template.", "Invalid Company File Connection Selection.",
                 "No data downloaded.", "No company files found.", "Invalid country.", false, "http://127.0.0.1/", false, null,
                 "CloudConnector.ini", "Cloud Connector", applicationPath);
@@ -156,6 +156,8 @@ namespace IXLAVO.Tests
             File.WriteAllText(odbcIni, string.Format("[Company]\nDriver={0}\nDatabase={1}\n[Sales]\nDriver=PostgreSQL\n", TestSupport.MYOBDriver, file));
             string saved = Environment.GetEnvironmentVariable("ODBCINI");
             Environment.SetEnvironmentVariable("ODBCINI", odbcIni);
+            TestSupport.UserDSN("Company", TestSupport.MYOBDriver);
+            TestSupport.UserDSN("Sales", "PostgreSQL");
             try
             {
                 Lib lib = NewComLibs(TestSupport.Bin);
@@ -163,6 +165,7 @@ namespace IXLAVO.Tests
                 DSNInfo dsn = lib.GetODBCConnections().Find(d => d.DSNName == "Company");
 
                 Assert.Equal(TestSupport.MYOBDriver, dsn.Driver);
+                Assert.Equal(!Environment.Is64BitProcess, dsn.Is32BitDSN);
                 Assert.DoesNotContain(lib.GetODBCConnections(), d => d.DSNName == "Sales");
                 dsn.Is32BitDSN = Environment.Is64BitProcess;
                 Assert.True(lib.TestConnection(Lib.ConnectionType.CONN_ODBC, null, dsn, null, "", "", null, ref message));
@@ -172,6 +175,8 @@ namespace IXLAVO.Tests
             finally
             {
                 Environment.SetEnvironmentVariable("ODBCINI", saved);
+                TestSupport.UserDSN("Company", null);
+                TestSupport.UserDSN("Sales", null);
             }
         }
 

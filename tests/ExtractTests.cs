@@ -83,7 +83,7 @@ namespace IXLAVO.Tests
                 string ws = run.Server.Prefix + "api";
                 Extract extract = new Extract("CloudConnector", "Cloud Connector", "sue@example.com", "KEY1", organisation, company, log, ws, run.Server.Prefix + "UploadFile.asmx",
                     "ODBC", "Driver={{{0}}};Database={1};UID={2};PWD={3};NoCreat=1", "Driver={{{0}}};Database={1};UID={2};PWD={3};NoCreat=1", "^(MYO|ABSS)", Regex,
-                    irdbTemplate, "ODBC.irdbt", "http://127.0.0.1/", force32Bit, "master", "ODBC.irdbt", copyDB, true, false, "[Driver Manager]", "[28000]",
+                    irdbTemplate, "ODBC.irdbt", "http://127.0.0.1/", force32Bit, "master", "ODBC.irdbt", copyDB, true, false, "Driver Manager]", "[28000]",
                     "Cannot create <Directory>: <MESSAGE>", "Cannot download the Extract Template.", "Invalid Company File Connection Selection.", "<MESSAGE> Error: <ERRORMESSAGE>",
                     "ERROR deleting file %s: %e", "ERROR moving file <sourcefile> to <targetfile>", "Company file does not exist: <Company>.", "Creating extract file for <CompanyName>",
                     "Extracting <PayrollData> data", "The selected company file is not valid <<Message>>.", "Invalid payroll file.", "No data downloaded.", "<None>",
@@ -180,6 +180,7 @@ namespace IXLAVO.Tests
             File.WriteAllText(odbcIni, String.Format("[ExtractTestDSN]\nDriver={0}\nDatabase={1}\n", TestSupport.MYOBDriver, CompanyFile(folder)));
             string saved = Environment.GetEnvironmentVariable("ODBCINI");
             Environment.SetEnvironmentVariable("ODBCINI", odbcIni);
+            TestSupport.UserDSN("ExtractTestDSN", TestSupport.MYOBDriver);
             try
             {
                 Run run = Extract(Company("ODBC", "ODBC|Dsn=ExtractTestDSN;UID=;PWD="), new JObject(), null, force32Bit: "{\"Force32Bit\":[\"ODBC\"]}");
@@ -191,6 +192,7 @@ namespace IXLAVO.Tests
             finally
             {
                 Environment.SetEnvironmentVariable("ODBCINI", saved);
+                TestSupport.UserDSN("ExtractTestDSN", null);
             }
         }
 

@@ -61,6 +61,7 @@ namespace IXLAVO.Tests
             odbcIni = Path.Combine(folder, "odbc.ini");
             File.WriteAllText(odbcIni, String.Format("[ServiceTestDSN]\nDriver={0}\nDatabase={1}\n", TestSupport.MYOBDriver, companyFile));
             Environment.SetEnvironmentVariable("ODBCINI", odbcIni);
+            TestSupport.UserDSN("ServiceTestDSN", TestSupport.MYOBDriver);
 
             string arl = Path.Combine(folder, "arl");
             Directory.CreateDirectory(Path.Combine(arl, ArlFile, "Contact"));
@@ -103,6 +104,7 @@ namespace IXLAVO.Tests
             }
             server.Dispose();
             Environment.SetEnvironmentVariable("ODBCINI", savedOdbcIni);
+            TestSupport.UserDSN("ServiceTestDSN", null);
         }
 
         static JObject Slot(int slot, string dbType, string path, string password)

@@ -3,12 +3,13 @@ using System.Collections.Generic;
 using System.Data.Odbc;
 using System.Diagnostics;
 using System.IO;
+using Microsoft.Win32;
 
 namespace IXLAVO.Tests
 {
     /// <summary>
-    /// Paths of the built programs, running them under Mono, and company files for the SQLite
-    /// ODBC stand-in driver that setup.sh registers as MYOAU1001.
+    /// Paths of the built programs, running them under Mono, company files for the SQLite ODBC
+    /// stand-in driver that setup.sh registers as MYOAU1001, and user DSNs as Windows lists them.
     /// </summary>
     static class TestSupport
     {
@@ -64,6 +65,26 @@ namespace IXLAVO.Tests
                 process.WaitForExit();
                 stderr = err.Result;
                 return process.ExitCode;
+            }
+        }
+
+        /// <summary>
+        /// Lists a user DSN with its driver under HKCU\SOFTWARE\ODBC\ODBC.INI\ODBC Data Sources (in
+        /// Mono's registry), where the program reads the DSNs; a null driver removes it. unixODBC,
+        /// which opens it here, reads it from the DSN file that ODBCINI names.
+        /// </summary>
+        public static void UserDSN(string name, string driver)
+        {
+            using (RegistryKey dataSources = Registry.CurrentUser.CreateSubKey(@"SOFTWARE\ODBC\ODBC.INI\ODBC Data Sources"))
+            {
+                if (driver == null)
+                {
+                    dataSources.DeleteValue(name, false);
+                }
+                else
+                {
+                    dataSources.SetValue(name, driver);
+                }
             }
         }
 

@@ -14,6 +14,7 @@ using System.Text;
 using System.Text.RegularExpressions;
 using System.Threading;
 using IXLAVO;
+using Microsoft.Win32;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 
@@ -67,6 +68,8 @@ namespace ComLibs
         /// The payroll company data is opened through this ODBC driver.
         /// </summary>
         private const string PayrollODBCDriver = "Microsoft Visual FoxPro Driver";
+        private const string ODBCDriversKey = @"SOFTWARE\ODBC\ODBCINST.INI\ODBC Drivers";
+        private const string ODBCDataSourcesKey = @"SOFTWARE\ODBC\ODBC.INI\ODBC Data Sources";
         /// <summary>
         /// The user name tried when a company file is first opened for its name.
         /// </summary>
@@ -814,24 +817,20 @@ namespace ComLibs
         }
 
         /// <summary>
-        /// Whether the payroll ODBC driver is registered in unixODBC's odbcinst.ini.
+        /// Whether the payroll ODBC driver is among the installed ODBC drivers (the value names of
+        /// HKLM\SOFTWARE\ODBC\ODBCINST.INI\ODBC Drivers).
         /// </summary>
         public bool MYOBPayrollODBCDriverInstalled()
         {
-            return ReadINISections(Path.Combine(ODBCSystemFolder, "odbcinst.ini")).ContainsKey(PayrollODBCDriver);
+            using (RegistryKey installedDrivers = Registry.LocalMachine.OpenSubKey(ODBCDriversKey))
+            {
+                return installedDrivers != null && installedDrivers.GetValueNames().Contains(PayrollODBCDriver, StringComparer.OrdinalIgnoreCase);
+            }
         }
 
         private static string PayrollConnectionString(string path)
         {
             return String.Format("Driver={{{0}}};Database={1}", PayrollODBCDriver, path);
-        }
-
-        /// <summary>
-        /// The folder of unixODBC's system files: $ODBCSYSINI, else /etc.
-        /// </summary>
-        private static string ODBCSystemFolder
-        {
-            get { return Environment.GetEnvironmentVariable("ODBCSYSINI") ?? "/etc"; }
         }
 
         private static string ReadScalar(string connectionString, string sql)
@@ -992,23 +991,31 @@ namespace ComLibs
         }
 
         /// <summary>
-        /// The system and user DSNs of unixODBC ($ODBCSYSINI/odbc.ini or /etc/odbc.ini, and
-        /// $ODBCINI or ~/.odbc.ini) whose driver matches the MYOB ODBC driver signature.
+        /// The system and user DSNs (HKLM and HKCU SOFTWARE\ODBC\ODBC.INI\ODBC Data Sources: value
+        /// name DSN, value driver) whose driver matches the MYOB ODBC driver signature: first those
+        /// of the process's own registry view, then those of the other bitness not yet listed.
         /// </summary>
         public List<DSNInfo> GetODBCConnections()
         {
             List<DSNInfo> connections = new List<DSNInfo>();
-            string userFile = Environment.GetEnvironmentVariable("ODBCINI") ?? Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".odbc.ini");
+            RegistryView view32 = RegistryView.Registry32, view64 = RegistryView.Registry64;
 
-            foreach (string file in new[] { Path.Combine(ODBCSystemFolder, "odbc.ini"), userFile })
+            foreach (RegistryView view in Environment.Is64BitProcess ? new[] { view64, view32 } : new[] { view32, view64 })
             {
-                foreach (KeyValuePair<string, Dictionary<string, string>> section in ReadINISections(file))
+                foreach (RegistryHive hive in new[] { RegistryHive.LocalMachine, RegistryHive.CurrentUser })
                 {
-                    string driver;
-
-                    if (section.Value.TryGetValue("Driver", out driver) && Regex.IsMatch(driver, myobODBCDriverSignature ?? String.Empty, RegexOptions.IgnoreCase))
+                    using (RegistryKey root = RegistryKey.OpenBaseKey(hive, view))
+                    using (RegistryKey dataSources = root.OpenSubKey(ODBCDataSourcesKey))
                     {
-                        connections.Add(new DSNInfo { DSNName = section.Key, Driver = driver, Is32BitDSN = false });
+                        foreach (string name in dataSources == null ? new string[0] : dataSources.GetValueNames())
+                        {
+                            string driver = Convert.ToString(dataSources.GetValue(name));
+
+                            if (Regex.IsMatch(driver, myobODBCDriverSignature ?? String.Empty, RegexOptions.IgnoreCase) && !connections.Exists(c => c.DSNName.Equals(name, StringComparison.OrdinalIgnoreCase)))
+                            {
+                                connections.Add(new DSNInfo { DSNName = name, Driver = driver, Is32BitDSN = view == view32 });
+                            }
+                        }
                     }
                 }
             }

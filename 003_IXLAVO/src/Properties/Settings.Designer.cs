@@ -237,7 +237,7 @@ namespace IXLAVO.Properties {
         
         [global::System.Configuration.ApplicationScopedSettingAttribute()]
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [global::System.Configuration.DefaultSettingValueAttribute("[Driver Manager]")]
+        [global::System.Configuration.DefaultSettingValueAttribute("Driver Manager]")]
         public string MYOBInvalidODBCDriverMessage {
             get {
                 return ((string)(this["MYOBInvalidODBCDriverMessage"]));
