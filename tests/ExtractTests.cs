@@ -61,6 +61,7 @@ namespace IXLAVO.Tests
             public List<string> Raised = new List<string>();
             public StandInServer Server;
             public string Uploads;
+            public string[] ImportFile;
         }
 
         static Run Extract(CompanyDefinition company, JObject state, ETL_Desktop job, bool serviceMode = true, bool copyDB = false, string irdbTemplate = "MYOB_STD.irdbt", string force32Bit = "{\"Force32Bit\":[]}", string arlFolder = null)
@@ -93,6 +94,8 @@ namespace IXLAVO.Tests
                 {
                     typeof(Extract).GetEvent(name).AddEventHandler(extract, new EventHandler((sender, e) => run.Raised.Add(String.Format("{0}={1}", name, sender is DateTime ? "time" : sender ?? "null"))));
                 }
+                // The import file as the extract ends (a success then removes it).
+                extract.ExtractComplete += (sender, e) => run.ImportFile = Directory.Exists(log.MDBDataDirectory) ? Directory.GetFiles(log.MDBDataDirectory, "*.imp").SelectMany(File.ReadAllLines).ToArray() : null;
                 if (job != null)
                 {
                     ETL_Desktop started = job.Clone();
@@ -183,9 +186,10 @@ namespace IXLAVO.Tests
             TestSupport.UserDSN("ExtractTestDSN", TestSupport.MYOBDriver);
             try
             {
-                Run run = Extract(Company("ODBC", "ODBC|Dsn=ExtractTestDSN;UID=;PWD="), new JObject(), null, force32Bit: "{\"Force32Bit\":[\"ODBC\"]}");
+                Run run = Extract(Company("ODBC", "ODBC|Dsn=ExtractTestDSN;UID=sue;PWD=secret"), new JObject(), null, force32Bit: "{\"Force32Bit\":[\"ODBC\"]}");
 
                 Assert.True(run.Result, run.Message);
+                Assert.Contains("CONNECTION ODBC|Dsn=ExtractTestDSN;UID=sue;PWD=secret", run.ImportFile);
                 Assert.Equal(Customers, Uploaded(run).Tables["Customers"].Rows.Count);
                 Assert.Single(run.Server.Received("Import/Schedule"));
             }
@@ -194,6 +198,20 @@ namespace IXLAVO.Tests
                 Environment.SetEnvironmentVariable("ODBCINI", saved);
                 TestSupport.UserDSN("ExtractTestDSN", null);
             }
+        }
+
+        [Fact]
+        public void SqlServerCompanyIsImportedThroughSqlClient()
+        {
+            // No SQL Server runs here: SqlClient's connection error (its "(provider: …)" text).
+            const string connection = "SQLSERVER|Data Source=localhost,1;Initial Catalog=Sales;User ID=sue;Password=secret;Connect Timeout=1";
+
+            Run run = Extract(Company("SQLSERVER", connection), new JObject(), null);
+
+            Assert.False(run.Result);
+            Assert.Contains("CONNECTION " + connection, run.ImportFile);
+            Assert.StartsWith("No data downloaded. ", run.Message);
+            Assert.Contains("(provider: ", run.Message);
         }
 
         [Theory]

@@ -2,20 +2,23 @@
 // import (.imp) file that ParseIRDBTemplate writes from a template in irdbTemplates/.
 //
 // Import file, one statement a line (blank lines and lines starting with # are skipped):
-//   CONNECTION <ODBC connection string>
+//   CONNECTION <connection>       SQLSERVER|<connection string> opens SqlClient; ODBC|<connection
+//                                 string> or a plain connection string opens ODBC
 //   OUTPUT <IRDB file>            a relative name is taken from the import file's folder
 //   TABLE <name>                  then the SQL of that table on the lines that follow
 using System;
 using System.Collections.Generic;
 using System.Data;
+using System.Data.Common;
 using System.Data.Odbc;
+using System.Data.SqlClient;
 using System.IO;
 using System.Text;
 
 namespace irdb.import
 {
     /// <summary>
-    /// Runs the queries of an import file over ODBC and saves their results as one IRDB file.
+    /// Runs the queries of an import file over ODBC or SqlClient and saves their results as one IRDB file.
     /// </summary>
     public static class Program
     {
@@ -69,15 +72,26 @@ namespace irdb.import
                     throw new InvalidDataException(String.Format("{0} needs a CONNECTION, an OUTPUT and at least one TABLE.", importFile));
                 }
 
-                InMemoryDatabase db = new InMemoryDatabase();
-                using (OdbcConnection connection = new OdbcConnection(connectionString))
+                string[] typed = connectionString.Split(new[] { '|' }, 2);
+                DbProviderFactory provider = OdbcFactory.Instance;
+                if (typed.Length == 2 && (typed[0].Equals("ODBC", StringComparison.OrdinalIgnoreCase) || typed[0].Equals("SQLSERVER", StringComparison.OrdinalIgnoreCase)))
                 {
+                    provider = typed[0].Equals("SQLSERVER", StringComparison.OrdinalIgnoreCase) ? SqlClientFactory.Instance : provider;
+                    connectionString = typed[1];
+                }
+
+                InMemoryDatabase db = new InMemoryDatabase();
+                using (DbConnection connection = provider.CreateConnection())
+                {
+                    connection.ConnectionString = connectionString;
                     connection.Open();
                     foreach (KeyValuePair<string, StringBuilder> query in queries)
                     {
                         DataTable table = new DataTable(query.Key);
-                        using (OdbcDataAdapter adapter = new OdbcDataAdapter(query.Value.ToString(), connection))
+                        using (DbDataAdapter adapter = provider.CreateDataAdapter())
                         {
+                            adapter.SelectCommand = connection.CreateCommand();
+                            adapter.SelectCommand.CommandText = query.Value.ToString();
                             adapter.Fill(table);
                         }
                         db.add(query.Key, new InMemoryTable(query.Key, table, true));
