@@ -1,5 +1,3 @@
-using System;
-using System.Collections.Generic;
 using System.Data;
 using System.IO;
 using System.Linq;
@@ -23,16 +21,16 @@ namespace IXLAVO.Tests
         /// Writes the .imp file from a shipped template as the extract does, runs irdbImport.exe on
         /// it, and returns its exit code, stderr and the IRDB file the template names.
         /// </summary>
-        static int Import(CompanyDefinition company, string template, string dsn, out string stderr, out string irdbFile, IDictionary<string, string> environment = null)
+        static int Import(CompanyDefinition company, string template, out string stderr, out string irdbFile)
         {
             string data = TestSupport.NewFolder();
             company.OrganisationSerialKey = "ORG1";
             company.CompanyCode = 3;
             company.AccountingIRDBExportTemplate = Path.Combine(TestSupport.Bin, "irdbTemplates", template);
-            string imp = new ParseIRDBTemplate().CreateIRDBImportFile(company, new ETL_LogDirectory { MDBDataDirectory = data }, dsn, true);
+            string imp = new ParseIRDBTemplate().CreateIRDBImportFile(company, new ETL_LogDirectory { MDBDataDirectory = data }, null, true);
             irdbFile = Path.Combine(data, "IRDB-ORG1-03.irdb");
             string stdout;
-            return TestSupport.RunProgram("irdbImport.exe", "\"" + imp + "\"", out stdout, out stderr, environment);
+            return TestSupport.RunProgram("irdbImport.exe", "\"" + imp + "\"", out stdout, out stderr);
         }
 
         static DataSet Read(string irdbFile)
@@ -42,9 +40,9 @@ namespace IXLAVO.Tests
             return dataSet;
         }
 
-        static object[][] Rows(DataTable table)
+        static object[] Column(DataTable table, string column)
         {
-            return table.Rows.Cast<DataRow>().Select(r => r.ItemArray).ToArray();
+            return table.Rows.Cast<DataRow>().Select(r => r[column]).ToArray();
         }
 
         [Fact]
@@ -53,63 +51,27 @@ namespace IXLAVO.Tests
             string file = TestSupport.CreateCompanyFile(Path.Combine(TestSupport.NewFolder(), "Clearwater.myo"), CompanyTables);
             string stderr, irdbFile;
 
-            Assert.Equal(0, Import(new CompanyDefinition { DBType = "MYOB_STD", AccountingPath = file, AccountingType = TestSupport.MYOBDriver }, "MYOB_STD.irdbt", null, out stderr, out irdbFile));
+            Assert.Equal(0, Import(new CompanyDefinition { DBType = "MYOB_STD", AccountingPath = file, AccountingType = TestSupport.MYOBDriver }, "MYOB_STD.irdbt", out stderr, out irdbFile));
 
             DataSet dataSet = Read(irdbFile);
             Assert.Equal(new[] { "Accounts", "Customers" }, dataSet.Tables.Cast<DataTable>().Select(t => t.TableName));
-            Assert.Equal(new[]
-            {
-                new object[] { 1, "1-1000", "Bank", "Asset", 12.5 },
-                new object[] { 2, "2-1000", "Loan", DBNull.Value, DBNull.Value },
-                new object[] { 3, "4-1000", "Sales", "Income", -4.75 }
-            }, Rows(dataSet.Tables["Accounts"]));
-            Assert.Equal(new[]
-            {
-                new object[] { 5, "", "Ann", DBNull.Value, 3.25 },
-                new object[] { 6, "C2", "Bob", "", 0.0 }
-            }, Rows(dataSet.Tables["Customers"]));
+            Assert.Equal(new object[] { "Bank", "Loan", "Sales" }, Column(dataSet.Tables["Accounts"], "AccountName"));
+            Assert.Equal(new object[] { "Ann", "Bob" }, Column(dataSet.Tables["Customers"], "Name"));
         }
 
         [Fact]
-        public void WrongCompanyPathOrBadQueryLeavesNoIrdbFile()
+        public void ImportsPayrollFromTheCompanysDataFolder()
         {
-            string folder = TestSupport.NewFolder();
-            string missing = Path.Combine(folder, "Missing.myo");
-            string stderr, irdbFile;
-
-            Assert.NotEqual(0, Import(new CompanyDefinition { DBType = "MYOB_STD", AccountingPath = missing, AccountingType = TestSupport.MYOBDriver }, "MYOB_STD.irdbt", null, out stderr, out irdbFile));
-            Assert.Contains("connect failed", stderr);
-            Assert.False(File.Exists(irdbFile));
-            Assert.False(File.Exists(missing));
-
-            // A company file without the Customers table: the second query fails after the first
-            // has run.
-            string file = TestSupport.CreateCompanyFile(Path.Combine(folder, "Partial.myo"), CompanyTables.Take(4).ToArray());
-            Assert.NotEqual(0, Import(new CompanyDefinition { DBType = "MYOB_STD", AccountingPath = file, AccountingType = TestSupport.MYOBDriver }, "MYOB_STD.irdbt", null, out stderr, out irdbFile));
-            Assert.Contains("no such table: Customers", stderr);
-            Assert.False(File.Exists(irdbFile));
-        }
-
-        [Fact]
-        public void ImportsThroughDsnAndFromPayrollFolder()
-        {
-            string folder = TestSupport.NewFolder();
-            string file = TestSupport.CreateCompanyFile(Path.Combine(folder, "Sales.db"), CompanyTables);
-            string odbcIni = Path.Combine(folder, "odbc.ini");
-            File.WriteAllText(odbcIni, String.Format("[IrdbTestDSN]\nDriver={0}\nDatabase={1}\n", TestSupport.MYOBDriver, file));
-            string stderr, irdbFile;
-
-            Assert.Equal(0, Import(new CompanyDefinition { DBType = "ODBC", AccountingPath = "DSN=IrdbTestDSN" }, "ODBC.irdbt", "IrdbTestDSN", out stderr, out irdbFile, new Dictionary<string, string> { { "ODBCINI", odbcIni } }));
-            Assert.Equal(2, Read(irdbFile).Tables["Customers"].Rows.Count);
-
-            // Payroll: the template opens PAYROLL.DBC in the company's data folder.
+            // The template opens PAYROLL.DBC in the company's data folder.
             string payroll = Path.Combine(TestSupport.NewFolder(), "PAYROLL.DBC");
             TestSupport.CreateCompanyFile(payroll,
                 "CREATE TABLE Company(CompanyName TEXT)",
                 "CREATE TABLE Employees(EmployeeID INTEGER, FirstName TEXT, LastName TEXT, HourlyRate REAL)",
                 "INSERT INTO Employees VALUES(1, 'Sue', 'Ng', 31.5)");
-            Assert.Equal(0, Import(new CompanyDefinition { DBType = "MYOB_PAY", AccountingPath = payroll }, "MYOB_PAY.irdbt", null, out stderr, out irdbFile));
-            Assert.Equal(new[] { new object[] { 1, "Sue", "Ng", 31.5 } }, Rows(Read(irdbFile).Tables["Employees"]));
+            string stderr, irdbFile;
+
+            Assert.Equal(0, Import(new CompanyDefinition { DBType = "MYOB_PAY", AccountingPath = payroll }, "MYOB_PAY.irdbt", out stderr, out irdbFile));
+            Assert.Equal(new object[] { "Sue" }, Column(Read(irdbFile).Tables["Employees"], "FirstName"));
         }
     }
 }

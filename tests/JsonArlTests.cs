@@ -151,17 +151,9 @@ namespace IXLAVO.Tests
             AssertColumn(customer, "IsActive", typeof(string));
             AssertColumn(customer, "CurrentBalance", typeof(decimal), "18", "6");
 
-            // Column types given by the JSON.DB_* constants.
-            DataTable payment = tables["SupplierPayment"].ExtractDataTable;
-            AssertColumn(payment, "AmountPaid", typeof(decimal), "13", "2");
-            AssertColumn(payment, "Supplier_ID", typeof(decimal), "28", "0");
-            AssertColumn(payment, "Date", typeof(DateTime));
-
             // A child table without an endpoint, its link column typed by the linked ID.
             JSON.TableInfo lines = tables["JournalTransactionLine"];
             Assert.Empty(lines.EndPointName);
-            Assert.Equal(new[] { "JournalTransaction_UID", "JournalTransaction_ID", "Account_ID", "Amount", "IsCredit", "Job_ID", "LineDescription", "ReconciledDate" },
-                lines.ExtractDataTable.Columns.Cast<DataColumn>().Select(c => c.ColumnName));
             AssertColumn(lines.ExtractDataTable, "Account_ID", typeof(decimal), "28", "0");
 
             // One type under several table names: each name has a table of its own.

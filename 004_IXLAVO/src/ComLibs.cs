@@ -86,30 +86,19 @@ namespace ComLibs
         private static readonly JsonSerializerSettings jsonSettings = new JsonSerializerSettings { NullValueHandling = NullValueHandling.Ignore };
 
         private readonly string executableName;
-        private readonly string productTitle;
-        private readonly string myobProviderModel;
         private readonly string myobConnectionString;
         private readonly string myobConnectionStringNoPrompt;
         private readonly string myobODBCDriverSignature;
         private readonly string irdbImportConnectionString;
         private readonly string irdbTemplate;
-        private readonly string customSQLTemplate;
         private readonly string advancedIRDBTemplate;
-        private readonly string biForMYOBParentURL;
         private readonly string myobInvalidODBCDriverMessage;
         private readonly string myobInvalidLoginDriverMessage;
-        private readonly string cannotCreateDirectoryMessage;
-        private readonly string cannotDownloadExtractTemplateMessage;
         private readonly string invalidCompanyFileConnection;
-        private readonly string noCompanyFileDataDownloaded;
         private readonly string noCompanyFilesFound;
         private readonly string invalidCountryMessage;
         private readonly bool betaVersion;
-        private readonly string devBIForMYOBParentURL;
-        private readonly bool devMode;
         private readonly CountrySubstitutions countrySubstitutions;
-        private readonly string settingsINIFile;
-        private readonly string iniSectionName;
         private readonly string applicationPath;
 
         /// <summary>
@@ -128,30 +117,19 @@ namespace ComLibs
                        string applicationPath = null)
         {
             this.executableName = executableName;
-            this.productTitle = productTitle;
-            this.myobProviderModel = myobProviderModel;
             this.myobConnectionString = myobConnectionString;
             this.myobConnectionStringNoPrompt = myobConnectionStringNoPrompt;
             this.myobODBCDriverSignature = myobODBCDriverSignature;
             this.irdbImportConnectionString = irdbImportConnectionString;
             this.irdbTemplate = irdbTemplate;
-            this.customSQLTemplate = customSQLTemplate;
             this.advancedIRDBTemplate = advancedIRDBTemplate;
-            this.biForMYOBParentURL = biForMYOBParentURL;
             this.myobInvalidODBCDriverMessage = myobInvalidODBCDriverMessage;
             this.myobInvalidLoginDriverMessage = myobInvalidLoginDriverMessage;
-            this.cannotCreateDirectoryMessage = cannotCreateDirectoryMessage;
-            this.cannotDownloadExtractTemplateMessage = cannotDownloadExtractTemplateMessage;
             this.invalidCompanyFileConnection = invalidCompanyFileConnection;
-            this.noCompanyFileDataDownloaded = noCompanyFileDataDownloaded;
             this.noCompanyFilesFound = noCompanyFilesFound;
             this.invalidCountryMessage = invalidCountryMessage;
             this.betaVersion = betaVersion;
-            this.devBIForMYOBParentURL = devBIForMYOBParentURL;
-            this.devMode = devMode;
             this.countrySubstitutions = countrySubstitutions;
-            this.settingsINIFile = settingsINIFile;
-            this.iniSectionName = iniSectionName;
             this.applicationPath = applicationPath;
         }
 
@@ -513,7 +491,10 @@ namespace ComLibs
             }
         }
 
-        private static string LocalIPAddress()
+        /// <summary>
+        /// The machine's first IPv4 address, or null.
+        /// </summary>
+        public static string LocalIPAddress()
         {
             try
             {

@@ -25,7 +25,7 @@ namespace Hardcodet.Wpf.TaskbarNotification
     /// <summary>
     /// An icon in the notification area, shown while the element is Visible.
     /// </summary>
-    public class TaskbarIcon : FrameworkElement, IDisposable
+    public class TaskbarIcon : FrameworkElement
     {
         public static readonly DependencyProperty ToolTipTextProperty =
             DependencyProperty.Register("ToolTipText", typeof(string), typeof(TaskbarIcon), new PropertyMetadata(String.Empty, OnToolTipTextChanged));
@@ -37,7 +37,7 @@ namespace Hardcodet.Wpf.TaskbarNotification
             notifyIcon.Icon = System.Drawing.SystemIcons.Application;
             notifyIcon.Visible = Visibility == Visibility.Visible;
             notifyIcon.MouseUp += NotifyIcon_MouseUp;
-            AppDomain.CurrentDomain.ProcessExit += (s, e) => Dispose();
+            AppDomain.CurrentDomain.ProcessExit += (s, e) => notifyIcon.Dispose();
         }
 
         /// <summary>
@@ -62,11 +62,6 @@ namespace Hardcodet.Wpf.TaskbarNotification
             }
 
             notifyIcon.ShowBalloonTip(10000, title ?? String.Empty, String.IsNullOrEmpty(message) ? " " : message, symbol == BalloonIcon.Error ? Forms.ToolTipIcon.Error : Forms.ToolTipIcon.Info);
-        }
-
-        public void Dispose()
-        {
-            notifyIcon.Dispose();
         }
 
         protected override void OnPropertyChanged(DependencyPropertyChangedEventArgs e)

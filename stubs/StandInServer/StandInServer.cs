@@ -87,14 +87,14 @@ namespace StandIn
         }
 
         /// <summary>
-        /// The calls received so far, oldest first, each {"Time","Call","Query","Headers","Body"} as
-        /// written to received.json; only those whose Call is the given name, when one is given.
+        /// The calls of the given name received so far, oldest first, each
+        /// {"Time","Call","Query","Headers","Body"} as written to received.json.
         /// </summary>
-        public JObject[] Received(string call = null)
+        public JObject[] Received(string call)
         {
             lock (received)
             {
-                return received.Where(r => call == null || String.Equals((string)r["Call"], call, StringComparison.OrdinalIgnoreCase)).ToArray();
+                return received.Where(r => String.Equals((string)r["Call"], call, StringComparison.OrdinalIgnoreCase)).ToArray();
             }
         }
 
