@@ -18,7 +18,8 @@ using System.Text;
 namespace irdb.import
 {
     /// <summary>
-    /// Runs the queries of an import file over ODBC or SqlClient and saves their results as one IRDB file.
+    /// Runs the queries of an import file over ODBC or SqlClient and saves their results as one
+    /// IRDB file.
     /// </summary>
     public static class Program
     {
@@ -73,12 +74,12 @@ namespace irdb.import
                 }
 
                 string[] typed = connectionString.Split(new[] { '|' }, 2);
-                DbProviderFactory provider = OdbcFactory.Instance;
-                if (typed.Length == 2 && (typed[0].Equals("ODBC", StringComparison.OrdinalIgnoreCase) || typed[0].Equals("SQLSERVER", StringComparison.OrdinalIgnoreCase)))
+                bool sqlServer = typed.Length == 2 && typed[0].Equals("SQLSERVER", StringComparison.OrdinalIgnoreCase);
+                if (sqlServer || (typed.Length == 2 && typed[0].Equals("ODBC", StringComparison.OrdinalIgnoreCase)))
                 {
-                    provider = typed[0].Equals("SQLSERVER", StringComparison.OrdinalIgnoreCase) ? SqlClientFactory.Instance : provider;
                     connectionString = typed[1];
                 }
+                DbProviderFactory provider = sqlServer ? (DbProviderFactory)SqlClientFactory.Instance : OdbcFactory.Instance;
 
                 InMemoryDatabase db = new InMemoryDatabase();
                 using (DbConnection connection = provider.CreateConnection())
