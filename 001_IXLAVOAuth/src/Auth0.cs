@@ -61,8 +61,10 @@ namespace IXLAVO.Auth
                     bool isError = false;
                     string returnMessage = string.Empty;
                     // The handler runs on a thread-pool thread and reassigns the outer URI,
-                    // client, request and response variables. The handler communicates with the
+                    // client, request and response variables, so the timer fires once and the
+                    // handler restarts it while polling goes on. The handler communicates with the
                     // waiting loop only through done, isError and returnMessage.
+                    timer.AutoReset = false;
                     timer.Elapsed += (sender, e) =>
                     {
                         URI = _authConfig.BaseURI + "/oauth/token";
@@ -107,16 +109,18 @@ namespace IXLAVO.Auth
 
                                 AuthMessage?.Invoke("Success!", EventArgs.Empty);
                             }
+                            else
+                            {
+                                isError = true;
+                                returnMessage = string.IsNullOrEmpty(response.ErrorMessage) ? response.Content : response.ErrorMessage;
+                            }
 
-                            // This is set even if /userinfo fails, and in that case the method
-                            // reports success with empty user fields.
                             done = true;
                         }
                         else
                         {
-                            // A 403 carrying any error other than the two handled below, such as a
-                            // pending authorisation, leaves the timer running so polling
-                            // continues.
+                            // A 403 carrying any error other than the three handled below, such as
+                            // a pending authorisation, restarts the timer so polling continues.
                             if (response.StatusCode == HttpStatusCode.Forbidden)
                             {
                                 AccessTokenError accessToken = JsonConvert.DeserializeObject<AccessTokenError>(response.Content);
@@ -133,11 +137,24 @@ namespace IXLAVO.Auth
                                         isError = true;
                                         returnMessage = "Invalid or expired token. Please re-authenticate.";
                                         AuthMessage?.Invoke("Invalid or expired token. Please re-authenticate.", EventArgs.Empty); break;
+                                    case "access_denied":
+                                        timer.Stop();
+                                        isError = true;
+                                        returnMessage = "Access denied. Please re-authenticate.";
+                                        AuthMessage?.Invoke("Access denied. Please re-authenticate.", EventArgs.Empty);
+                                        break;
                                     default:
+                                        timer.Start();
                                         break;
                                 }
                                 if (isError)
                                     done = true;
+                            }
+                            else
+                            {
+                                isError = true;
+                                returnMessage = string.IsNullOrEmpty(response.ErrorMessage) ? response.Content : response.ErrorMessage;
+                                done = true;
                             }
                         }
                     };
