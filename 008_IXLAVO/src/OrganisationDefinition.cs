@@ -208,14 +208,15 @@ namespace IXLAVO
         }
 
         /// <summary>
-        /// Copies the record and gives the copy its own SubscriptionDetails. Other reference
-        /// members, including IROrganisationInfo, are still shared with the original.
+        /// Copies the record and gives the copy its own SubscriptionDetails, when the record has
+        /// one (a deserialized record may not). Other reference members, including
+        /// IROrganisationInfo, are still shared with the original.
         /// </summary>
         public object Clone()
 	    {
 		    OrganisationDefinition clonedOrganisationDefinition = (OrganisationDefinition)this.MemberwiseClone();
             // We need to deep copy the SubscriptionPrice
-            clonedOrganisationDefinition.SubscriptionDetails = (SubscriptionPrice)clonedOrganisationDefinition.SubscriptionDetails.Clone();
+            clonedOrganisationDefinition.SubscriptionDetails = (SubscriptionPrice)clonedOrganisationDefinition.SubscriptionDetails?.Clone();
             return clonedOrganisationDefinition;
 	    }
 

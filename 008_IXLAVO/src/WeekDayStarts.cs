@@ -27,7 +27,7 @@ namespace IXLAVO
 	/// <summary>
 	/// Container class that is used to cache all the WeekDayStarts
 	/// </summary>
-    public class WeekDayStarts : BaseResults<WeekDayStarts>
+    public class WeekDayStarts : BaseResults<WeekDayStart>
     {
 		/// <summary>
 		/// Initializes a new instance of the <see cref="WeekDayStarts"/> class.
