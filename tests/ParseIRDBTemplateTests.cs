@@ -1,4 +1,5 @@
 using System.IO;
+using System.Threading.Tasks;
 using Xunit;
 
 namespace IXLAVO.Tests
@@ -58,6 +59,16 @@ namespace IXLAVO.Tests
 
             Assert.Equal("source=DataSource|ACCOUNTINGCOMPANYFILE", result.Lines[0]);
             Assert.Equal("dsn=SalesDSN out=/opt/cc/IRDB-ORG2-01.irdb %UNKNOWN% /opt/cc", result.Lines[2]);
+        }
+
+        [Fact]
+        public void UnreadableTemplateGivesNoImportFile()
+        {
+            var company = new CompanyDefinition { DBType = "MYOB_STD", AccountingPath = "/files/Clearwater.myo", OrganisationSerialKey = "ORG1", CompanyCode = 3, AccountingIRDBExportTemplate = "/no/such/template.irdbt" };
+            Task<string> shown = TestSupport.CloseMessageBox();
+
+            Assert.Null(new ParseIRDBTemplate().CreateIRDBImportFile(company, new ETL_LogDirectory { MDBDataDirectory = TestSupport.NewFolder() }, null, true));
+            Assert.NotNull(shown.Result);
         }
     }
 }

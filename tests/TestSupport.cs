@@ -3,6 +3,10 @@ using System.Collections.Generic;
 using System.Data.Odbc;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
+using System.Windows.Forms;
 using Microsoft.Win32;
 
 namespace IXLAVO.Tests
@@ -105,6 +109,28 @@ namespace IXLAVO.Tests
                 }
             }
             return path;
+        }
+
+        /// <summary>
+        /// MessageBox.Show blocks until the box is closed, so a task closes the first box shown;
+        /// its result is the box's caption (null when none is shown within 30 seconds).
+        /// </summary>
+        public static Task<string> CloseMessageBox()
+        {
+            return Task.Run(() =>
+            {
+                for (int i = 0; i < 300; i++)
+                {
+                    Thread.Sleep(100);
+                    Form box = Application.OpenForms.Cast<Form>().FirstOrDefault();
+                    if (box != null)
+                    {
+                        box.BeginInvoke(new Action(box.Close));
+                        return box.Text;
+                    }
+                }
+                return null;
+            });
         }
     }
 }

@@ -262,9 +262,10 @@ namespace IXLAVO
             }
             catch (Exception e)
             {
-                // Errors are only shown to the user, and the path is returned anyway. The file at
-                // that path may be missing, empty or partly written.
+                // Errors are shown to the user, and no path is returned. The file at that path may
+                // be left empty or partly written.
                 MessageBox.Show(e.Message);
+                return null;
             }
             return importFilePath;
         }
