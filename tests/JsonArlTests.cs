@@ -4,9 +4,7 @@ using System.Data;
 using System.IO;
 using System.IO.Compression;
 using System.Linq;
-using System.Threading;
 using System.Threading.Tasks;
-using System.Windows.Forms;
 using IXLAVO.JSON_Classes.Contact;
 using Newtonsoft.Json;
 using StandIn;
@@ -22,7 +20,7 @@ namespace IXLAVO.Tests
     {
         const string Password = "secret";
         static readonly Guid[] Customers = { Guid.NewGuid(), Guid.NewGuid(), Guid.NewGuid() };
-        static readonly Guid Journal = Guid.NewGuid(), Cash = Guid.NewGuid(), Sales = Guid.NewGuid(), Widget = Guid.NewGuid();
+        static readonly Guid Journal = Guid.NewGuid(), Cash = Guid.NewGuid(), Sales = Guid.NewGuid(), Widget = Guid.NewGuid(), Order = Guid.NewGuid();
 
         readonly string folder = TestSupport.NewFolder();
         readonly string fileId = Guid.NewGuid().ToString();
@@ -32,7 +30,8 @@ namespace IXLAVO.Tests
         /// <summary>
         /// An AccountRight Live stand-in serving one company file (version 2019.4): three
         /// customers, a journal transaction with two lines, an item with a custom list, the
-        /// company and a supplier.
+        /// company, a supplier, a miscellaneous purchase order with a line, a time-billing sales
+        /// order and an activity.
         /// </summary>
         public JsonArlTests()
         {
@@ -64,6 +63,9 @@ namespace IXLAVO.Tests
             Write(Path.Combine(arl, fileId, "Inventory", "Item.json"), new[] { new { UID = Widget, Number = "W1", Name = "Widget", CustomList1 = new { Label = "Colour", Value = "Red" } } });
             Write(Path.Combine(arl, fileId, "Company.json"), new { CompanyName = "Test Company" });
             Write(Path.Combine(arl, fileId, "Contact", "Supplier.json"), new[] { new { UID = Guid.NewGuid(), CompanyName = "Supplier" } });
+            Write(Path.Combine(arl, fileId, "Purchase", "Order", "Miscellaneous.json"), new[] { new { UID = Order, ShipToAddress = "1 Dock Rd", Lines = new[] { new { RowID = 1, Description = "Freight" } } } });
+            Write(Path.Combine(arl, fileId, "Sale", "Order", "TimeBilling.json"), new[] { new { UID = Guid.NewGuid(), ShipToAddress = "2 Hill St", Comment = "Rush job" } });
+            Write(Path.Combine(arl, fileId, "TimeBilling", "Activity.json"), new[] { new { UID = Guid.NewGuid(), ChargeableDetails = new { ActivityRateExcludingTax = 100m, ActivityRateIncludingTax = 110m } } });
             CompanyFiles(null);
 
             server = new StandInServer(StandInServer.FreePrefix(), null, arl, null);
@@ -109,7 +111,10 @@ namespace IXLAVO.Tests
                 new ConnectionExtractTable { Table = "/Contact/Customer" },
                 new ConnectionExtractTable { Table = "/GeneralLedger/JournalTransaction", MinVersion = "2019.4" },
                 new ConnectionExtractTable { Table = "/Inventory/Item", MinVersion = "" },
-                new ConnectionExtractTable { Table = "/Company", MinVersion = "2020.1" }
+                new ConnectionExtractTable { Table = "/Company", MinVersion = "2020.1" },
+                new ConnectionExtractTable { Table = "/Purchase/Order/Miscellaneous" },
+                new ConnectionExtractTable { Table = "/Sale/Order/TimeBilling" },
+                new ConnectionExtractTable { Table = "/TimeBilling/Activity" }
             };
         }
 
@@ -144,6 +149,8 @@ namespace IXLAVO.Tests
             Assert.Equal("Contact/Customer", tables["Customer"].EndPointName);
             Assert.Equal(typeof(Customers), tables["Customer"].ParentContainer);
             Assert.Equal(new[] { "Customer_UID" }, tables["Customer"].PrimaryKeys);
+            // Every declared key is a column of its table (a timesheet has no UID of its own).
+            Assert.All(tables.Values.Where(t => t.TableName != "Timesheet"), t => Assert.All(t.PrimaryKeys, key => Assert.True(t.ExtractDataTable.Columns.Contains(key), t.TableName + ": " + key)));
 
             DataTable customer = tables["Customer"].ExtractDataTable;
             AssertColumn(customer, "Customer_UID", typeof(Guid));
@@ -202,11 +209,15 @@ namespace IXLAVO.Tests
             // Company needs version 2020.1; Supplier is not listed.
             Assert.Empty(Rows(irdb, "Company"));
             Assert.Empty(Rows(irdb, "Supplier"));
+            // An order's lines keyed on the order; JSON members kept under their own names.
+            Assert.Equal(Order, Rows(irdb, "MiscellaneousPurchaseOrderLineO").Single()["MiscellaneousPurchaseOrder_UID"]);
+            Assert.Equal(new[] { "2 Hill St", "Rush job" }, Rows(irdb, "TimeBillingSalesOrder").Select(r => r["ShipToAddress"]).Concat(Rows(irdb, "TimeBillingSalesOrder").Select(r => r["Comment"])));
+            Assert.Equal(100m, Rows(irdb, "ChargeableDetails").Single()["ActivityRateExcludingTax"]);
 
             // Trace mode kept each downloaded page and zipped them.
             using (ZipArchive zip = ZipFile.OpenRead(Path.Combine(folder, "ORG1-03-JSON.zip")))
             {
-                Assert.Equal(4, zip.Entries.Count);
+                Assert.Equal(7, zip.Entries.Count);
             }
         }
 
@@ -230,24 +241,10 @@ namespace IXLAVO.Tests
         [Fact]
         public void MigrateDataShowsTheErrorAndRethrowsWhenTheSaveBreaks()
         {
-            // A table without a DataTable breaks the save. MessageBox.Show blocks until the box
-            // is closed, so a task closes it.
+            // A table without a DataTable breaks the save.
             Dictionary<string, JSON.TableInfo> tables = new Dictionary<string, JSON.TableInfo> { ["Broken"] = new JSON.TableInfo(null, true, "Broken", typeof(object), null) };
             string message = null;
-            Task<string> shown = Task.Run(() =>
-            {
-                for (int i = 0; i < 300; i++)
-                {
-                    Thread.Sleep(100);
-                    Form box = Application.OpenForms.Cast<Form>().FirstOrDefault();
-                    if (box != null)
-                    {
-                        box.BeginInvoke(new Action(box.Close));
-                        return box.Text;
-                    }
-                }
-                return null;
-            });
+            Task<string> shown = TestSupport.CloseMessageBox();
 
             Assert.Throws<NullReferenceException>(() => JSON.MigrateData(company, CompanyFileInfo(Password), tables, null, Path.Combine(folder, "extract.irdb"), null, null, null, ref message, true));
             Assert.Equal("ARL", shown.Result);

@@ -421,7 +421,7 @@ namespace IXLAVO
                         Thread.Sleep(delay);
 
                         // If the maximum retry count has been reached and the download has not been successful,
-                        if (retryCount == maxRetries) break;
+                        if (retryCount >= maxRetries) break;
                     }
                 }
 
@@ -544,7 +544,7 @@ namespace IXLAVO
                                         Thread.Sleep(delay);
 
                                         // If the maximum retry count has been reached and the download has not been successful, 
-                                        if (retryCount == maxRetries) break;
+                                        if (retryCount >= maxRetries) break;
                                     }
                                 }
 
@@ -1014,7 +1014,7 @@ namespace IXLAVO
                             // "Supplier", each with its own DataTable built from the same type.
                             foreach (string tbl in attribute.TableName.Split(','))
                             {
-                                if (!dTables.ContainsKey(tbl))
+                                if (!dTables.ContainsKey(tbl.Trim()))
                                 {
                                     dTables[tbl.Trim()] = new TableInfo(attribute.APIName, attribute.IncludeInExtract, tbl.Trim(),
                                         type, attribute.ParentContainer, attribute.DropAfterExtract,

@@ -7,11 +7,11 @@ using System.Windows.Forms;
 namespace IXLAVO.JSON_Classes.Common
 {
     /// <summary>
-    /// PrimaryKey1 names "AddressID", but the column this class defines is "Address_ID".
+    /// Keyed on Address_ID, the hash of Address_UID.
     /// </summary>
     [Serializable]
     [DataContract]
-    [DBTableProperty(TableName = "Address", IncludeInExtract = true, PrimaryKey1 = "AddressID")]
+    [DBTableProperty(TableName = "Address", IncludeInExtract = true, PrimaryKey1 = "Address_ID")]
     public class Address
     {
         /// <summary>

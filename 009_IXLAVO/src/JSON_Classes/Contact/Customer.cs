@@ -16,7 +16,7 @@ namespace IXLAVO.JSON_Classes.Contact
     /// <remarks/>
     [Serializable()]
     [DataContractAttribute]
-    [DBTableProperty(TableName = "SupplierBuyingDetails", IncludeInExtract = true, PrimaryKey1 = "BuyingDetailsID")]
+    [DBTableProperty(TableName = "SupplierBuyingDetails", IncludeInExtract = true, PrimaryKey1 = "BuyingDetails_ID")]
     public class SupplierBuyingDetails
     {
         /// <remarks/>

@@ -180,7 +180,7 @@ namespace IXLAVO.JSON_Classes.General_Ledger
   [Serializable]
   [DataContract]
   [DBTableProperty(TableName = "JobBudget",
-                   APIName = "GeneralLedger/JobBudget", IncludeInExtract = true, PrimaryKey1 = "Budget_UID", ParentContainer = typeof(JobBudgets), DropAfterExtract = true)]
+                   APIName = "GeneralLedger/JobBudget", IncludeInExtract = true, PrimaryKey1 = "Job_UID", ParentContainer = typeof(JobBudgets), DropAfterExtract = true)]
   public class JobBudget
   {
     /// <summary>

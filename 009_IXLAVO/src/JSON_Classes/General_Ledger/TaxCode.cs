@@ -36,7 +36,7 @@ namespace IXLAVO.JSON_Classes.General_Ledger
     /// </summary>
     [Serializable()]
     [DataContractAttribute]
-    [DBTableProperty(TableName = "TaxCode", APIName = "GeneralLedger/TaxCode", IncludeInExtract = true, PrimaryKey1 = "UID", ParentContainer = typeof(TaxCodes))]
+    [DBTableProperty(TableName = "TaxCode", APIName = "GeneralLedger/TaxCode", IncludeInExtract = true, PrimaryKey1 = "TaxCode_UID", ParentContainer = typeof(TaxCodes))]
     public class TaxCode : BaseTable
     {
         /// <remarks/>

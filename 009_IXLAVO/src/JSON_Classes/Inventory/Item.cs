@@ -22,7 +22,7 @@ namespace IXLAVO.JSON_Classes.Inventory
   [Serializable]
   [DataContract]
   [DBTableProperty(TableName = "InventoryItem", APIName = "Inventory/Item", IncludeInExtract = true,
-   PrimaryKey1 = "UID", ParentContainer = typeof(InventoryItems))]
+   PrimaryKey1 = "Item_UID", ParentContainer = typeof(InventoryItems))]
   public class Item
   {
     /// <summary>

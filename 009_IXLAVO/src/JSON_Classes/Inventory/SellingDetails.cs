@@ -23,10 +23,9 @@ namespace IXLAVO.JSON_Classes.Inventory
 
 
     /// <summary>
-    /// This column is DECIMAL(12,6), which is narrower than DECIMAL(18,6) used for
-    /// Item.BaseSellingPrice.
+    /// This column is DECIMAL(18,6), as Item.BaseSellingPrice is.
     /// </summary>
-    [DBFieldProperty(ColumnName = "BaseSellingPrice", ColumnType = "DECIMAL(12,6)")]
+    [DBFieldProperty(ColumnName = "BaseSellingPrice", ColumnType = "DECIMAL(18,6)")]
     [DataMember(Name = "BaseSellingPrice")]
     public decimal BaseSellingPrice { get; set; }
 

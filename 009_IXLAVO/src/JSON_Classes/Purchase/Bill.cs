@@ -6,11 +6,11 @@ namespace IXLAVO.JSON_Classes.Purchase
     /// </summary>
     [System.Serializable]
     [System.Runtime.Serialization.DataContractAttribute]
-    [DBTablePropertyAttribute(TableName = "Bill", APIName = "Purchase/Bill", IncludeInExtract = true, PrimaryKey1 = "UID", ParentContainer = typeof(Bills))]
+    [DBTablePropertyAttribute(TableName = "Bill", APIName = "Purchase/Bill", IncludeInExtract = true, PrimaryKey1 = "Bill_UID", ParentContainer = typeof(Bills))]
     public class Bill : BaseBill
     {
         /// <summary>
-        /// The service sends this as UID. PrimaryKey1 refers to the JSON name, not the column name.
+        /// The service sends this as UID.
         /// </summary>
         [DBFieldPropertyAttribute(ColumnName="Bill_UID", ColumnType="GUID")]
         [System.Runtime.Serialization.DataMemberAttribute(Name="UID")]
@@ -86,7 +86,7 @@ namespace IXLAVO.JSON_Classes.Purchase
     /// </summary>
     [System.Serializable]
     [System.Runtime.Serialization.DataContractAttribute]
-    [DBTablePropertyAttribute(TableName = "ItemPurchaseOrderB", APIName = "Purchase/Bill/Item", IncludeInExtract = true, PrimaryKey1 = "UID", ParentContainer = typeof(ItemPurchaseOrders))]
+    [DBTablePropertyAttribute(TableName = "ItemPurchaseOrderB", APIName = "Purchase/Bill/Item", IncludeInExtract = true, PrimaryKey1 = "ItemPurchaseOrder_UID", ParentContainer = typeof(ItemPurchaseOrders))]
     public class PurchaseOrderItem : BaseBill
     {
         [DBFieldPropertyAttribute(ColumnName="ItemPurchaseOrder_UID", ColumnType="GUID")]
@@ -242,7 +242,7 @@ namespace IXLAVO.JSON_Classes.Purchase
     /// </summary>
     [System.Serializable]
     [System.Runtime.Serialization.DataContractAttribute]
-    [DBTablePropertyAttribute(TableName = "MiscellaneousPurchaseOrderB", APIName = "Purchase/Bill/Miscellaneous", IncludeInExtract = true, PrimaryKey1 = "UID", ParentContainer = typeof(MiscellaneousPurchaseOrders))]
+    [DBTablePropertyAttribute(TableName = "MiscellaneousPurchaseOrderB", APIName = "Purchase/Bill/Miscellaneous", IncludeInExtract = true, PrimaryKey1 = "MiscellaneousPurchaseOrder_UID", ParentContainer = typeof(MiscellaneousPurchaseOrders))]
     public class MiscellaneousPurchaseOrder : BaseBill
     {
         [DBFieldPropertyAttribute(ColumnName="MiscellaneousPurchaseOrder_UID", ColumnType="GUID")]
@@ -338,7 +338,7 @@ namespace IXLAVO.JSON_Classes.Purchase
     /// </summary>
     [System.Serializable]
     [System.Runtime.Serialization.DataContractAttribute]
-    [DBTablePropertyAttribute(TableName = "ProfessionalPurchaseOrderB", APIName = "Purchase/Bill/Professional", IncludeInExtract = true, PrimaryKey1 = "UID", ParentContainer = typeof(ProfessionalPurchaseOrders))]
+    [DBTablePropertyAttribute(TableName = "ProfessionalPurchaseOrderB", APIName = "Purchase/Bill/Professional", IncludeInExtract = true, PrimaryKey1 = "ProfessionalPurchaseOrder_UID", ParentContainer = typeof(ProfessionalPurchaseOrders))]
     public class ProfessionalPurchaseOrder : BaseBill
     {
         [DBFieldPropertyAttribute(ColumnName="ProfessionalPurchaseOrder_UID", ColumnType="GUID")]
@@ -464,7 +464,7 @@ namespace IXLAVO.JSON_Classes.Purchase
     /// </summary>
     [System.Serializable]
     [System.Runtime.Serialization.DataContractAttribute]
-    [DBTablePropertyAttribute(TableName = "ServicePurchaseOrderB", APIName = "Purchase/Bill/Service", IncludeInExtract = true, PrimaryKey1 = "UID", ParentContainer = typeof(Services))]
+    [DBTablePropertyAttribute(TableName = "ServicePurchaseOrderB", APIName = "Purchase/Bill/Service", IncludeInExtract = true, PrimaryKey1 = "ServicePurchaseOrder_UID", ParentContainer = typeof(Services))]
     public class PurchaseOrderService : BaseBill
     {
         [DBFieldPropertyAttribute(ColumnName="ServicePurchaseOrder_UID", ColumnType="GUID")]

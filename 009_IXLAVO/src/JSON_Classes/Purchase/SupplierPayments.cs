@@ -38,7 +38,7 @@ namespace IXLAVO.JSON_Classes.Purchase
         TableName = "SupplierPayment",
         APIName = "Purchase/SupplierPayment",
         IncludeInExtract = true,
-        PrimaryKey1 = "UID",
+        PrimaryKey1 = "SupplierPayment_UID",
         ParentContainer = typeof(SupplierPayments))]
     public class SupplierPayment : BaseTable
     {

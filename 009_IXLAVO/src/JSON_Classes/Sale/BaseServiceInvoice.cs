@@ -98,7 +98,7 @@ namespace IXLAVO.JSON_Classes.Sale
 		APIName = "Sale/Invoice/Service",
 		IncludeInExtract = true,
 		ParentContainer = typeof(ServiceInvoices),
-		PrimaryKey1 = "UID")]
+		PrimaryKey1 = "ServiceInvoice_UID")]
 	public class ServiceInvoice : BaseInvoice
 	{
 		/// <summary>

@@ -35,7 +35,7 @@ namespace IXLAVO.JSON_Classes.Sale
 	/// <summary>
 	/// Time billing invoice
 	/// </summary>
-	[DBTableProperty(TableName = "TimeBillingInvoice", APIName = "Sale/Invoice/TimeBilling", IncludeInExtract = true, ParentContainer = typeof(TimeBillingInvoices), PrimaryKey1 = "Invoice_UID")]
+	[DBTableProperty(TableName = "TimeBillingInvoice", APIName = "Sale/Invoice/TimeBilling", IncludeInExtract = true, ParentContainer = typeof(TimeBillingInvoices), PrimaryKey1 = "TimeBillingInvoice_UID")]
 	public class TimeBillingInvoice : BaseInvoice
 	{
 		/// <summary>

@@ -161,7 +161,7 @@ namespace IXLAVO.JSON_Classes.Sale
 
     [Serializable]
     [DataContract]
-    [DBTableProperty(TableName = "MiscellaneousInvoice", APIName = "Sale/Invoice/Miscellaneous", IncludeInExtract = true, PrimaryKey1 = "UID", ParentContainer = typeof(MiscellaneousInvoices))]
+    [DBTableProperty(TableName = "MiscellaneousInvoice", APIName = "Sale/Invoice/Miscellaneous", IncludeInExtract = true, PrimaryKey1 = "MiscellaneousInvoice_UID", ParentContainer = typeof(MiscellaneousInvoices))]
     public class MiscellaneousInvoice : BaseInvoice
     {
         [DBFieldProperty(ColumnName = "MiscellaneousInvoice_UID", ColumnType = "GUID")]

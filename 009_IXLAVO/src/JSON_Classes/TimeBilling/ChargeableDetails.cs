@@ -51,7 +51,7 @@ namespace IXLAVO.JSON_Classes.TimeBilling
         [DataMember(Name = "Rate")]
         public string Rate { get; set; }
         [DBFieldProperty(ColumnName = "ActivityRateExcludingTax", ColumnType = "DECIMAL(13,2)")]
-        [DataMember(Name = "ActivityRateIncludingTax", IsRequired = false)]
+        [DataMember(Name = "ActivityRateExcludingTax", IsRequired = false)]
         public decimal ActivityRateExcludingTax { get; set; }
     }
 }

@@ -26,8 +26,7 @@ namespace IXLAVO.JSON_Classes.Purchase.Order
     }
 
     /// <summary>
-    /// PrimaryKey1 names PurchaseOrder_UID, which is not a property here; the UID is held in
-    /// ItemPurchaseOrder_UID.
+    /// Keyed on ItemPurchaseOrder_UID.
     /// </summary>
     [Serializable]
     [DataContract]
@@ -35,7 +34,7 @@ namespace IXLAVO.JSON_Classes.Purchase.Order
         TableName = "ItemPurchaseOrderO",
         APIName = "Purchase/Order/Item",
         IncludeInExtract = true,
-        PrimaryKey1 = "PurchaseOrder_UID",
+        PrimaryKey1 = "ItemPurchaseOrder_UID",
         ParentContainer = typeof(ItemPurchaseOrders))]
     public class ItemPurchaseOrder : BasePurchaseOrder
     {

@@ -30,7 +30,7 @@ namespace IXLAVO.JSON_Classes.Purchase.Order
         TableName = "MiscellaneousPurchaseOrderO",
         APIName = "Purchase/Order/Miscellaneous",
         IncludeInExtract = true,
-        PrimaryKey1 = "PurchaseOrder_UID",
+        PrimaryKey1 = "MiscellaneousPurchaseOrder_UID",
         ParentContainer = typeof(MiscellaneousPurchaseOrders))]
     public class MiscellaneousPurchaseOrder : BasePurchaseOrder
     {
@@ -63,6 +63,18 @@ namespace IXLAVO.JSON_Classes.Purchase.Order
         [DBFieldProperty(ColumnName = "ShipToAddress", ColumnType = JSON.DB_CHAR + "(255)")]
         [DataMember(Name = "ShipToAddress")]
         public String ShipToAddress { get; set; }
+
+        /// <summary>
+        /// Each line is written to MiscellaneousPurchaseOrderLineO, keyed by this order's
+        /// MiscellaneousPurchaseOrder_UID.
+        /// </summary>
+        [DBSecondaryTableProperty(
+            Type = typeof(MiscellaneousPurchaseOrderLine),
+            PrimaryKey1 = "MiscellaneousPurchaseOrder_UID",
+            PrimaryKey1Type = DBSecondaryTablePropertyAttribute.PrimaryKeyValueType.Column,
+            PrimaryKey1Value = "MiscellaneousPurchaseOrder_UID")]
+        [DataMember(Name = "Lines")]
+        public List<MiscellaneousPurchaseOrderLine> Lines { get; set; }
     }
 
     /// <summary>

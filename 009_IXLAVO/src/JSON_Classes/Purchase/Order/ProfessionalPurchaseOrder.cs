@@ -30,7 +30,7 @@ namespace IXLAVO.JSON_Classes.Purchase.Order
         TableName = "ProfessionalPurchaseOrderO",
         APIName = "Purchase/Order/Professional",
         IncludeInExtract = true,
-        PrimaryKey1 = "PurchaseOrder_UID",
+        PrimaryKey1 = "ProfessionalPurchaseOrder_UID",
         ParentContainer = typeof(ProfessionalPurchaseOrders))]
     public class ProfessionalPurchaseOrder : BasePurchaseOrder
     {

@@ -144,10 +144,9 @@ namespace IXLAVO.JSON_Classes.Purchase.Order
 	}
 
 	/// <summary>
-	/// PrimaryKey1 names PurchaseOrder_UID, while this type's GUID member is
-	/// ServicePurchaseOrder_UID; the key is looked up by that string.
+	/// Keyed on ServicePurchaseOrder_UID.
 	/// </summary>
-	[DataContract, Serializable, DBTableProperty(TableName = "ServicePurchaseOrderO",APIName = "Purchase/Order/Service", IncludeInExtract = true, PrimaryKey1 = "PurchaseOrder_UID", ParentContainer = typeof(ServicePurchaseOrders))]
+	[DataContract, Serializable, DBTableProperty(TableName = "ServicePurchaseOrderO",APIName = "Purchase/Order/Service", IncludeInExtract = true, PrimaryKey1 = "ServicePurchaseOrder_UID", ParentContainer = typeof(ServicePurchaseOrders))]
 	public class ServicePurchaseOrder : BasePurchaseOrder
 	{
 		/// <summary>

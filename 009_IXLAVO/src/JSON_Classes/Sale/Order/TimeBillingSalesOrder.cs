@@ -40,10 +40,8 @@ namespace IXLAVO.JSON_Classes.Sale.Order
         [DBFieldProperty(ColumnName = "TimeBillingSalesOrder_ID", ColumnType = "DECIMAL(28,0)")]
         public decimal TimeBillingSalesOrder_ID => JSON.GUIDToLongIntHash(TimeBillingSalesOrder_UID);
                 
-        /// <summary>
-        /// This property has a column but no DataMember, so deserialization never fills it.
-        /// </summary>
         [DBFieldProperty(ColumnName = "ShipToAddress", ColumnType = "CHAR(255)")]
+        [DataMember(Name = "ShipToAddress")]
         public string ShipToAddress { get; set; }
 
         /// <summary>
@@ -64,11 +62,8 @@ namespace IXLAVO.JSON_Classes.Sale.Order
         [DataMember(Name = "FreightTaxCode")]
         new public TaxCodeLink FreightTaxCode_UID { get; set; }
 
-        /// <summary>
-        /// Like ShipToAddress, this property has a column but no DataMember, so deserialization
-        /// never sets it.
-        /// </summary>
         [DBFieldProperty(ColumnName = "Comment", ColumnType = "CHAR(255)")]
+        [DataMember(Name = "Comment")]
         public string Comment { get; set; }
 
         [DBFieldProperty(ColumnName = "ShippingMethod", ColumnType = "CHAR(20)")]
