@@ -307,6 +307,30 @@ namespace IXLAVO.Tests
         }
 
         [Fact]
+        public void AnEmptyOrUnreadableFingerPrintFailsTheLoginAndABadBatchSizeIsSkipped()
+        {
+            server.Start();
+            Start();
+            Jobs(2);
+
+            foreach (string fingerPrint in new[] { "", "not a fingerprint" })
+            {
+                Ini("S", false, "FingerPrint=" + fingerPrint + "\r\n");
+                WaitFor(() => (string)Member("Fingerprint") == fingerPrint);
+                service.CheckPendingJobs();
+                Call("IntervalTimerFired", new object[] { null });
+                Assert.False((bool)Call("ResetJobs"));
+            }
+            Assert.Empty(server.Received("Poll/Start"));
+
+            Ini("S", true, "APIMaxRecords=1,,x\r\n");
+            WaitFor(() => ((string)Member("Fingerprint")).Length > 20);
+            JToken[] completed = Poll(out bool syncSeen);
+
+            Assert.True((bool)completed.Single()["OperationSuccessful"], (string)completed.Single()["OperationMessage"]);
+        }
+
+        [Fact]
         public void StopResetsTheJobs()
         {
             server.Start();

@@ -430,14 +430,13 @@ namespace IXLAVO
             {
                 if (ServiceEnabled)
                 {
-                    if (CheckPollingStatus())
+                    if (CheckPollingStatus() && (PollThread == null || !PollThread.IsAlive))
                     {
-                        // Each poll runs on its own thread so this callback returns at once.
-                        // CheckPollingStatus is the only check against starting a run while one is
-                        // active.
-                        Thread thread = new Thread(CheckPendingJobs);
+                        // Each poll runs on its own thread so this callback returns at once. No
+                        // run starts while the last one's thread is still alive.
+                        PollThread = new Thread(CheckPendingJobs);
 
-                        thread.Start();
+                        PollThread.Start();
                     }
                 }
                 else
@@ -475,7 +474,7 @@ namespace IXLAVO
                         // Opening the response is the whole check. Any error counts as offline,
                         // including a non-success HTTP status, which WebClient raises as a
                         // WebException.
-                        wC.OpenRead(new Uri(url));
+                        wC.OpenRead(new Uri(url)).Close();
 
                         return true;
                     }
@@ -597,14 +596,17 @@ namespace IXLAVO
             if (!string.IsNullOrEmpty(parameterValue))
             {
                 // A non-empty APIMaxRecords replaces the whole default list rather than adding to
-                // it. "500, 250" gives [500, 250] because Convert.ToInt32 accepts surrounding
-                // spaces. An empty entry, as in "500,,250", throws FormatException, and this code
-                // runs before the try block below.
+                // it. "500, 250" gives [500, 250] because Int32.TryParse accepts surrounding
+                // spaces. An entry that is not a number, as the empty one in "500,,250", is
+                // skipped.
                 rateReductionsForTableTruncates = new List<int>();
 
                 foreach (string calcIterationString in parameterValue.Split(','))
                 {
-                    rateReductionsForTableTruncates.Add(Convert.ToInt32(calcIterationString));
+                    if (Int32.TryParse(calcIterationString, out int calcIteration))
+                    {
+                        rateReductionsForTableTruncates.Add(calcIteration);
+                    }
                 }
             }
 
@@ -630,6 +632,11 @@ namespace IXLAVO
             }
 
             SyncParameters syncParameters = ReadSyncFile();
+
+            if (syncParameters == null)
+            {
+                return;
+            }
 
             string parentURL = libs.ReadINIFile(Path.Combine(ApplicationPath, Properties.Settings.Default.SettingsINIFile), Properties.Settings.Default.INISectionName, "APIBaseURI");
 
@@ -1145,6 +1152,7 @@ namespace IXLAVO
         private bool ServiceNotificationWarning { get; set; }
         private bool ServiceEnabled { get; set; }
         private bool SyncInProgress { get; set; }
+        private Thread PollThread { get; set; }
 
         private bool CheckPollingStatus()
         {
@@ -1185,6 +1193,11 @@ namespace IXLAVO
         public bool ResetJobs()
         {
             SyncParameters syncParameters = ReadSyncFile();
+
+            if (syncParameters == null)
+            {
+                return false;
+            }
 
             string url = string.Format("{0}/Poll/Reset", Properties.Settings.Default.DevMode ? Properties.Settings.Default.DevBIForMYOBWSURL : Properties.Settings.Default.BIForMYOBWSURL);
 
@@ -1232,7 +1245,7 @@ namespace IXLAVO
         {
             SyncParameters syncParameters = ReadSyncFile();
 
-            if (!CanLogIn(syncParameters.APIKey, syncParameters.OrgSerialKey, syncParameters.LoginID, "Poll", IfLogFirst:false))
+            if (syncParameters == null || !CanLogIn(syncParameters.APIKey, syncParameters.OrgSerialKey, syncParameters.LoginID, "Poll", IfLogFirst:false))
             {
                 // Every failure path returns the settings default together with false, and callers
                 // use that default.
@@ -1378,13 +1391,20 @@ namespace IXLAVO
 
         private SyncParameters ReadSyncFile()
         {
-            // Returns null when no fingerprint has been loaded.
+            // Returns null when no fingerprint has been loaded, or when it can't be read.
             if (string.IsNullOrEmpty(Fingerprint))
             {
                 return null;
             }
 
-            return InflateSyncToken(Fingerprint);
+            try
+            {
+                return InflateSyncToken(Fingerprint);
+            }
+            catch (Exception)
+            {
+                return null;
+            }
         }
 
         private SyncParameters InflateSyncToken(string str)
