@@ -235,12 +235,18 @@ namespace IXLAVO
         /// FileSystemWatcher raises Changed on a thread-pool thread, which is why the enable
         /// methods marshal to the dispatcher. The short sleep gives the writer time to finish
         /// before the file is read. Sync=Y, in any case, disables both the button and the rows. Any
-        /// other value, or a missing entry, enables them.
+        /// other value, or a missing entry, enables them. While an extract runs nothing changes:
+        /// its completion enables them.
         /// </summary>
         private void iniWatcher_Changed(object sender, FileSystemEventArgs e)
         {
             ComLibs.ComLibs comLibs = InitialiseComLibs();
             Thread.Sleep(50);
+
+            if (extractBW.IsBusy || extractCompaniesBW.IsBusy)
+            {
+                return;
+            }
 
             if (comLibs.ReadINIFile(Path.Combine(ApplicationPath, Properties.Settings.Default.SettingsINIFile), Properties.Resources.ApplicationName, "Sync") != null)
                 if (comLibs.ReadINIFile(Path.Combine(ApplicationPath, Properties.Settings.Default.SettingsINIFile), Properties.Resources.ApplicationName, "Sync").Equals("Y", StringComparison.CurrentCultureIgnoreCase))
@@ -334,6 +340,7 @@ namespace IXLAVO
             ExtractStartTime = DateTime.Now;
             // The DispatcherTimer is created with the window on the UI thread, so Tick runs on the
             // UI thread even though this subscription is made from the worker.
+            ExtractTimer.Tick -= ExtractTimer_Tick;
             ExtractTimer.Tick += ExtractTimer_Tick;
             ExtractTimer.Interval = new TimeSpan(0, 0, Properties.Settings.Default.TimerTickInterval);
             ExtractTimer.Start();
@@ -355,13 +362,18 @@ namespace IXLAVO
 
             // "CLEAR" is passed as the duration text, and the row control treats it as its reset
             // marker. An empty string shows the completed state instead.
-            if (ExtractStatus)
+            if (ExtractStatus && e.Error == null)
             {
                 DisplayExtractStatusInformation(string.Empty);
             }
             else
             {
                 DisplayExtractStatusInformation("CLEAR");
+            }
+
+            if (e.Error != null)
+            {
+                MessageBox.Show(e.Error.Message, Properties.Resources.ApplicationName, MessageBoxButton.OK, MessageBoxImage.Stop);
             }
 
             EnableDisableCompanySlots(true);
@@ -602,6 +614,7 @@ namespace IXLAVO
             SelectedCompanyDetail.Company.AccountingIRDBExportTemplate = Path.Combine(ApplicationPath, "irdbTemplates", comLibs.GetIRDBtemplateName(Organisation,SelectedCompanyDetail.Company));
 
             EnableDisableCompanySlots(false);
+            EnableDisableExtractAllCompanies(false);
 
             // Only MYOB_STD files get the login check. Other DB types go straight to the worker.
             if (SelectedCompanyDetail.Company.DBType.Equals("MYOB_STD", StringComparison.CurrentCultureIgnoreCase))
@@ -663,7 +676,7 @@ namespace IXLAVO
             }
             else
             {
-                // On failure, undo the row disable done above and reset this row's status.
+                // On failure, undo the disables done above and reset this row's status.
                 DisplayExtractStatusInformation("CLEAR");
                 EnableDisableCompanySlots(true);
                 EnableDisableExtractAllCompanies(true);
@@ -673,7 +686,7 @@ namespace IXLAVO
         private void frmBI4CloudConnectorExtractCompanies_Closing(object sender, System.ComponentModel.CancelEventArgs e)
         {
             //Whilst Extract do not allow user to exit the application.
-            if (extractBW.IsBusy)
+            if (extractBW.IsBusy || extractCompaniesBW.IsBusy)
             {
                 DisplayCancelApplicationClosingMessage(Properties.Resources.CloseApplication_ExtractCompanyFileMessage);
                 e.Cancel = true;
@@ -765,7 +778,9 @@ namespace IXLAVO
 
                                     MYOBLogin myobLogin = new MYOBLogin(company.AccountingType, 
                                                                         company.AccountingPath, 
-                                                                        Properties.Settings.Default.DefaultMYOBAdministratorUserName,
+                                                                        string.IsNullOrEmpty(company.AccountingUserName) ? 
+                                                                                    Properties.Settings.Default.DefaultMYOBAdministratorUserName : 
+                                                                                    company.AccountingUserName,
                                                                         company.CompanyName, false, 
                                                                         "http://localhost:8080/AccountRight");
                                     myobLogin.Owner = this;
@@ -879,23 +894,31 @@ namespace IXLAVO
                 extractToProcess.UploadStartTime += extract_UploadStartTime;
 
                 ExtractStartTime = DateTime.Now;
+                ExtractTimer.Tick -= ExtractTimer_Tick;
                 ExtractTimer.Tick += ExtractTimer_Tick;
                 ExtractTimer.Interval = new TimeSpan(0, 0, Properties.Settings.Default.TimerTickInterval);
                 ExtractTimer.Start();
 
                 extractToProcess.DoExtract(Convert.ToInt32(company.Company.CompanyID), ExtractStartTime, ref irdbConnection, true, string.Format("{0} NOPROMPT", company.Company.CompanyCountry), false, null, false, APIMaxRecordsCount, APITimeout, MaxRetryCount);
-                // Stop and clear after each company so the next company's timer starts from its
-                // own ExtractStartTime.
+                // Stop and show the company's result after each company so the next company's
+                // timer starts from its own ExtractStartTime.
                 ExtractTimer.Stop();
-                DisplayExtractStatusInformation(string.Empty);
+                DisplayExtractStatusInformation(ExtractStatus ? string.Empty : "CLEAR");
             }
         }
 
         private void extractCompaniesBW_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
-            // The count-based message is used only for more than one company. Zero or one shows
-            // the plain completion message.
-            if (extractCompanies.Count > 1)
+            ExtractTimer.Stop();
+
+            // An error ends the run and is shown instead of a completion message. The count-based
+            // message is used only for more than one company. Zero or one shows the plain
+            // completion message.
+            if (e.Error != null)
+            {
+                MessageBox.Show(e.Error.Message, Properties.Resources.ApplicationName, MessageBoxButton.OK, MessageBoxImage.Stop);
+            }
+            else if (extractCompanies.Count > 1)
             {
                  MessageBox.Show(string.Format(Properties.Resources.ExtractAllCompaniesCompletedMessage, extractCompanies.Count), Properties.Resources.ApplicationName, MessageBoxButton.OK, MessageBoxImage.Information);
             }
