@@ -111,10 +111,11 @@ namespace IXLAVO {
             ComLibs.FailureReason FailureReason       = global::ComLibs.ComLibs.FailureReason.InvalidCredentials;
             ComLibs ComLibs                           = InitialiseComLibs();
 
-            // The online branch checks the UserName property, not the text box, and copies only
-            // Password back on success.
+            // Both branches use the typed user name and store it, with the password, only when
+            // the login succeeds.
             if (AccountRightLive) {
-                if (ComLibs.CanLogIn(CompanyFilePath, ref FailureReason, ref LoggedInCompanyFile, APIBaseURI, UserName, txtPassword.Password)) {
+                if (ComLibs.CanLogIn(CompanyFilePath, ref FailureReason, ref LoggedInCompanyFile, APIBaseURI, txtUserName.Text, txtPassword.Password)) {
+                    UserName = txtUserName.Text;
                     Password = txtPassword.Password;
                     // Setting DialogResult closes the dialog. On failure it stays open with the
                     // password selected for retyping.
