@@ -60,7 +60,7 @@ namespace IXLAVO
         public override void Execute(object parameter)
         {
             // A new MainWindow is built on each run to reach the tray icon resource and the sync
-            // methods; this code does not show it.
+            // methods; this code does not show it, and closes it when the run ends.
             var MainWindow = new MainWindow(true);
             // FindResource throws if the key is missing, and the cast gives null if the resource
             // is not a TaskbarIcon.
@@ -70,6 +70,7 @@ namespace IXLAVO
             if (!MainWindow.AuthFileExists())
             {
                 tbi.ShowBalloonTip(Properties.Resources.ApplicationName, string.Format(Properties.Resources.PleaseLogIn, Properties.Resources.ApplicationName), BalloonIcon.Error);
+                MainWindow.Close();
             }
             else
             {
@@ -88,7 +89,7 @@ namespace IXLAVO
         private void StartExtract(object o)
         {
             var MainWindow = o as MainWindow;
-            TaskbarIcon tbi = MainWindow.FindResource("TrayIcon") as TaskbarIcon;
+            TaskbarIcon tbi = MainWindow.Dispatcher.Invoke(() => MainWindow.FindResource("TrayIcon")) as TaskbarIcon;
             tbi.ShowBalloonTip(Properties.Resources.ApplicationName, Properties.Resources.SilentExtractStart, BalloonIcon.Info);
             SyncInProgress = true;
 
@@ -97,6 +98,7 @@ namespace IXLAVO
             //Once manual sync is completed, let the users know via a balloon tip
             SyncInProgress = false;
             tbi.ShowBalloonTip(Properties.Resources.ApplicationName, Properties.Resources.SilentExtractComplete, BalloonIcon.Info);
+            MainWindow.Dispatcher.Invoke(() => MainWindow.Close());
         }
     }
 }
