@@ -78,9 +78,9 @@ namespace IXLAVO
                     {
                         string BIForMYOBWSURL = Globals.DevServerMode ? Properties.Settings.Default.DevBIForMYOBWSURL : Properties.Settings.Default.BIForMYOBWSURL; // Store the web service URL
                         string connectivityURL = (BIForMYOBWSURL) + "/Connectivity/Check";
-                        // The returned stream is not read. Any exception, such as DNS failure,
+                        // The returned stream is closed unread. Any exception, such as DNS failure,
                         // timeout or an HTTP error status, counts as no connectivity.
-                        client.OpenRead(new Uri(connectivityURL)); // Try connecting to the web service's connectivity check URL
+                        client.OpenRead(new Uri(connectivityURL)).Close(); // Try connecting to the web service's connectivity check URL
                         return true; // If no error is thrown then internet connectivity is there
                     }
                     catch (Exception)
@@ -213,7 +213,11 @@ namespace IXLAVO
 
                 // A failed login leaves the window open, with Auth0's messages visible, so the
                 // user can retry. Setting DialogResult to true closes the window.
-                if ((bool)EventArgs.Result)
+                if (EventArgs.Error != null)
+                {
+                    DisplayLoginMessage(EventArgs.Error.Message); // Show why authentication failed
+                }
+                else if ((bool)EventArgs.Result)
                 {
                     DialogResult = (bool)EventArgs.Result; // Returns response to invoked form
                 }
