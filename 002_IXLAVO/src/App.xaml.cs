@@ -366,7 +366,7 @@ namespace IXLAVO {
                     try {
                         string            url                   = string.Format("{0}/{1}", Globals.DevServerMode ? IXLAVO.Properties.Settings.Default.DevBIForMYOBWSURL : IXLAVO.Properties.Settings.Default.BIForMYOBWSURL, "Connectivity/Check");
 
-                        client.OpenRead(url);
+                        client.OpenRead(url).Close();
                         return true;
                     }
                     catch (Exception Exception) {
