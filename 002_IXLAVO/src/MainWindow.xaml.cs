@@ -1442,6 +1442,11 @@ namespace IXLAVO
             {
                 if (clComLibs.ReadINIFile(Path.Combine(ApplicationPath, Properties.Settings.Default.SettingsINIFile), Properties.Resources.ApplicationName, "Sync").Equals("Y", StringComparison.CurrentCultureIgnoreCase))
                 {
+                    cboMYOBSTDProducts.IsHitTestVisible = true;
+                    txtCompanyName.IsEnabled = true;
+                    btnAccountingFilePath.IsEnabled = true;
+                    btnDataExtract.IsEnabled = true;
+
                     // Tell the user
                     MessageBox.Show(Properties.Resources.SyncAlreadyInProgress, Properties.Resources.ApplicationName, MessageBoxButton.OK, MessageBoxImage.Asterisk);
                     return;
@@ -1557,6 +1562,11 @@ namespace IXLAVO
                 // Verify payroll file first
                 if (!clComLibs.CanLoginMYOBPayrollCompanyFile(LogDirectory, AccountingCompanyFilePath, true, ref failureReason, ref strError))
                 {
+                    cboMYOBSTDProducts.IsHitTestVisible = true;
+                    txtCompanyName.IsEnabled = true;
+                    btnAccountingFilePath.IsEnabled = true;
+                    btnDataExtract.IsEnabled = true;
+
                     switch (failureReason)
                     {
                         case ComLibs.ComLibs.FailureReason.DriverNotInstalled:
