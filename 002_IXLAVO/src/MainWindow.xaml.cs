@@ -2970,8 +2970,17 @@ namespace IXLAVO
                 using (WebClient client = ComLibs.ComLibs.SetSecureWebClient(loginID, apiKey, orgSerialKey, log))
                 {
                     // The Access endpoint returns a bare JSON boolean, which becomes the result of
-                    // the login check directly.
-                    return JsonConvert.DeserializeObject<bool>(client.DownloadString(strProceduralStep));
+                    // the login check. On success the checked values become the credential fields
+                    // that the later server calls use.
+                    bool blnLoggedIn = JsonConvert.DeserializeObject<bool>(client.DownloadString(strProceduralStep));
+                    if (blnLoggedIn)
+                    {
+                        APIKey = apiKey;
+                        IRCloudUserName = loginID;
+                        OrgSerialKey = orgSerialKey;
+                    }
+
+                    return blnLoggedIn;
                 }
             }
             catch (WebException e)
@@ -3187,8 +3196,7 @@ namespace IXLAVO
 
             // Read the Company slots from the server
             (bool Status, string Message, List<CompanySlotInformation> companySlots) slotResult;
-            // The slot lookup uses the fields last set by a login. Only the earlier CanLogIn call
-            // reads the fingerprint directly.
+            // The slot lookup uses the fields that the CanLogIn call above set from the fingerprint.
             slotResult = clComLibs.GetCompanySlotInformation(LogDirectory, organisation.OrganisationID, Globals.DevServerMode ? Properties.Settings.Default.DevBIForMYOBWSURL : Properties.Settings.Default.BIForMYOBWSURL, APIKey, IRCloudUserName);
             if (!slotResult.Status)
             {
