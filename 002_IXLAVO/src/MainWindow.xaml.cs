@@ -2256,8 +2256,8 @@ namespace IXLAVO
                         int minorRevision = !string.IsNullOrEmpty(m.Groups["minorRevision"].Value) ? Convert.ToInt32(m.Groups["minorRevision"].Value) : 0;
 
                         // Determine is they are different or not
-                        long installedValue = installedVersion.Major * 10000 + installedVersion.Minor * 1000 + installedVersion.Build * 100 + installedVersion.Revision * 10;
-                        long availableValue = Convert.ToInt32(major) * 10000 + Convert.ToInt32(majorRevision) * 1000 + Convert.ToInt32(minor) * 100 + Convert.ToInt32(minorRevision) * 10;
+                        Version installedValue = installedVersion;
+                        Version availableValue = new Version(major, majorRevision, minor, minorRevision);
 
                         // Is the available value later?
                         if (availableValue > installedValue)
