@@ -226,7 +226,14 @@ namespace IXLAVO
                 }
 
                 // MYOBCollection is only replaced when a product with the same CollectionID is
-                // listed. Otherwise the previous selection decides how the path is shown.
+                // listed. Otherwise the previous selection decides how the path is shown. With no
+                // selection the path and name stay empty until a product is chosen, as their
+                // TextChanged handlers read MYOBCollection.
+                if (MYOBCollection == null)
+                {
+                    return;
+                }
+
                 if (MYOBCollection.Version.Equals("SQLServer", StringComparison.CurrentCultureIgnoreCase))
                 {
                     // Display the company file path
