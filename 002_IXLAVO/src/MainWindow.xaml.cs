@@ -409,9 +409,9 @@ namespace IXLAVO
                         syncTime = Convert.ToDateTime(UploadEndTime).Subtract(Convert.ToDateTime(UploadStartTime));
                         totalTime = Convert.ToDateTime(UploadEndTime).Subtract(Convert.ToDateTime(ExtractStartTime));
                         // Only the Hours, Minutes and Seconds fields are shown, so a span over a
-                        // day loses whole days. Sync shows minutes and seconds only, e.g. a 1h05m
-                        // upload reads 5m00s.
-                        tbExtractStatus.Inlines.Add(string.Format(" Extract {0:00}h{1:00}m{2:00}s, Sync {3:#0}m{4:00}s, Done {5:00}h{6:00}m{7:00}s at {8:HH:mm}", extractTime.Hours, extractTime.Minutes, extractTime.Seconds, syncTime.Minutes, syncTime.Seconds, totalTime.Hours, totalTime.Minutes, totalTime.Seconds, DateTime.Now));
+                        // day loses whole days. Sync shows whole minutes and seconds, e.g. a 1h05m
+                        // upload reads 65m00s.
+                        tbExtractStatus.Inlines.Add(string.Format(" Extract {0:00}h{1:00}m{2:00}s, Sync {3:#0}m{4:00}s, Done {5:00}h{6:00}m{7:00}s at {8:HH:mm}", extractTime.Hours, extractTime.Minutes, extractTime.Seconds, (int)syncTime.TotalMinutes, syncTime.Seconds, totalTime.Hours, totalTime.Minutes, totalTime.Seconds, DateTime.Now));
                     }
 
                     // Write an Extract start time
@@ -1010,7 +1010,7 @@ namespace IXLAVO
                 connectionStringHelper.IRDBConnectionString = txtAccountingFilePath.Text;
                 result = connectionStringHelper.ShowDialog();
 
-                if (result.HasValue || Convert.ToBoolean(result))
+                if (result.HasValue && Convert.ToBoolean(result))
                 {
                     // Assign the connection string
                     txtAccountingFilePath.Text = connectionStringHelper.IRDBConnectionString;
@@ -1107,6 +1107,7 @@ namespace IXLAVO
                     }
                 }
             }
+            installedDrivers.Close();
         }
 
         /// <summary>
@@ -1379,6 +1380,9 @@ namespace IXLAVO
             if (!SyncCompanyToCloud(Company, ref irCompanyID, ref strSaveReturnMessage))
             {
                 companySaveResult = false;
+
+                // Tell the user why the company was not saved
+                DisplayMessageBox(new MessageBoxData() { Message = strSaveReturnMessage, Button = MessageBoxButton.OK, Image = MessageBoxImage.Error });
             }
 
             // Reset the display
@@ -1408,7 +1412,7 @@ namespace IXLAVO
                 TimeSpan value = DateTime.Now.Subtract(Convert.ToDateTime(UploadStartTime));
 
                 // Display the result
-                DisplayExtractStatusInformation(string.Format("{0:#0}m{1:00}s", value.Minutes, value.Seconds));
+                DisplayExtractStatusInformation(string.Format("{0:#0}m{1:00}s", (int)value.TotalMinutes, value.Seconds));
             }
         }
 
@@ -1772,8 +1776,9 @@ namespace IXLAVO
 
                 // Lock out other syncs and start the timer
                 clComLibs.UpdateINIFile(Path.Combine(ApplicationPath, Properties.Settings.Default.SettingsINIFile), Properties.Resources.ApplicationName, "Sync", "Y");
-                // The handler is added on every extract run. A second extract in the same window
-                // session adds another subscription to the same timer.
+                // The handler is removed before it is added, so a second extract in the same window
+                // session keeps a single subscription to the timer.
+                ExtractTimer.Tick -= new EventHandler(ExtractTimer_Tick);
                 ExtractTimer.Tick += new EventHandler(ExtractTimer_Tick);
                 // TimerTickInterval is a number of seconds. It sets how often the elapsed-time
                 // text is redrawn.
