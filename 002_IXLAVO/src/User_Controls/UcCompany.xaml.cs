@@ -111,15 +111,15 @@ namespace IXLAVO.User_Controls
                 TimeSpan ProcessDuration = new TimeSpan();
 
                 ExtractDuration = Convert.ToDateTime(ExtractEndTime).Subtract(Convert.ToDateTime(ExtractStartTime));
-                // Sync time is shown as minutes and seconds only, so an upload of 1h 10m 5s reads
-                // as 10m05s.
+                // Sync time is shown as whole minutes and seconds, so an upload of 1h 10m 5s reads
+                // as 70m05s.
                 UploadDuration = Convert.ToDateTime(UploadEndTime).Subtract(Convert.ToDateTime(UploadStartTime));
                 // Total time runs from extract start to upload end, so it includes any gap between
                 // extract and upload.
                 ProcessDuration = Convert.ToDateTime(UploadEndTime).Subtract(Convert.ToDateTime(ExtractStartTime));
 
                 // The finish time is the moment this is displayed, not UploadEndTime.
-                tbExtractStatus.Inlines.Add(string.Format(" Extract {0:00}h{1:00}m{2:00}s, Sync {3:#0}m{4:00}s, Done {5:00}h{6:#0}m{7:00}s at {8:HH:mm}", ExtractDuration.Hours, ExtractDuration.Minutes, ExtractDuration.Seconds, UploadDuration.Minutes, UploadDuration.Seconds, ProcessDuration.Hours, ProcessDuration.Minutes, ProcessDuration.Seconds, DateTime.Now));
+                tbExtractStatus.Inlines.Add(string.Format(" Extract {0:00}h{1:00}m{2:00}s, Sync {3:#0}m{4:00}s, Done {5:00}h{6:#0}m{7:00}s at {8:HH:mm}", ExtractDuration.Hours, ExtractDuration.Minutes, ExtractDuration.Seconds, (int)UploadDuration.TotalMinutes, UploadDuration.Seconds, ProcessDuration.Hours, ProcessDuration.Minutes, ProcessDuration.Seconds, DateTime.Now));
             }
             tbExtractStatus.Inlines.Add(" ]");
         }
