@@ -116,8 +116,7 @@ namespace IXLAVO
             if (!comLibs.CanLogIn(companyFile["ID"] as string, ref failureReason, ref validationErrorMessage, APIBaseURI, "Administrator", null))
             {
                 // A false result with NoFailure means credentials are required, so the login
-                // dialog is shown. Any other failure reason except InvalidMYOBVersion returns
-                // false with no message.
+                // dialog is shown. Any other failure reason shows its message and returns false.
                 if (failureReason == ComLibs.FailureReason.NoFailure)
                 {
                     MYOBLogin login = new MYOBLogin(null, companyFile["ID"] as string, "Administrator", true, APIBaseURI);
@@ -141,6 +140,10 @@ namespace IXLAVO
                 else if (failureReason == ComLibs.FailureReason.InvalidMYOBVersion)
                 {
                     MessageBox.Show(Properties.Resources.InvalidMYOBVersion, Properties.Resources.ApplicationName, MessageBoxButton.OK, MessageBoxImage.Hand);
+                }
+                else
+                {
+                    MessageBox.Show(validationErrorMessage, Properties.Resources.ApplicationName, MessageBoxButton.OK, MessageBoxImage.Hand);
                 }
             }
             else
