@@ -560,8 +560,8 @@ namespace IXLAVO
             string userName = null;
             string password = null;
 
-            //only do this if we don't have any databases populated
-            if (string.IsNullOrEmpty(cboDatabase.Text))
+            //only do this if we don't have any databases populated and none are being loaded
+            if (string.IsNullOrEmpty(cboDatabase.Text) && imgLoadingDB.Visibility != Visibility.Visible)
             {
                 if (!string.IsNullOrEmpty(cboInstance.Text))
                 {
