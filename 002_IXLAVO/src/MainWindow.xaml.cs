@@ -226,7 +226,14 @@ namespace IXLAVO
                 }
 
                 // MYOBCollection is only replaced when a product with the same CollectionID is
-                // listed. Otherwise the previous selection decides how the path is shown.
+                // listed. Otherwise the previous selection decides how the path is shown. With no
+                // selection the path and name stay empty until a product is chosen, as their
+                // TextChanged handlers read MYOBCollection.
+                if (MYOBCollection == null)
+                {
+                    return;
+                }
+
                 if (MYOBCollection.Version.Equals("SQLServer", StringComparison.CurrentCultureIgnoreCase))
                 {
                     // Display the company file path
@@ -402,9 +409,9 @@ namespace IXLAVO
                         syncTime = Convert.ToDateTime(UploadEndTime).Subtract(Convert.ToDateTime(UploadStartTime));
                         totalTime = Convert.ToDateTime(UploadEndTime).Subtract(Convert.ToDateTime(ExtractStartTime));
                         // Only the Hours, Minutes and Seconds fields are shown, so a span over a
-                        // day loses whole days. Sync shows minutes and seconds only, e.g. a 1h05m
-                        // upload reads 5m00s.
-                        tbExtractStatus.Inlines.Add(string.Format(" Extract {0:00}h{1:00}m{2:00}s, Sync {3:#0}m{4:00}s, Done {5:00}h{6:00}m{7:00}s at {8:HH:mm}", extractTime.Hours, extractTime.Minutes, extractTime.Seconds, syncTime.Minutes, syncTime.Seconds, totalTime.Hours, totalTime.Minutes, totalTime.Seconds, DateTime.Now));
+                        // day loses whole days. Sync shows whole minutes and seconds, e.g. a 1h05m
+                        // upload reads 65m00s.
+                        tbExtractStatus.Inlines.Add(string.Format(" Extract {0:00}h{1:00}m{2:00}s, Sync {3:#0}m{4:00}s, Done {5:00}h{6:00}m{7:00}s at {8:HH:mm}", extractTime.Hours, extractTime.Minutes, extractTime.Seconds, (int)syncTime.TotalMinutes, syncTime.Seconds, totalTime.Hours, totalTime.Minutes, totalTime.Seconds, DateTime.Now));
                     }
 
                     // Write an Extract start time
@@ -1003,7 +1010,7 @@ namespace IXLAVO
                 connectionStringHelper.IRDBConnectionString = txtAccountingFilePath.Text;
                 result = connectionStringHelper.ShowDialog();
 
-                if (result.HasValue || Convert.ToBoolean(result))
+                if (result.HasValue && Convert.ToBoolean(result))
                 {
                     // Assign the connection string
                     txtAccountingFilePath.Text = connectionStringHelper.IRDBConnectionString;
@@ -1100,6 +1107,7 @@ namespace IXLAVO
                     }
                 }
             }
+            installedDrivers.Close();
         }
 
         /// <summary>
@@ -1372,6 +1380,9 @@ namespace IXLAVO
             if (!SyncCompanyToCloud(Company, ref irCompanyID, ref strSaveReturnMessage))
             {
                 companySaveResult = false;
+
+                // Tell the user why the company was not saved
+                DisplayMessageBox(new MessageBoxData() { Message = strSaveReturnMessage, Button = MessageBoxButton.OK, Image = MessageBoxImage.Error });
             }
 
             // Reset the display
@@ -1401,7 +1412,7 @@ namespace IXLAVO
                 TimeSpan value = DateTime.Now.Subtract(Convert.ToDateTime(UploadStartTime));
 
                 // Display the result
-                DisplayExtractStatusInformation(string.Format("{0:#0}m{1:00}s", value.Minutes, value.Seconds));
+                DisplayExtractStatusInformation(string.Format("{0:#0}m{1:00}s", (int)value.TotalMinutes, value.Seconds));
             }
         }
 
@@ -1442,6 +1453,11 @@ namespace IXLAVO
             {
                 if (clComLibs.ReadINIFile(Path.Combine(ApplicationPath, Properties.Settings.Default.SettingsINIFile), Properties.Resources.ApplicationName, "Sync").Equals("Y", StringComparison.CurrentCultureIgnoreCase))
                 {
+                    cboMYOBSTDProducts.IsHitTestVisible = true;
+                    txtCompanyName.IsEnabled = true;
+                    btnAccountingFilePath.IsEnabled = true;
+                    btnDataExtract.IsEnabled = true;
+
                     // Tell the user
                     MessageBox.Show(Properties.Resources.SyncAlreadyInProgress, Properties.Resources.ApplicationName, MessageBoxButton.OK, MessageBoxImage.Asterisk);
                     return;
@@ -1557,6 +1573,11 @@ namespace IXLAVO
                 // Verify payroll file first
                 if (!clComLibs.CanLoginMYOBPayrollCompanyFile(LogDirectory, AccountingCompanyFilePath, true, ref failureReason, ref strError))
                 {
+                    cboMYOBSTDProducts.IsHitTestVisible = true;
+                    txtCompanyName.IsEnabled = true;
+                    btnAccountingFilePath.IsEnabled = true;
+                    btnDataExtract.IsEnabled = true;
+
                     switch (failureReason)
                     {
                         case ComLibs.ComLibs.FailureReason.DriverNotInstalled:
@@ -1755,8 +1776,9 @@ namespace IXLAVO
 
                 // Lock out other syncs and start the timer
                 clComLibs.UpdateINIFile(Path.Combine(ApplicationPath, Properties.Settings.Default.SettingsINIFile), Properties.Resources.ApplicationName, "Sync", "Y");
-                // The handler is added on every extract run. A second extract in the same window
-                // session adds another subscription to the same timer.
+                // The handler is removed before it is added, so a second extract in the same window
+                // session keeps a single subscription to the timer.
+                ExtractTimer.Tick -= new EventHandler(ExtractTimer_Tick);
                 ExtractTimer.Tick += new EventHandler(ExtractTimer_Tick);
                 // TimerTickInterval is a number of seconds. It sets how often the elapsed-time
                 // text is redrawn.
@@ -2246,8 +2268,8 @@ namespace IXLAVO
                         int minorRevision = !string.IsNullOrEmpty(m.Groups["minorRevision"].Value) ? Convert.ToInt32(m.Groups["minorRevision"].Value) : 0;
 
                         // Determine is they are different or not
-                        long installedValue = installedVersion.Major * 10000 + installedVersion.Minor * 1000 + installedVersion.Build * 100 + installedVersion.Revision * 10;
-                        long availableValue = Convert.ToInt32(major) * 10000 + Convert.ToInt32(majorRevision) * 1000 + Convert.ToInt32(minor) * 100 + Convert.ToInt32(minorRevision) * 10;
+                        Version installedValue = installedVersion;
+                        Version availableValue = new Version(major, majorRevision, minor, minorRevision);
 
                         // Is the available value later?
                         if (availableValue > installedValue)
@@ -2960,8 +2982,17 @@ namespace IXLAVO
                 using (WebClient client = ComLibs.ComLibs.SetSecureWebClient(loginID, apiKey, orgSerialKey, log))
                 {
                     // The Access endpoint returns a bare JSON boolean, which becomes the result of
-                    // the login check directly.
-                    return JsonConvert.DeserializeObject<bool>(client.DownloadString(strProceduralStep));
+                    // the login check. On success the checked values become the credential fields
+                    // that the later server calls use.
+                    bool blnLoggedIn = JsonConvert.DeserializeObject<bool>(client.DownloadString(strProceduralStep));
+                    if (blnLoggedIn)
+                    {
+                        APIKey = apiKey;
+                        IRCloudUserName = loginID;
+                        OrgSerialKey = orgSerialKey;
+                    }
+
+                    return blnLoggedIn;
                 }
             }
             catch (WebException e)
@@ -3177,8 +3208,7 @@ namespace IXLAVO
 
             // Read the Company slots from the server
             (bool Status, string Message, List<CompanySlotInformation> companySlots) slotResult;
-            // The slot lookup uses the fields last set by a login. Only the earlier CanLogIn call
-            // reads the fingerprint directly.
+            // The slot lookup uses the fields that the CanLogIn call above set from the fingerprint.
             slotResult = clComLibs.GetCompanySlotInformation(LogDirectory, organisation.OrganisationID, Globals.DevServerMode ? Properties.Settings.Default.DevBIForMYOBWSURL : Properties.Settings.Default.BIForMYOBWSURL, APIKey, IRCloudUserName);
             if (!slotResult.Status)
             {
