@@ -481,7 +481,7 @@ namespace IXLAVO
             if (InUpload)
             {
                 ts = DateTime.Now.Subtract(Convert.ToDateTime(UploadStartTime));
-                DisplayExtractStatusInformation(string.Format("{0:#0}m{1:00}s", ts.Minutes, ts.Seconds));
+                DisplayExtractStatusInformation(string.Format("{0:#0}m{1:00}s", (int)ts.TotalMinutes, ts.Seconds));
             }
         }
         #endregion

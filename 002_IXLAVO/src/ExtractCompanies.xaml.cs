@@ -399,7 +399,7 @@ namespace IXLAVO
                 ts = DateTime.Now.Subtract(Convert.ToDateTime(UploadStartTime));
                 // Upload time shows only the minute and second components. 7m 5s shows as "7m05s",
                 // and 1h 3m 5s also shows as "3m05s".
-                DisplayExtractStatusInformation(string.Format("{0:#0}m{1:00}s", ts.Minutes, ts.Seconds));
+                DisplayExtractStatusInformation(string.Format("{0:#0}m{1:00}s", (int)ts.TotalMinutes, ts.Seconds));
             }
         }
         /// <summary>
