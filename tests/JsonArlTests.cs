@@ -211,7 +211,9 @@ namespace IXLAVO.Tests
             Assert.Empty(Rows(irdb, "Supplier"));
             // An order's lines keyed on the order; JSON members kept under their own names.
             Assert.Equal(Order, Rows(irdb, "MiscellaneousPurchaseOrderLineO").Single()["MiscellaneousPurchaseOrder_UID"]);
-            Assert.Equal(new[] { "2 Hill St", "Rush job" }, Rows(irdb, "TimeBillingSalesOrder").Select(r => r["ShipToAddress"]).Concat(Rows(irdb, "TimeBillingSalesOrder").Select(r => r["Comment"])));
+            DataRow timeBillingOrder = Rows(irdb, "TimeBillingSalesOrder").Single();
+            Assert.Equal("2 Hill St", timeBillingOrder["ShipToAddress"]);
+            Assert.Equal("Rush job", timeBillingOrder["Comment"]);
             Assert.Equal(100m, Rows(irdb, "ChargeableDetails").Single()["ActivityRateExcludingTax"]);
 
             // Trace mode kept each downloaded page and zipped them.
