@@ -123,8 +123,8 @@ namespace IXLAVO.Auth
                             // a pending authorisation, restarts the timer so polling continues.
                             if (response.StatusCode == HttpStatusCode.Forbidden)
                             {
-                                AccessTokenError accessToken = JsonConvert.DeserializeObject<AccessTokenError>(response.Content);
-                                switch (accessToken.error)
+                                AccessTokenError tokenError = JsonConvert.DeserializeObject<AccessTokenError>(response.Content);
+                                switch (tokenError.error)
                                 {
                                     case "expired_token":
                                         timer.Stop();
