@@ -53,21 +53,20 @@ namespace IXLAVO
                     e = D;
                     D = C;
                     // C takes B rotated left by 30 before B is overwritten by A.
-                    C = (Int32C)B.ROTL32(30);
+                    C = B.ROTL32(30);
                     B = A;
                     A = tmp;
                 }
                 // plus32 adds modulo 2^32, so overflow wraps and carries nothing into the next
                 // round.
-                h[0] = (Int32C)h[0].plus32(A);
-                h[1] = (Int32C)h[1].plus32(B);
-                h[2] = (Int32C)h[2].plus32(C);
-                h[3] = (Int32C)h[3].plus32(D);
-                h[4] = (Int32C)h[4].plus32(e);
+                h[0] = h[0].plus32(A);
+                h[1] = h[1].plus32(B);
+                h[2] = h[2].plus32(C);
+                h[3] = h[3].plus32(D);
+                h[4] = h[4].plus32(e);
             }
             // The words appear in h[0]..h[4] order, separated by single spaces.
-            var result = h[0].formatHex() + " " + h[1].formatHex() + " " + h[2].formatHex() + " " + h[3].formatHex() + " " + h[4].formatHex();
-            return result;
+            return h[0].formatHex() + " " + h[1].formatHex() + " " + h[2].formatHex() + " " + h[3].formatHex() + " " + h[4].formatHex();
         }
 
         // K_0..79 = round constants 0x5a827999, 0x6ed9eba1, 0x8f1bbcdc, 0xca62c1d6
@@ -117,7 +116,7 @@ namespace IXLAVO
         // Parity / XOR
         public static object SHA1_Parity(object x, object y, object z)
         {
-            return LateInvoke(LateInvoke(x, "Xor32", y), "xor32", z);
+            return LateInvoke(LateInvoke(x, "xor32", y), "xor32", z);
         }
 
         // Step 1: Prepare message
@@ -139,15 +138,13 @@ namespace IXLAVO
             // bits, which is 16 words.
             l_paddedLength = l_dataBits + 1 + l_bitPad + 64; // in bits
             l_paddedMessage = Interaction.CreateObject("scripting.dictionary", "");
-            var _initValue4 = l_paddedLength / 32.0;
             // Every word key is created first, 1-based, holding zero, so the later assignments
             // only overwrite existing entries.
-            for (l_curWord = 1; l_curWord <= _initValue4; l_curWord++)
+            for (l_curWord = 1; l_curWord <= l_paddedLength / 32.0; l_curWord++)
                 NewLateBinding.LateCall(l_paddedMessage, null, "add", new object[] { l_curWord, Int32C.createInt32(0) }, null, null, null, true);
             // Only whole groups of 4 characters are packed here, the first character going into
             // the high byte. A partial group is handled below.
-            var _initValue5 = Conversion.Int(l_msgLength / 4.0);
-            for (l_curWord = 1; l_curWord <= _initValue5; l_curWord++)
+            for (l_curWord = 1; l_curWord <= Conversion.Int(l_msgLength / 4.0); l_curWord++)
             { // split every 4 characters
                 c1 = Strings.Asc(Strings.Mid(msg, (int)Math.Round((l_curWord - 1) * 4.0 + 1), 1));
                 c2 = Strings.Asc(Strings.Mid(msg, (int)Math.Round((l_curWord - 1) * 4.0 + 2), 1));
@@ -206,8 +203,7 @@ namespace IXLAVO
             object l_W_dict, l_W_t;
             // W (array of 32-bit)
             l_W_dict = Interaction.CreateObject("scripting.dictionary", "");
-            var _initValue6 = 79;
-            for (int t = 0; t <= _initValue6; t++)
+            for (int t = 0; t <= 79; t++)
             {
                 if (t <= 15)
                     NewLateBinding.LateIndexSet(l_W_dict, new object[] { t, SHA1_M(l_paddedMessage, l_i, t) }, null); // M(i)_t
