@@ -28,11 +28,11 @@ namespace IXLAVO
                 }
                 Environment.Exit(0);
             }
-            catch (Exception Exc)
+            catch (Exception ex)
             {
                 // The message is Base64-wrapped in braces, the same framing as the input, so the
                 // caller can recover it intact.
-                Console.Error.WriteLine("{" + Convert.ToBase64String(Encoding.UTF8.GetBytes(Exc.Message)) + "}");
+                Console.Error.WriteLine("{" + Convert.ToBase64String(Encoding.UTF8.GetBytes(ex.Message)) + "}");
                 Environment.Exit(-1);
             }
         }
@@ -41,13 +41,13 @@ namespace IXLAVO
             // Expects the argument as "{base64}" holding GZip-compressed UTF-8 text. For "{QUJD}",
             // the start is 1 and the length is 5 - 1 = 4, which yields "QUJD".
             s = s.Substring(s.IndexOf('{', 0, 1) + 1, s.LastIndexOf('}') - 1);
-            using (MemoryStream xms = new MemoryStream(Convert.FromBase64String(s)))
+            using (MemoryStream compressedStream = new MemoryStream(Convert.FromBase64String(s)))
             {
-                using (GZipStream xgs = new GZipStream(xms, CompressionMode.Decompress))
+                using (GZipStream zipStream = new GZipStream(compressedStream, CompressionMode.Decompress))
                 {
-                    using (StreamReader xsr = new StreamReader(xgs, Encoding.UTF8, true))
+                    using (StreamReader streamReader = new StreamReader(zipStream, Encoding.UTF8, true))
                     {
-                        return xsr.ReadToEnd();
+                        return streamReader.ReadToEnd();
                     }
                 }
             }
