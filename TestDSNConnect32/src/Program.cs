@@ -18,9 +18,9 @@ namespace IXLAVO {
                 }
                 // Reached only when Open did not throw; the connection is already disposed here.
                 Environment.Exit(0); // Signal correctness by returning code 0
-            } catch (Exception exn) {
+            } catch (Exception ex) {
                 // The error text goes back in the same braced Base64 shape as the input.
-                Console.Error.WriteLine($"{{{Convert.ToBase64String(Encoding.UTF8.GetBytes(exn.Message))}}}");
+                Console.Error.WriteLine($"{{{Convert.ToBase64String(Encoding.UTF8.GetBytes(ex.Message))}}}");
                 Environment.Exit(-1);
             }
         }
