@@ -13,7 +13,7 @@ using Xunit;
 namespace IXLAVO.Tests
 {
     /// <summary>
-    /// The AccountRight Live extract (009 JSON): the tables of the JSON classes, the company-file
+    /// The AccountRight Live extract (IXLAVO.JSON): the tables of the JSON classes, the company-file
     /// info and MigrateData against the AccountRight Live part of the stand-in server.
     /// </summary>
     public class JsonArlTests : IDisposable

@@ -23,7 +23,7 @@ namespace IXLAVO.Tests
     }
 
     /// <summary>
-    /// The service (003) against the stand-in server in-process. Its folder (ApplicationPath, the
+    /// The service against the stand-in server in-process. Its folder (ApplicationPath, the
     /// DesktopConnectorPathOverride setting) is a new folder holding the importer, the templates
     /// and the INI; start, the poll tick, the interval tick, stop and the crash handler are the
     /// service's own methods, called without waiting for its timers.

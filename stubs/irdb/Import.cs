@@ -1,4 +1,4 @@
-// Stand-in for the IRDB library's importer (not served), which irdbImport (005) runs on the
+// Stand-in for the IRDB library's importer (not served), which irdbImport runs on the
 // import (.imp) file that ParseIRDBTemplate writes from a template in irdbTemplates/.
 //
 // Import file, one statement a line (blank lines and lines starting with # are skipped):

@@ -1,5 +1,5 @@
 // Stand-in for the IRDB library's in-memory database (not served). Only the members its callers
-// use: JSON.MigrateData (009) adds its tables and saves them, irdbImport (005) sets the switches.
+// use: JSON.MigrateData (IXLAVO.JSON) adds its tables and saves them, irdbImport sets the switches.
 // The IRDB file is the tables as one DataSet written by DataSet.WriteXml with its schema, so
 // DataSet.ReadXml reads it back with the same tables, columns, types, rows and nulls.
 using System;
