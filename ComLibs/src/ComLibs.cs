@@ -395,15 +395,15 @@ namespace ComLibs
         /// The status code and message of an error response: the Message of its JSON body, else
         /// the status description. Never null, never throws.
         /// </summary>
-        public static APIError GetError(WebResponse r)
+        public static APIError GetError(WebResponse webResponse)
         {
-            HttpWebResponse response = r as HttpWebResponse;
+            HttpWebResponse response = webResponse as HttpWebResponse;
             int statusCode = response != null ? (int)response.StatusCode : 0;
             string message = response != null ? response.StatusDescription : null;
 
             try
             {
-                using (StreamReader reader = new StreamReader(r.GetResponseStream()))
+                using (StreamReader reader = new StreamReader(webResponse.GetResponseStream()))
                 {
                     JObject body = JObject.Parse(reader.ReadToEnd());
                     message = (string)body["Message"] ?? message;
@@ -458,9 +458,9 @@ namespace ComLibs
         /// Sends the crash report built from the ExceptionEmail template to the LogAddress of the
         /// settings, with their API key in X-APIKey. Without settings nothing is sent; never throws.
         /// </summary>
-        public static void SendExceptionMessage(DebugSettings ds, string applicationPath, string orgSerialKey, string loginID, string appVersion, Exception ex)
+        public static void SendExceptionMessage(DebugSettings debugSettings, string applicationPath, string orgSerialKey, string loginID, string appVersion, Exception ex)
         {
-            if (ds == null || ex == null)
+            if (debugSettings == null || ex == null)
             {
                 return;
             }
@@ -481,9 +481,9 @@ namespace ComLibs
 
                 using (WebClient client = new WebClient { Encoding = Encoding.UTF8 })
                 {
-                    client.Headers["X-APIKey"] = ds.APIKey ?? String.Empty;
+                    client.Headers["X-APIKey"] = debugSettings.APIKey ?? String.Empty;
                     client.Headers[HttpRequestHeader.ContentType] = "application/json";
-                    client.UploadString(ds.LogAddress, "POST", ObjectToJSON(new { From = ds.FromAddress, To = ds.ToAddress, Subject = ds.Subject, Body = email.TransformText() }));
+                    client.UploadString(debugSettings.LogAddress, "POST", ObjectToJSON(new { From = debugSettings.FromAddress, To = debugSettings.ToAddress, Subject = debugSettings.Subject, Body = email.TransformText() }));
                 }
             }
             catch (Exception)
@@ -847,9 +847,9 @@ namespace ComLibs
         /// <summary>
         /// The ConnectionType group of an IRDB connection string, or "" when it does not match.
         /// </summary>
-        public string GetIRDBConnectionType(string s)
+        public string GetIRDBConnectionType(string irdbConnectionString)
         {
-            return Regex.Match(s ?? String.Empty, irdbImportConnectionString ?? String.Empty).Groups["ConnectionType"].Value;
+            return Regex.Match(irdbConnectionString ?? String.Empty, irdbImportConnectionString ?? String.Empty).Groups["ConnectionType"].Value;
         }
 
         /// <summary>
