@@ -1036,9 +1036,9 @@ namespace ComLibs
             }
 
             string tail = path.Substring(path.Length - (MaxDisplayPathLength - 3));
-            int folder = tail.IndexOf(Path.DirectorySeparatorChar);
+            int folderStart = tail.IndexOf(Path.DirectorySeparatorChar);
 
-            return "..." + (folder >= 0 ? tail.Substring(folder) : tail);
+            return "..." + (folderStart >= 0 ? tail.Substring(folderStart) : tail);
         }
 
         #endregion
