@@ -476,7 +476,7 @@ namespace ComLibs
                     ExceptionMessage = ex.Message,
                     StackTrace = ex.StackTrace,
                     InnerException = ex.InnerException != null ? ex.InnerException.Message : null,
-                    InnerExceptionStackStrace = ex.InnerException != null ? ex.InnerException.StackTrace : null
+                    InnerExceptionStackTrace = ex.InnerException != null ? ex.InnerException.StackTrace : null
                 };
 
                 using (WebClient client = new WebClient { Encoding = Encoding.UTF8 })

@@ -76,7 +76,7 @@ namespace IXLAVO
         public string ExceptionMessage { get; set; }
         public string StackTrace { get; set; }
         public string InnerException { get; set; }
-        public string InnerExceptionStackStrace { get; set; }
+        public string InnerExceptionStackTrace { get; set; }
     }
     
     #line default
