@@ -31,8 +31,7 @@ namespace IXLAVO
         /// </summary>
         public Object Clone()
 	    {
-		    IROrganisationInfo clonedIROrganisationInfo = (IROrganisationInfo)this.MemberwiseClone();
-            return clonedIROrganisationInfo;
+		    return this.MemberwiseClone();
 	    }
     }
 }

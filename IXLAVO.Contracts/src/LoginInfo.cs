@@ -40,8 +40,7 @@ namespace IXLAVO
         /// </summary>
         public object Clone()
 	    {
-		    object clonedLoginInfo = this.MemberwiseClone();
-            return clonedLoginInfo;
+		    return this.MemberwiseClone();
 	    }
     }
 }

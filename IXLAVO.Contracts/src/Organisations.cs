@@ -89,8 +89,7 @@ namespace IXLAVO
         /// </summary>
         public object Clone()
 	    {
-		    Organisations clonedOrganisations = (Organisations)this.MemberwiseClone();
-            return clonedOrganisations;
+		    return this.MemberwiseClone();
 	    }
     }
 }
