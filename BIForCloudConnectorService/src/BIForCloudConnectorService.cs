@@ -257,11 +257,11 @@ namespace IXLAVO
 
             if (!string.IsNullOrEmpty(Fingerprint))
             {
-                (bool ifSuccess, string message, OrganisationDefinition returnValue) = GetOrganisation();
+                (bool success, string message, OrganisationDefinition organisation) = GetOrganisation();
 
-                if (ifSuccess)
+                if (success)
                 {
-                    Organisation = returnValue;
+                    Organisation = organisation;
 
                     ResetJobs();
 
@@ -390,13 +390,13 @@ namespace IXLAVO
             {
                 if (!string.IsNullOrEmpty(Fingerprint))
                 {
-                    (bool ifSuccess, string message, OrganisationDefinition returnValue) = GetOrganisation();
+                    (bool success, string message, OrganisationDefinition organisation) = GetOrganisation();
 
                     // Nothing is logged on failure; the next tick tries again.
-                    if (!ifSuccess)
+                    if (!success)
                         return;
 
-                    Organisation = returnValue;
+                    Organisation = organisation;
 
                     WriteLogEntry(string.Format("Process using auth ID = {0}", IRCloudUserName));
 
@@ -653,9 +653,9 @@ namespace IXLAVO
                 return;
             }
 
-            (bool ifOrgSuccess, string orgMessage, OrganisationDefinition orgValue) = GetSAASOrganisation();
+            (bool orgSuccess, string orgMessage, OrganisationDefinition orgValue) = GetSAASOrganisation();
 
-            if (!ifOrgSuccess)
+            if (!orgSuccess)
             {
                 return;
             }
@@ -1241,7 +1241,7 @@ namespace IXLAVO
             }
         }
 
-        public (bool If_Success, int poll_interval) GetPollInterval()
+        public (bool success, int pollInterval) GetPollInterval()
         {
             SyncParameters syncParameters = ReadSyncFile();
 
@@ -1287,7 +1287,7 @@ namespace IXLAVO
             }
         }
 
-        public (bool ifSuccess, string message, OrganisationDefinition returnValue) GetOrganisation()
+        public (bool success, string message, OrganisationDefinition organisation) GetOrganisation()
         {
             SyncParameters syncParameters = ReadSyncFile();
 
@@ -1301,9 +1301,9 @@ namespace IXLAVO
                 return (false, "Unable to login", null);
             }
 
-            (bool ifSuccess, string message, OrganisationDefinition returnValue) = GetSAASOrganisation();
+            (bool success, string message, OrganisationDefinition organisation) = GetSAASOrganisation();
 
-            if (!ifSuccess)
+            if (!success)
             {
                 return (false, message, null);
             }
@@ -1313,10 +1313,10 @@ namespace IXLAVO
             Globals.LoginID = syncParameters.LoginID;
             Globals.OrganisationSerialKey = syncParameters.OrgSerialKey;
 
-            return (true, null, returnValue);
+            return (true, null, organisation);
         }
 
-        private (bool ifSuccess, string message, OrganisationDefinition organisation) GetSAASOrganisation()
+        private (bool success, string message, OrganisationDefinition organisation) GetSAASOrganisation()
         {
             string url = null;
             SyncParameters syncParameters = ReadSyncFile();
