@@ -648,7 +648,7 @@ namespace IXLAVO
             // This has to succeed first. On success CanLogIn stores APIKey, IRCloudUserName and
             // OrgSerialKey, and the slot lookup, the pending-job request and each Extract all read
             // those fields.
-            if (!CanLogIn(syncParameters.APIKey, syncParameters.OrgSerialKey, syncParameters.LoginID, "Poll", IfLogFirst:true))
+            if (!CanLogIn(syncParameters.APIKey, syncParameters.OrgSerialKey, syncParameters.LoginID, "Poll", logRequest:true))
             {
                 return;
             }
@@ -1201,7 +1201,7 @@ namespace IXLAVO
 
             string url = string.Format("{0}/Poll/Reset", Properties.Settings.Default.DevMode ? Properties.Settings.Default.DevBIForMYOBWSURL : Properties.Settings.Default.BIForMYOBWSURL);
 
-            if (!CanLogIn(syncParameters.APIKey, syncParameters.OrgSerialKey, syncParameters.LoginID, "Poll", IfLogFirst:false))
+            if (!CanLogIn(syncParameters.APIKey, syncParameters.OrgSerialKey, syncParameters.LoginID, "Poll", logRequest:false))
             {
                 return false;
             }
@@ -1245,7 +1245,7 @@ namespace IXLAVO
         {
             SyncParameters syncParameters = ReadSyncFile();
 
-            if (syncParameters == null || !CanLogIn(syncParameters.APIKey, syncParameters.OrgSerialKey, syncParameters.LoginID, "Poll", IfLogFirst:false))
+            if (syncParameters == null || !CanLogIn(syncParameters.APIKey, syncParameters.OrgSerialKey, syncParameters.LoginID, "Poll", logRequest:false))
             {
                 // Every failure path returns the settings default together with false, and callers
                 // use that default.
@@ -1296,7 +1296,7 @@ namespace IXLAVO
                 return (false, "Sync file is NULL", null);
             }
 
-            if (!CanLogIn(syncParameters.APIKey, syncParameters.OrgSerialKey, syncParameters.LoginID, "Poll", IfLogFirst:false))
+            if (!CanLogIn(syncParameters.APIKey, syncParameters.OrgSerialKey, syncParameters.LoginID, "Poll", logRequest:false))
             {
                 return (false, "Unable to login", null);
             }
@@ -1424,7 +1424,7 @@ namespace IXLAVO
             }
         }
 
-        private bool CanLogIn(string apiKey, string orgSerialKey, string loginID, string loginType, bool IfLogFirst)
+        private bool CanLogIn(string apiKey, string orgSerialKey, string loginID, string loginType, bool logRequest)
         {
             ComLibs libs = InitialiseComLibs();
 
@@ -1438,7 +1438,7 @@ namespace IXLAVO
 
             try
             {
-                using (WebClient wclient = ComLibs.SetSecureWebClient(loginID, apiKey, orgSerialKey, IfLogFirst))
+                using (WebClient wclient = ComLibs.SetSecureWebClient(loginID, apiKey, orgSerialKey, logRequest))
                 {
                     string response = wclient.DownloadString(url);
 
