@@ -465,7 +465,7 @@ namespace IXLAVO
         {
             if (NetworkInterface.GetIsNetworkAvailable())
             {
-                using (WebClient wC = new WebClient())
+                using (WebClient webClient = new WebClient())
                 {
                     string url = string.Format("{0}/Connectivity/Check", Properties.Settings.Default.DevMode ? Properties.Settings.Default.DevBIForMYOBWSURL : Properties.Settings.Default.BIForMYOBWSURL);
 
@@ -474,7 +474,7 @@ namespace IXLAVO
                         // Opening the response is the whole check. Any error counts as offline,
                         // including a non-success HTTP status, which WebClient raises as a
                         // WebException.
-                        wC.OpenRead(new Uri(url)).Close();
+                        webClient.OpenRead(new Uri(url)).Close();
 
                         return true;
                     }
@@ -1222,9 +1222,9 @@ namespace IXLAVO
             {
                 if (ex.Response != null)
                 {
-                    APIError def = ComLibs.GetError(ex.Response);
+                    APIError error = ComLibs.GetError(ex.Response);
 
-                    WriteLogEntry(def.Message);
+                    WriteLogEntry(error.Message);
                 }
                 else
                 {
@@ -1268,9 +1268,9 @@ namespace IXLAVO
             {
                 if (ex.Response != null)
                 {
-                    APIError def = ComLibs.GetError(ex.Response);
+                    APIError error = ComLibs.GetError(ex.Response);
 
-                    WriteLogEntry("An error has occurred while downloading organisation details using URL " + url + "; Error: " + def.Message);
+                    WriteLogEntry("An error has occurred while downloading organisation details using URL " + url + "; Error: " + error.Message);
                 }
                 else
                 {
@@ -1376,10 +1376,10 @@ namespace IXLAVO
                 // Only WebException is caught here; JSON and other errors pass to the caller.
                 if (ex.Response != null)
                 {
-                    APIError def = ComLibs.GetError(ex.Response);
+                    APIError error = ComLibs.GetError(ex.Response);
 
-                    libs.WriteApplicationLogEntry(LogDirectory, "An error has occurred while downloading organisation details using URL " + url + "; Error: " + def.Message);
-                    return (false, def.Message, null);
+                    libs.WriteApplicationLogEntry(LogDirectory, "An error has occurred while downloading organisation details using URL " + url + "; Error: " + error.Message);
+                    return (false, error.Message, null);
                 }
                 else
                 {
@@ -1407,16 +1407,16 @@ namespace IXLAVO
             }
         }
 
-        private SyncParameters InflateSyncToken(string str)
+        private SyncParameters InflateSyncToken(string fingerprint)
         {
             // The fingerprint is JSON that has been gzip-compressed and then Base64-encoded.
             // Invalid Base64 throws FormatException, and a byte-order mark in the inflated text
             // overrides UTF-8.
-            using (MemoryStream ms = new MemoryStream(Convert.FromBase64String(str)))
+            using (MemoryStream ms = new MemoryStream(Convert.FromBase64String(fingerprint)))
             {
-                using (GZipStream csr = new GZipStream(ms, CompressionMode.Decompress))
+                using (GZipStream gzip = new GZipStream(ms, CompressionMode.Decompress))
                 {
-                    using (StreamReader sr = new StreamReader(csr, Encoding.UTF8, true))
+                    using (StreamReader sr = new StreamReader(gzip, Encoding.UTF8, true))
                     {
                         return ComLibs.JsonToObject<SyncParameters>(sr.ReadToEnd());
                     }
@@ -1461,9 +1461,9 @@ namespace IXLAVO
             {
                 if (ex.Response != null)
                 {
-                    APIError def = ComLibs.GetError(ex.Response);
+                    APIError error = ComLibs.GetError(ex.Response);
 
-                    libs.WriteApplicationLogEntry(LogDirectory, "An error has occurred while verifying access using URL " + url + "; Error: " + def.Message);
+                    libs.WriteApplicationLogEntry(LogDirectory, "An error has occurred while verifying access using URL " + url + "; Error: " + error.Message);
                 }
                 else
                 {
