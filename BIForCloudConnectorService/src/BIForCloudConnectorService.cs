@@ -588,9 +588,9 @@ namespace IXLAVO
 
             string parameterValue = null;
 
-            List<int> rateReductionsForTableTruncates = new List<int> { 1000, 800, 600, 400, 200, 100, 50, 25 };    // Default . . .
-            int timeoutForCommandsInSeconds = 100;                                              // Default . . .
-            int maxRetryForCommands = 5;                                                        // Default . . .
+            List<int> apiMaxRecords = new List<int> { 1000, 800, 600, 400, 200, 100, 50, 25 };    // Default . . .
+            int apiTimeoutSeconds = 100;                                                        // Default . . .
+            int maxRetryCount = 5;                                                              // Default . . .
 
             parameterValue = libs.ReadINIFile(Path.Combine(ApplicationPath, Properties.Settings.Default.SettingsINIFile), Properties.Settings.Default.INISectionName, "APIMaxRecords");
             if (!string.IsNullOrEmpty(parameterValue))
@@ -599,13 +599,13 @@ namespace IXLAVO
                 // it. "500, 250" gives [500, 250] because Int32.TryParse accepts surrounding
                 // spaces. An entry that is not a number, as the empty one in "500,,250", is
                 // skipped.
-                rateReductionsForTableTruncates = new List<int>();
+                apiMaxRecords = new List<int>();
 
-                foreach (string calcIterationString in parameterValue.Split(','))
+                foreach (string maxRecordsString in parameterValue.Split(','))
                 {
-                    if (Int32.TryParse(calcIterationString, out int calcIteration))
+                    if (Int32.TryParse(maxRecordsString, out int maxRecords))
                     {
-                        rateReductionsForTableTruncates.Add(calcIteration);
+                        apiMaxRecords.Add(maxRecords);
                     }
                 }
             }
@@ -615,9 +615,9 @@ namespace IXLAVO
             {
                 // Int32.TryParse sets the out value to 0 when it fails, so the default has to be
                 // put back here. An APITimeout of "abc" ends up as 100, not 0.
-                if (!Int32.TryParse(parameterValue, out timeoutForCommandsInSeconds))
+                if (!Int32.TryParse(parameterValue, out apiTimeoutSeconds))
                 {
-                    timeoutForCommandsInSeconds = 100;                                              // Default . . .
+                    apiTimeoutSeconds = 100;                                                        // Default . . .
                 }
             }
 
@@ -625,9 +625,9 @@ namespace IXLAVO
             if (!string.IsNullOrEmpty(parameterValue))
             {
                 // A failed TryParse also leaves 0 here, so this puts back the retry default of 5.
-                if (!Int32.TryParse(parameterValue, out maxRetryForCommands))
+                if (!Int32.TryParse(parameterValue, out maxRetryCount))
                 {
-                    maxRetryForCommands = 5;                                                        // Default . . .
+                    maxRetryCount = 5;                                                              // Default . . .
                 }
             }
 
@@ -1035,7 +1035,7 @@ namespace IXLAVO
                                     // NOPROMPT". CompanyID must convert to an int. The template
                                     // path set just above is written onto the CompanyDefinition
                                     // held in CompanySlots.
-                                    DesktopExtract.DoExtract(Convert.ToInt32(companyRecord.CompanyID), startTime, ref diagnosticInfo, true, string.Format("{0} NOPROMPT", companyRecord.CompanyCountry), true, desktopOp, true, rateReductionsForTableTruncates, timeoutForCommandsInSeconds, maxRetryForCommands);
+                                    DesktopExtract.DoExtract(Convert.ToInt32(companyRecord.CompanyID), startTime, ref diagnosticInfo, true, string.Format("{0} NOPROMPT", companyRecord.CompanyCountry), true, desktopOp, true, apiMaxRecords, apiTimeoutSeconds, maxRetryCount);
                                 }
                                 catch (Exception ex)
                                 {
