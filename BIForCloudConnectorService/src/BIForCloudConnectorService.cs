@@ -145,9 +145,7 @@ namespace IXLAVO
 
         public void Start()
         {
-            AppDomain currentDomain = AppDomain.CurrentDomain;
-
-            currentDomain.UnhandledException += new UnhandledExceptionEventHandler(CurrentDomain_UnhandledException);
+            AppDomain.CurrentDomain.UnhandledException += new UnhandledExceptionEventHandler(CurrentDomain_UnhandledException);
 
             Thread thread = new Thread(StartPolling);
 
@@ -257,11 +255,11 @@ namespace IXLAVO
 
             if (!string.IsNullOrEmpty(Fingerprint))
             {
-                (bool ifSuccess, string message, OrganisationDefinition returnValue) = GetOrganisation();
+                (bool success, string message, OrganisationDefinition organisation) = GetOrganisation();
 
-                if (ifSuccess)
+                if (success)
                 {
-                    Organisation = returnValue;
+                    Organisation = organisation;
 
                     ResetJobs();
 
@@ -390,13 +388,13 @@ namespace IXLAVO
             {
                 if (!string.IsNullOrEmpty(Fingerprint))
                 {
-                    (bool ifSuccess, string message, OrganisationDefinition returnValue) = GetOrganisation();
+                    (bool success, string message, OrganisationDefinition organisation) = GetOrganisation();
 
                     // Nothing is logged on failure; the next tick tries again.
-                    if (!ifSuccess)
+                    if (!success)
                         return;
 
-                    Organisation = returnValue;
+                    Organisation = organisation;
 
                     WriteLogEntry(string.Format("Process using auth ID = {0}", IRCloudUserName));
 
@@ -465,7 +463,7 @@ namespace IXLAVO
         {
             if (NetworkInterface.GetIsNetworkAvailable())
             {
-                using (WebClient wC = new WebClient())
+                using (WebClient webClient = new WebClient())
                 {
                     string url = string.Format("{0}/Connectivity/Check", Properties.Settings.Default.DevMode ? Properties.Settings.Default.DevBIForMYOBWSURL : Properties.Settings.Default.BIForMYOBWSURL);
 
@@ -474,7 +472,7 @@ namespace IXLAVO
                         // Opening the response is the whole check. Any error counts as offline,
                         // including a non-success HTTP status, which WebClient raises as a
                         // WebException.
-                        wC.OpenRead(new Uri(url)).Close();
+                        webClient.OpenRead(new Uri(url)).Close();
 
                         return true;
                     }
@@ -588,9 +586,9 @@ namespace IXLAVO
 
             string parameterValue = null;
 
-            List<int> rateReductionsForTableTruncates = new List<int> { 1000, 800, 600, 400, 200, 100, 50, 25 };    // Default . . .
-            int timeoutForCommandsInSeconds = 100;                                              // Default . . .
-            int maxRetryForCommands = 5;                                                        // Default . . .
+            List<int> apiMaxRecords = new List<int> { 1000, 800, 600, 400, 200, 100, 50, 25 };    // Default . . .
+            int apiTimeoutSeconds = 100;                                                        // Default . . .
+            int maxRetryCount = 5;                                                              // Default . . .
 
             parameterValue = libs.ReadINIFile(Path.Combine(ApplicationPath, Properties.Settings.Default.SettingsINIFile), Properties.Settings.Default.INISectionName, "APIMaxRecords");
             if (!string.IsNullOrEmpty(parameterValue))
@@ -599,13 +597,13 @@ namespace IXLAVO
                 // it. "500, 250" gives [500, 250] because Int32.TryParse accepts surrounding
                 // spaces. An entry that is not a number, as the empty one in "500,,250", is
                 // skipped.
-                rateReductionsForTableTruncates = new List<int>();
+                apiMaxRecords = new List<int>();
 
-                foreach (string calcIterationString in parameterValue.Split(','))
+                foreach (string maxRecordsString in parameterValue.Split(','))
                 {
-                    if (Int32.TryParse(calcIterationString, out int calcIteration))
+                    if (Int32.TryParse(maxRecordsString, out int maxRecords))
                     {
-                        rateReductionsForTableTruncates.Add(calcIteration);
+                        apiMaxRecords.Add(maxRecords);
                     }
                 }
             }
@@ -615,9 +613,9 @@ namespace IXLAVO
             {
                 // Int32.TryParse sets the out value to 0 when it fails, so the default has to be
                 // put back here. An APITimeout of "abc" ends up as 100, not 0.
-                if (!Int32.TryParse(parameterValue, out timeoutForCommandsInSeconds))
+                if (!Int32.TryParse(parameterValue, out apiTimeoutSeconds))
                 {
-                    timeoutForCommandsInSeconds = 100;                                              // Default . . .
+                    apiTimeoutSeconds = 100;                                                        // Default . . .
                 }
             }
 
@@ -625,9 +623,9 @@ namespace IXLAVO
             if (!string.IsNullOrEmpty(parameterValue))
             {
                 // A failed TryParse also leaves 0 here, so this puts back the retry default of 5.
-                if (!Int32.TryParse(parameterValue, out maxRetryForCommands))
+                if (!Int32.TryParse(parameterValue, out maxRetryCount))
                 {
-                    maxRetryForCommands = 5;                                                        // Default . . .
+                    maxRetryCount = 5;                                                              // Default . . .
                 }
             }
 
@@ -648,14 +646,14 @@ namespace IXLAVO
             // This has to succeed first. On success CanLogIn stores APIKey, IRCloudUserName and
             // OrgSerialKey, and the slot lookup, the pending-job request and each Extract all read
             // those fields.
-            if (!CanLogIn(syncParameters.APIKey, syncParameters.OrgSerialKey, syncParameters.LoginID, "Poll", IfLogFirst:true))
+            if (!CanLogIn(syncParameters.APIKey, syncParameters.OrgSerialKey, syncParameters.LoginID, "Poll", logRequest:true))
             {
                 return;
             }
 
-            (bool ifOrgSuccess, string orgMessage, OrganisationDefinition orgValue) = GetSAASOrganisation();
+            (bool orgSuccess, string orgMessage, OrganisationDefinition orgValue) = GetSAASOrganisation();
 
-            if (!ifOrgSuccess)
+            if (!orgSuccess)
             {
                 return;
             }
@@ -1035,7 +1033,7 @@ namespace IXLAVO
                                     // NOPROMPT". CompanyID must convert to an int. The template
                                     // path set just above is written onto the CompanyDefinition
                                     // held in CompanySlots.
-                                    DesktopExtract.DoExtract(Convert.ToInt32(companyRecord.CompanyID), startTime, ref diagnosticInfo, true, string.Format("{0} NOPROMPT", companyRecord.CompanyCountry), true, desktopOp, true, rateReductionsForTableTruncates, timeoutForCommandsInSeconds, maxRetryForCommands);
+                                    DesktopExtract.DoExtract(Convert.ToInt32(companyRecord.CompanyID), startTime, ref diagnosticInfo, true, string.Format("{0} NOPROMPT", companyRecord.CompanyCountry), true, desktopOp, true, apiMaxRecords, apiTimeoutSeconds, maxRetryCount);
                                 }
                                 catch (Exception ex)
                                 {
@@ -1201,7 +1199,7 @@ namespace IXLAVO
 
             string url = string.Format("{0}/Poll/Reset", Properties.Settings.Default.DevMode ? Properties.Settings.Default.DevBIForMYOBWSURL : Properties.Settings.Default.BIForMYOBWSURL);
 
-            if (!CanLogIn(syncParameters.APIKey, syncParameters.OrgSerialKey, syncParameters.LoginID, "Poll", IfLogFirst:false))
+            if (!CanLogIn(syncParameters.APIKey, syncParameters.OrgSerialKey, syncParameters.LoginID, "Poll", logRequest:false))
             {
                 return false;
             }
@@ -1222,9 +1220,9 @@ namespace IXLAVO
             {
                 if (ex.Response != null)
                 {
-                    APIError def = ComLibs.GetError(ex.Response);
+                    APIError error = ComLibs.GetError(ex.Response);
 
-                    WriteLogEntry(def.Message);
+                    WriteLogEntry(error.Message);
                 }
                 else
                 {
@@ -1241,11 +1239,11 @@ namespace IXLAVO
             }
         }
 
-        public (bool If_Success, int poll_interval) GetPollInterval()
+        public (bool success, int pollInterval) GetPollInterval()
         {
             SyncParameters syncParameters = ReadSyncFile();
 
-            if (syncParameters == null || !CanLogIn(syncParameters.APIKey, syncParameters.OrgSerialKey, syncParameters.LoginID, "Poll", IfLogFirst:false))
+            if (syncParameters == null || !CanLogIn(syncParameters.APIKey, syncParameters.OrgSerialKey, syncParameters.LoginID, "Poll", logRequest:false))
             {
                 // Every failure path returns the settings default together with false, and callers
                 // use that default.
@@ -1268,9 +1266,9 @@ namespace IXLAVO
             {
                 if (ex.Response != null)
                 {
-                    APIError def = ComLibs.GetError(ex.Response);
+                    APIError error = ComLibs.GetError(ex.Response);
 
-                    WriteLogEntry("An error has occurred while downloading organisation details using URL " + url + "; Error: " + def.Message);
+                    WriteLogEntry("An error has occurred while downloading organisation details using URL " + url + "; Error: " + error.Message);
                 }
                 else
                 {
@@ -1287,7 +1285,7 @@ namespace IXLAVO
             }
         }
 
-        public (bool ifSuccess, string message, OrganisationDefinition returnValue) GetOrganisation()
+        public (bool success, string message, OrganisationDefinition organisation) GetOrganisation()
         {
             SyncParameters syncParameters = ReadSyncFile();
 
@@ -1296,14 +1294,14 @@ namespace IXLAVO
                 return (false, "Sync file is NULL", null);
             }
 
-            if (!CanLogIn(syncParameters.APIKey, syncParameters.OrgSerialKey, syncParameters.LoginID, "Poll", IfLogFirst:false))
+            if (!CanLogIn(syncParameters.APIKey, syncParameters.OrgSerialKey, syncParameters.LoginID, "Poll", logRequest:false))
             {
                 return (false, "Unable to login", null);
             }
 
-            (bool ifSuccess, string message, OrganisationDefinition returnValue) = GetSAASOrganisation();
+            (bool success, string message, OrganisationDefinition organisation) = GetSAASOrganisation();
 
-            if (!ifSuccess)
+            if (!success)
             {
                 return (false, message, null);
             }
@@ -1313,10 +1311,10 @@ namespace IXLAVO
             Globals.LoginID = syncParameters.LoginID;
             Globals.OrganisationSerialKey = syncParameters.OrgSerialKey;
 
-            return (true, null, returnValue);
+            return (true, null, organisation);
         }
 
-        private (bool ifSuccess, string message, OrganisationDefinition organisation) GetSAASOrganisation()
+        private (bool success, string message, OrganisationDefinition organisation) GetSAASOrganisation()
         {
             string url = null;
             SyncParameters syncParameters = ReadSyncFile();
@@ -1376,10 +1374,10 @@ namespace IXLAVO
                 // Only WebException is caught here; JSON and other errors pass to the caller.
                 if (ex.Response != null)
                 {
-                    APIError def = ComLibs.GetError(ex.Response);
+                    APIError error = ComLibs.GetError(ex.Response);
 
-                    libs.WriteApplicationLogEntry(LogDirectory, "An error has occurred while downloading organisation details using URL " + url + "; Error: " + def.Message);
-                    return (false, def.Message, null);
+                    libs.WriteApplicationLogEntry(LogDirectory, "An error has occurred while downloading organisation details using URL " + url + "; Error: " + error.Message);
+                    return (false, error.Message, null);
                 }
                 else
                 {
@@ -1407,16 +1405,16 @@ namespace IXLAVO
             }
         }
 
-        private SyncParameters InflateSyncToken(string str)
+        private SyncParameters InflateSyncToken(string fingerprint)
         {
             // The fingerprint is JSON that has been gzip-compressed and then Base64-encoded.
             // Invalid Base64 throws FormatException, and a byte-order mark in the inflated text
             // overrides UTF-8.
-            using (MemoryStream ms = new MemoryStream(Convert.FromBase64String(str)))
+            using (MemoryStream ms = new MemoryStream(Convert.FromBase64String(fingerprint)))
             {
-                using (GZipStream csr = new GZipStream(ms, CompressionMode.Decompress))
+                using (GZipStream gzip = new GZipStream(ms, CompressionMode.Decompress))
                 {
-                    using (StreamReader sr = new StreamReader(csr, Encoding.UTF8, true))
+                    using (StreamReader sr = new StreamReader(gzip, Encoding.UTF8, true))
                     {
                         return ComLibs.JsonToObject<SyncParameters>(sr.ReadToEnd());
                     }
@@ -1424,7 +1422,7 @@ namespace IXLAVO
             }
         }
 
-        private bool CanLogIn(string apiKey, string orgSerialKey, string loginID, string loginType, bool IfLogFirst)
+        private bool CanLogIn(string apiKey, string orgSerialKey, string loginID, string loginType, bool logRequest)
         {
             ComLibs libs = InitialiseComLibs();
 
@@ -1438,7 +1436,7 @@ namespace IXLAVO
 
             try
             {
-                using (WebClient wclient = ComLibs.SetSecureWebClient(loginID, apiKey, orgSerialKey, IfLogFirst))
+                using (WebClient wclient = ComLibs.SetSecureWebClient(loginID, apiKey, orgSerialKey, logRequest))
                 {
                     string response = wclient.DownloadString(url);
 
@@ -1461,9 +1459,9 @@ namespace IXLAVO
             {
                 if (ex.Response != null)
                 {
-                    APIError def = ComLibs.GetError(ex.Response);
+                    APIError error = ComLibs.GetError(ex.Response);
 
-                    libs.WriteApplicationLogEntry(LogDirectory, "An error has occurred while verifying access using URL " + url + "; Error: " + def.Message);
+                    libs.WriteApplicationLogEntry(LogDirectory, "An error has occurred while verifying access using URL " + url + "; Error: " + error.Message);
                 }
                 else
                 {
