@@ -1,265 +1,108 @@
 using System;
+using System.Runtime.Serialization;
 using System.Collections.Generic;
 using Newtonsoft.Json;
-using System.Runtime.Serialization;
-using System.Runtime.Serialization.Json;
-using System.Data.SqlClient;
-using System.Data.OleDb;
-using System.Windows.Forms;
-using IXLAVO;
-using IXLAVO.JSON_Classes.Common;
-using IXLAVO.JSON_Classes.General_Ledger;
-using IXLAVO.JSON_Classes.Sale;
+
+#pragma warning disable CS1591 // Missing XML comment for publicly visible type or member
 
 namespace IXLAVO.JSON_Classes.Contact
 {
-    /// <remarks/>
-    [Serializable()]
-    [DataContractAttribute]
-    [DBTableProperty(TableName = "SupplierBuyingDetails", IncludeInExtract = true, PrimaryKey1 = "BuyingDetails_ID")]
-    public class SupplierBuyingDetails
+    /// <summary>
+    /// Maps the Customer table to the Contact/Customer endpoint; records arrive inside a Customers
+    /// page, and Customer_UID is the primary key.
+    /// </summary>
+    [Serializable]
+    [DataContract()]
+    [DBTableProperty(TableName = "Customer", APIName = "Contact/Customer", IncludeInExtract = true, PrimaryKey1 = "Customer_UID", ParentContainer = typeof(Customers))]
+    public class Customer : Contact
     {
-        /// <remarks/>
-        [DBFieldProperty(ColumnName = "BuyingDetails_UID", ColumnType = "GUID")]
-        public Guid BuyingDetails_UID { get; set; }
+        /// <summary>
+        /// The JSON "UID" lands here and is the key that every secondary table below points back
+        /// to.
+        /// </summary>
+        [DBFieldProperty(ColumnName = "Customer_UID", ColumnType = "GUID")]
+        [DataMember(Name = "UID")]
+        public Guid Customer_UID { get; set; }
 
         /// <summary>
-        /// BuyingDetails_UID above has no DataMember, so it is never set from the JSON. The Credit
-        /// and Terms mappings below take its value as their key (Credit_UID, Terms_UID). This ID is
-        /// recomputed from it on every read and has no setter.
+        /// Derived and never read from JSON, so it has no DataMember; it changes whenever
+        /// Customer_UID changes.
         /// </summary>
-        [DBFieldProperty(ColumnName = "BuyingDetails_ID", ColumnType = "DECIMAL(28,0)")]
-        public decimal BuyingDetails_ID
-        {
-            get { return JSON.GUIDToLongIntHash(BuyingDetails_UID);}
-        }
-        /// <remarks/>
-        [DBFieldProperty(ColumnName = "PurchaseLayout", ColumnType = "CHAR(15)")]
-        [DataMemberAttribute(Name = "PurchaseLayout")]
-        public string PurchaseLayout { get; set; }
-        /// <remarks/>
-        [DBFieldProperty(ColumnName = "PrintedForm", ColumnType = "CHAR(255)")]
-        [DataMemberAttribute(Name = "PrintedForm")]
-        public string PrintedForm { get; set; }
-        /// <remarks/>
-        [DBFieldProperty(ColumnName = "PurchaseOrderDelivery", ColumnType = "CHAR(20)")]
-        [DataMemberAttribute(Name = "PurchaseOrderDelivery")]
-        public string PurchaseOrderDelivery { get; set; }
-        /// <remarks/>
-        [DBFieldProperty(ColumnName = "ExpenseAccount_ID", ColumnType = "DECIMAL(28,0)", ChildColumnName = "ID")]
-        [DataMemberAttribute(Name = "ExpenseAccount")]
-        public AccountLink ExpenseAccount_UID { get; set; }
-        /// <remarks/>
-        [DBFieldProperty(ColumnName = "PaymentMemo", ColumnType = "CHAR(255)")]
-        [DataMemberAttribute(Name = "PaymentMemo")]
-        public string PaymentMemo { get; set; }
-        /// <remarks/>
-        [DBFieldProperty(ColumnName = "PurchaseComment", ColumnType = "CHAR(255)")]
-        [DataMemberAttribute(Name = "PurchaseComment")]
-        public string PurchaseComment { get; set; }
-        /// <remarks/>
-        [DBFieldProperty(ColumnName = "SupplierBillingRate", ColumnType = "DECIMAL(10,6)")]
-        [DataMemberAttribute(Name = "SupplierBillingRate")]
-        public decimal SupplierBillingRate { get; set; }
-        /// <remarks/>
-        [DBFieldProperty(ColumnName = "ShippingMethod", ColumnType = "CHAR(255)")]
-        [DataMemberAttribute(Name = "ShippingMethod")]
-        public string ShippingMethod { get; set; }
-        /// <remarks/>
-        [DBFieldProperty(ColumnName = "IsReportable", ColumnType = "Boolean")]
-        [DataMemberAttribute(Name = "IsReportable")]
-        public bool IsReportable { get; set; }
-        /// <remarks/>
-        [DBFieldProperty(ColumnName = "CostPerHour", ColumnType = "DECIMAL(18,6)")]
-        [DataMemberAttribute(Name = "CostPerHour")]
-        public decimal CostPerHour { get; set; }
-        /// <remarks/>
-        [DBSecondaryTableProperty(
-          Type = typeof(Credit),
-          PrimaryKey1 = "Credit_UID",
-          PrimaryKey1Type = DBSecondaryTablePropertyAttribute.PrimaryKeyValueType.Column,
-          PrimaryKey1Value = "BuyingDetails_UID"
-          )]
-        [DataMemberAttribute(Name = "Credit")]
-        public Credit Credit { get; set; }
-        /// <remarks/>
-        [DBFieldProperty(ColumnName = "ABN", ColumnType = "CHAR(14)")]
-        [DataMemberAttribute(Name = "ABN")]
-        public string ABN { get; set; }
-        /// <remarks/>
-        [DBFieldProperty(ColumnName = "ABNBranch", ColumnType = "CHAR(11)")]
-        [DataMemberAttribute(Name = "ABNBranch")]
-        public string ABNBranch { get; set; }
-        /// <remarks/>
-        [DBFieldProperty(ColumnName = "TaxIdNumber", ColumnType = "CHAR(19)")]
-        [DataMemberAttribute(Name = "TaxIdNumber")]
-        public string TaxIdNumber { get; set; }
-        /// <remarks/>
-        [DBFieldProperty(ColumnName = "TaxCode_ID", ColumnType = "DECIMAL(28,0)", ChildColumnName = "ID")]
-        [DataMemberAttribute(Name = "TaxCode")]
-        public TaxCodeLink TaxCode_UID { get; set; }
-         /// <remarks/>
-        [DBFieldProperty(ColumnName = "FreightTaxCode_ID", ColumnType = "DECIMAL(28,0)", ChildColumnName = "ID")]
-        [DataMemberAttribute(Name = "FreightTaxCode")]
-        public TaxCodeLink FreightTaxCode_UID { get; set; }
-        /// <remarks/>
-         [DBFieldProperty(ColumnName = "UseSuppliersTaxCode", ColumnType = "BOOLEAN")]
-        [DataMemberAttribute(Name = "UseSuppliersTaxCode")]
-        public bool UseSuppliersTaxCode { get; set; }
-        /// <remarks/>
-        [DBSecondaryTableProperty(
-            Type = typeof(Terms),
-            PrimaryKey1 = "Terms_UID",
-            PrimaryKey1Type = DBSecondaryTablePropertyAttribute.PrimaryKeyValueType.Column,
-            PrimaryKey1Value = "BuyingDetails_UID",
-            TableName = "Terms"
-          )]
-        [DataMemberAttribute(Name = "Terms")]
-        public Terms Terms_UID { get; set; }
-    }
-
-    /// <remarks/>
-    [Serializable()]
-    [DataContractAttribute]
-    public abstract class ContactLink
-    {
-        /// <remarks/>
-        [DataMemberAttribute(Name = "UID")]
-        public Guid UID { get; set; }
+        [DBFieldProperty(ColumnName = "Customer_ID", ColumnType = "DECIMAL(28,0)")]
+        public decimal Customer_ID { get => Convert.ToDecimal(IXLAVO.JSON.GUIDToLongIntHash(Customer_UID)); }
 
         /// <summary>
-        /// None of the link's members carries a DBFieldProperty. A parent mapping whose
-        /// ChildColumnName is "ID" reads this value. It has no DataMember, so only UID, Name and
-        /// URI travel in the JSON, and the ID is recomputed from UID on every read.
+        /// The three custom lists are written to the shared CustomList table rather than as
+        /// columns, each told apart by its CustomListName and keyed back to Customer_UID.
         /// </summary>
-        public decimal ID
-        {
-            get { return JSON.GUIDToLongIntHash(UID); }
-        }
-        /// <remarks/>
-        [DataMemberAttribute(Name = "Name")]
-        public string Name { get; set; }
-        /// <remarks/>
-        [DataMemberAttribute(Name = "URI")]
-        public string URI { get; set; }
-    }
-
-    /// <remarks/>
-    [Serializable()]
-    [DataContractAttribute]
-    public abstract class Contact : BaseTable
-    {
-        /// <remarks/>
-        [DBFieldProperty(ColumnName = "CompanyName", ColumnType = "CHAR(50)")]
-        [DataMemberAttribute(Name = "CompanyName")]
-        public string CompanyName { get; set; }
-        /// <remarks/>
-        [DBFieldProperty(ColumnName = "LastName", ColumnType = "CHAR(50)")]
-        [DataMemberAttribute(Name = "LastName")]
-        public string LastName { get; set; }
-        /// <remarks/>
-        [DBFieldProperty(ColumnName = "FirstName", ColumnType = "CHAR(20)")]
-        [DataMemberAttribute(Name = "FirstName")]
-        public string FirstName { get; set; }
-        /// <remarks/>
-        [DBFieldProperty(ColumnName = "IsIndividual", ColumnType = "BOOLEAN")]
-        [DataMemberAttribute(Name = "IsIndividual")]
-        public bool IsIndividual { get; set; }
-        /// <remarks/>
-        [DBFieldProperty(ColumnName = "DisplayID", ColumnType = "CHAR(15)")]
-        [DataMemberAttribute(Name = "DisplayID")]
-        public string DisplayID { get; set; }
-        /// <remarks/>
-        [DBFieldProperty(ColumnName = "IsActive", ColumnType = "BOOLEAN")]
-        [DataMemberAttribute(Name = "IsActive")]
-        public bool IsActive { get; set; }
-        /// <remarks/>
         [DBFieldProperty(IncludeColumn = false)]
-        [DBSecondaryTableProperty(
-          Type = typeof(Address),
-          PrimaryKey1 = "Address_UID",
-          PrimaryKey1Type = DBSecondaryTablePropertyAttribute.PrimaryKeyValueType.Column,
-          PrimaryKey1Value = "UID"
-          )]
-        [DataMemberAttribute(Name = "Addresses")]
-        public List<Address> Addresses { get; set; }
-        /// <remarks/>
-        [DBFieldProperty(ColumnName = "Notes", ColumnType = "CHAR(255)")]
-        [DataMemberAttribute(Name = "Notes")]
-        public string Notes { get; set; }
-        /// <remarks/>
-        [DBSecondaryTableProperty(
-          Type = typeof(Identifiers),
-          PrimaryKey1 = "Identifier_UID",
-          PrimaryKey1Type = DBSecondaryTablePropertyAttribute.PrimaryKeyValueType.Column,
-          PrimaryKey1Value = "UID"
-          )]
-        [DataMemberAttribute(Name = "Identifiers")]
-        public List<Identifiers> Identifiers { get; set; }
-        /// <remarks/>
-        [DBFieldProperty(ColumnName = "CurrentBalance", ColumnType = "DECIMAL(18,6)")]
-        [DataMemberAttribute(Name = "CurrentBalance")]
-        public decimal CurrentBalance { get; set; }
-        /// <remarks/>
-        [DBFieldProperty(ColumnName = "PhotoURI", ColumnType = "CHAR(255)")]
-        [DataMemberAttribute(Name = "PhotoURI")]
-        public string PhotoURI { get; set; }
-    }
-    /// <remarks/>
-    [Serializable()]
-    [DataContractAttribute()]
-    [DBTableProperty(TableName = "Credit", IncludeInExtract = true, PrimaryKey1 = "Credit_ID")]
+        [DBSecondaryTableProperty(Type = typeof(IXLAVO.JSON_Classes.Common.CustomList), IsCustomList = true, CustomListType = "Customer", CustomListName = "CustomerList1", PrimaryKey1 = "CustomList_UID", PrimaryKey1Type = DBSecondaryTablePropertyAttribute.PrimaryKeyValueType.Column, PrimaryKey1Value = "Customer_UID")]
+        [DataMember(Name = "CustomList1")]
+        public IXLAVO.JSON_Classes.Common.CustomList CustomList1 { get; set; }
+        [DBFieldProperty(IncludeColumn = false)]
+        [DBSecondaryTableProperty(Type = typeof(IXLAVO.JSON_Classes.Common.CustomList), IsCustomList = true, CustomListType = "Customer", CustomListName = "CustomerList2", PrimaryKey1 = "CustomList_UID", PrimaryKey1Type = DBSecondaryTablePropertyAttribute.PrimaryKeyValueType.Column, PrimaryKey1Value = "Customer_UID")]
+        [DataMember(Name = "CustomList2")]
+        public IXLAVO.JSON_Classes.Common.CustomList CustomList2 { get; set; }
+        [DBFieldProperty(IncludeColumn = false)]
+        [DBSecondaryTableProperty(Type = typeof(IXLAVO.JSON_Classes.Common.CustomList), IsCustomList = true, CustomListType = "Customer", CustomListName = "CustomerList3", PrimaryKey1 = "CustomList_UID", PrimaryKey1Type = DBSecondaryTablePropertyAttribute.PrimaryKeyValueType.Column, PrimaryKey1Value = "Customer_UID")]
+        [DataMember(Name = "CustomList3")]
+        public IXLAVO.JSON_Classes.Common.CustomList CustomList3 { get; set; }
 
-    public class Credit
-    {
-        /// <remarks/>
-        [DBFieldProperty(ColumnName = "Credit_UID", ColumnType = "GUID")]
-        public Guid Credit_UID { get; set; }
 
         /// <summary>
-        /// Credit_UID has no DataMember, so it is never read from the credit JSON. The
-        /// SupplierBuyingDetails mapping names BuyingDetails_UID as its value. Limit, Available and
-        /// PastDue are optional in the JSON: an absent member leaves 0, which the table cannot tell
-        /// apart from a real zero.
+        /// Custom fields follow the same pattern as the lists, stored in the CustomField table
+        /// under CustomerField1 to CustomerField3.
         /// </summary>
-        [DBFieldProperty(ColumnName = "Credit_ID", ColumnType = "DECIMAL(28,0)")]
-        public decimal Credit_ID
-        {
-            // Recomputed on every read, so it tracks Credit_UID whenever that is assigned.
-            get { return JSON.GUIDToLongIntHash(Credit_UID);}
-        }
+        [DBFieldProperty(IncludeColumn = false)]
+        [DBSecondaryTableProperty(Type = typeof(IXLAVO.JSON_Classes.Common.CustomField), IsCustomField = true, CustomFieldType = "Customer", CustomFieldName = "CustomerField1", PrimaryKey1 = "CustomField_UID", PrimaryKey1Type = DBSecondaryTablePropertyAttribute.PrimaryKeyValueType.Column, PrimaryKey1Value = "Customer_UID")]
+        [DataMember(Name = "CustomField1")]
+        public JSON_Classes.Common.CustomField CustomField1 { get; set; }
+        [DBFieldProperty(IncludeColumn = false)]
+        [DBSecondaryTableProperty(Type = typeof(IXLAVO.JSON_Classes.Common.CustomField), IsCustomField = true, CustomFieldType = "Customer", CustomFieldName = "CustomerField2", PrimaryKey1 = "CustomField_UID", PrimaryKey1Type = DBSecondaryTablePropertyAttribute.PrimaryKeyValueType.Column, PrimaryKey1Value = "Customer_UID")]
+        [DataMember(Name = "CustomField2")]
+        public JSON_Classes.Common.CustomField CustomField2 { get; set; }
+        [DBFieldProperty(IncludeColumn = false)]
+        [DBSecondaryTableProperty(Type = typeof(IXLAVO.JSON_Classes.Common.CustomField), IsCustomField = true, CustomFieldType = "Customer", CustomFieldName = "CustomerField3", PrimaryKey1 = "CustomField_UID", PrimaryKey1Type = DBSecondaryTablePropertyAttribute.PrimaryKeyValueType.Column, PrimaryKey1Value = "Customer_UID")]
+        [DataMember(Name = "CustomField3")]
+        public JSON_Classes.Common.CustomField CustomField3 { get; set; }
 
-        /// <remarks/>
-        [DBFieldProperty(ColumnName = "Limit", ColumnType = "DECIMAL(18,6)")]
-        [DataMemberAttribute(Name = "Limit", IsRequired = false)]
-        public decimal Limit { get; set; }
-        /// <remarks/>
-        [DBFieldProperty(ColumnName = "Available", ColumnType = "DECIMAL(18,6)")]
-        [DataMemberAttribute(Name = "Available", IsRequired = false)]
-        public decimal Available { get; set; }
-        /// <remarks/>
-        [DBFieldProperty(ColumnName = "PastDue", ColumnType = "DECIMAL(18,6)")]
-        [DataMemberAttribute(Name = "PastDue", IsRequired = false)]
-        public decimal PastDue { get; set; }
-        /// <remarks/>
-        [DBFieldProperty(ColumnName = "OnHold", ColumnType = "BOOLEAN")]
-        [DataMemberAttribute(Name = "OnHold")]
-        public bool OnHold { get; set; }
+        /// <summary>
+        /// Selling details become their own table row, linked back to this customer by
+        /// Customer_UID.
+        /// </summary>
+        [DBSecondaryTableProperty(Type = typeof(SellingDetails), PrimaryKey1 = "SellingDetails_UID", PrimaryKey1Type = DBSecondaryTablePropertyAttribute.PrimaryKeyValueType.Column, PrimaryKey1Value = "Customer_UID")]
+        [DataMember(Name = "SellingDetails")]
+        public SellingDetails SellingDetails { get; set; }
+
+        /// <summary>
+        /// Unlike the other secondary tables, this one sets PrimaryKey2Type, not PrimaryKey1Type,
+        /// so PrimaryKey1Type keeps its default value here.
+        /// </summary>
+        [DBSecondaryTableProperty(Type = typeof(PaymentDetails), PrimaryKey1 = "PaymentDetails_UID", PrimaryKey2Type = DBSecondaryTablePropertyAttribute.PrimaryKeyValueType.Column, PrimaryKey1Value = "Customer_UID")]
+        [DataMember(Name = "PaymentDetails")]
+        public PaymentDetails PaymentDetails { get; set; }
+
+        /// <summary>
+        /// Each address in the list becomes a row in the Address table that carries Customer_UID.
+        /// </summary>
+        [DBFieldProperty(IncludeColumn = false)]
+        [DBSecondaryTableProperty(Type = typeof(IXLAVO.JSON_Classes.Common.Address), PrimaryKey1 = "Address_UID", PrimaryKey1Type = DBSecondaryTablePropertyAttribute.PrimaryKeyValueType.Column, PrimaryKey1Value = "Customer_UID")]
+        [DataMember(Name = "Addresses")]
+        public List<IXLAVO.JSON_Classes.Common.Address> Addresses { get; set; }
+
+        /// <summary>
+        /// Identifiers have no IncludeColumn = false, unlike Addresses, so the field attribute
+        /// defaults decide whether a column is also made for it.
+        /// </summary>
+        [DBSecondaryTableProperty(Type = typeof(IXLAVO.JSON_Classes.Common.Identifiers), PrimaryKey1 = "Identifier_UID", PrimaryKey1Type = DBSecondaryTablePropertyAttribute.PrimaryKeyValueType.Column, PrimaryKey1Value = "Customer_UID")]
+        [DataMember(Name = "Identifiers")]
+        public List<IXLAVO.JSON_Classes.Common.Identifiers> Identifiers { get; set; }
     }
-    /// <remarks/>
-    [Serializable()]
-    [DataContractAttribute]
-    public  class Customers
+
+    /// <summary>
+    /// Has no members of its own; all link data comes from ContactLink.
+    /// </summary>
+    public class CustomerLink : ContactLink
     {
-        /// <remarks/>
-        [DataMemberAttribute(Name = "Items")]
-        public List<Customer> Items;
-        /// <remarks/>
-        [DataMemberAttribute(Name = "NextPageLink")]
-        public string NextPageLink;
-        /// <remarks/>
-        [DataMemberAttribute(Name = "Count", IsRequired = false)]
-        public int Count;
     }
-
 }
