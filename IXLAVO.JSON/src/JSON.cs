@@ -447,7 +447,7 @@ namespace IXLAVO
                 object destination = ComLibs.JSONToObject(destinationType, json);
                 // Without a Count field the status entry falls back to the wording that has no
                 // record count.
-                if (HasProperty(destinationType, "Count"))
+                if (HasField(destinationType, "Count"))
                     recordCount = Convert.ToInt32(destinationType.GetField("Count").GetValue(destination));
                 else
                     recordCount = null;
@@ -456,7 +456,7 @@ namespace IXLAVO
                     MethodType.Download, destinationType, tableName: tableName, recordCount: recordCount);
 
                 // Insert first page of data into in-memory datatable.
-                if (HasProperty(destinationType, "Items"))
+                if (HasField(destinationType, "Items"))
                 {
                     // A container with an Items field supplies a list of records. Without one, the
                     // whole response is inserted as a single record.
@@ -474,7 +474,7 @@ namespace IXLAVO
                 // Paging happens only for containers with a NextPageLink field and only while it
                 // is non-empty. Paged responses are always read through their Items field, so such
                 // containers must also have one.
-                if (HasProperty(destinationType, "NextPageLink"))
+                if (HasField(destinationType, "NextPageLink"))
                 {
                     if (!string.IsNullOrEmpty(Convert.ToString(destinationType.GetField("NextPageLink").GetValue(destination))))
 
@@ -667,7 +667,7 @@ namespace IXLAVO
                         case DBFieldPropertyAttribute.ColumnNameMethodType.ParentTableID:
                             // Make the column name.
                             columnName = $"{GetTableName(parentTable)}_UID";
-                            type = GetColumnType3(parentTable, fieldAttribute.ParentColumnName);
+                            type = GetPropertyType(parentTable, fieldAttribute.ParentColumnName);
                             break;
 
                         case DBFieldPropertyAttribute.ColumnNameMethodType.Value:
@@ -678,7 +678,7 @@ namespace IXLAVO
                             // of the nested object, matching how InsertData reads the value
                             // through the child.
                             if (!string.IsNullOrEmpty(fieldAttribute.ChildColumnName))
-                                type = GetColumnType3(property.PropertyType, fieldAttribute.ChildColumnName);
+                                type = GetPropertyType(property.PropertyType, fieldAttribute.ChildColumnName);
                             else
                                 type = property.PropertyType;
                             break;
@@ -1066,17 +1066,17 @@ namespace IXLAVO
         }
 
         /// <summary>
-        /// The HasProperty.
+        /// The HasField.
         /// </summary>
         /// <param name="type">The type<see cref="Type"/>.</param>
-        /// <param name="propertyName">The propertyName<see cref="string"/>.</param>
+        /// <param name="fieldName">The fieldName<see cref="string"/>.</param>
         /// <returns>The <see cref="bool"/>.</returns>
-        private static bool HasProperty(this Type type, string propertyName)
+        private static bool HasField(this Type type, string fieldName)
         {
             // Checks public instance fields, not properties. The response container types expose
             // Count, Items and NextPageLink as fields, which is why the callers read them with
             // GetField.
-            return type.GetFields(BindingFlags.Instance | BindingFlags.Public).Any(f => f.Name == propertyName);
+            return type.GetFields(BindingFlags.Instance | BindingFlags.Public).Any(f => f.Name == fieldName);
         }
 
         /// <summary>
@@ -1195,12 +1195,12 @@ namespace IXLAVO
         }
 
         /// <summary>
-        /// The GetColumnType2.
+        /// The GetColumnDeclaringType.
         /// </summary>
         /// <param name="T">The T<see cref="Type"/>.</param>
         /// <param name="columnName">The columnName<see cref="string"/>.</param>
         /// <returns>The <see cref="Type"/>.</returns>
-        private static Type GetColumnType2(Type T, string columnName)
+        private static Type GetColumnDeclaringType(Type T, string columnName)
         {
             // Returns the type that declares the matching property, which can be a base class of
             // T, not the property's own type. Returns null if nothing matches.
@@ -1230,12 +1230,12 @@ namespace IXLAVO
         }
 
         /// <summary>
-        /// The GetColumnType3.
+        /// The GetPropertyType.
         /// </summary>
         /// <param name="T">The T<see cref="Type"/>.</param>
-        /// <param name="columnName">The columnName<see cref="string"/>.</param>
+        /// <param name="propertyName">The propertyName<see cref="string"/>.</param>
         /// <returns>The <see cref="Type"/>.</returns>
-        private static Type GetColumnType3(Type T, string columnName)
+        private static Type GetPropertyType(Type T, string propertyName)
         {
             // Matches the property name itself, ignoring case, not the DBField column name.
             // Returns null if no property matches.
@@ -1243,7 +1243,7 @@ namespace IXLAVO
 
             foreach (PropertyInfo property in T.GetProperties(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
             {
-                if (property.Name.Equals(columnName, StringComparison.CurrentCultureIgnoreCase))
+                if (property.Name.Equals(propertyName, StringComparison.CurrentCultureIgnoreCase))
                 {
                     type = property.PropertyType;
                     break;
