@@ -289,7 +289,6 @@ namespace IXLAVO
             string errorMessage, string innerException = null, string responseHeaders = null)
         {
             string altMessage = string.Empty;
-            string logEntry = string.Empty;
             // Inner exception text is added only when it is non-empty. Response headers, when
             // given, always come last.
             if (!string.IsNullOrEmpty(innerException))
@@ -324,7 +323,6 @@ namespace IXLAVO
         public static void ReportError(string className, string methodName, string message,
             string innerException = null)
         {
-            string altMessage = string.Empty;
             string logEntry = string.Empty;
             // Only null leaves out the parentheses; an empty innerException still writes "()".
             if (innerException == null)
@@ -367,7 +365,6 @@ namespace IXLAVO
             string selfLink = null;
 
             string json = string.Empty;
-            StringBuilder sb = new StringBuilder();
             ComLibs.FailureReason APIFailureReason = ComLibs.FailureReason.None;
             // Defaults when the caller passes nothing: user "Administrator", empty password,
             // timeout 100 seconds and 5 retries per batch size.
@@ -516,24 +513,23 @@ namespace IXLAVO
                                     // group runs up to "$top=", so it keeps the "?".
                                     nextPageLink = $"{m.Groups["ENDPOINTURL"].Value}$top={apiDataBlockSize}&$skip={m.Groups["skip"].Value}";
                                 }
-                                string myobNextPageLink = nextPageLink;
 
                                 while (true)
                                 {
-                                    if (ComLibs.DownloadJSONData(myobNextPageLink, userName, password, APITimeoutSeconds,
+                                    if (ComLibs.DownloadJSONData(nextPageLink, userName, password, APITimeoutSeconds,
                                         ref json, ref returnMessage, ref APIFailureReason, ref dataLength))
                                     {
                                         dataDownloaded = true;
                                         ReportStatus(MethodBase.GetCurrentMethod().DeclaringType.Name,
                                             MethodBase.GetCurrentMethod().Name,
-                                            $"{dataLength:N0} bytes downloaded from {myobNextPageLink}");
+                                            $"{dataLength:N0} bytes downloaded from {nextPageLink}");
                                         break;
                                     }
                                     else
                                     {
                                         ReportError(MethodBase.GetCurrentMethod().DeclaringType.Name,
                                             MethodBase.GetCurrentMethod().Name,
-                                            $"Error returned from method ComLibs.DownloadJSONData() for URL: {myobNextPageLink}\r\n\t{returnMessage}");
+                                            $"Error returned from method ComLibs.DownloadJSONData() for URL: {nextPageLink}\r\n\t{returnMessage}");
 
                                         retryCount += 1;
 
@@ -735,7 +731,6 @@ namespace IXLAVO
         {
             // Fetches the company file description from APIBaseURI plus the company UID. On a
             // failed download it returns false and leaves dbInfo as it was.
-            bool success = true;
 
             string APIBaseURL = $"{APIBaseURI}/{companyUID}";
             string json = null;
@@ -750,7 +745,7 @@ namespace IXLAVO
             dbInfo = ComLibs.JsonToObject<JSON_Classes.SystemInfo.AccountRightLiveInfo>(json);
 
 
-            return success;
+            return true;
         }
 
         /// <summary>
@@ -1307,8 +1302,6 @@ namespace IXLAVO
             string tableName = string.Empty;
             Type parentTable = null;
             int listCount = 0;
-            StringBuilder SQLInsert = new StringBuilder();
-            string haveSecondaryTableColumnName = string.Empty;
             string secondaryTableColumn = string.Empty;
             DataRow row = null;
             List<DBParameterInfo> rowData = new List<DBParameterInfo>();
@@ -1402,8 +1395,6 @@ namespace IXLAVO
                     row = tables[tableName].ExtractDataTable.NewRow();
                     var item = container.GetType().GetProperty("Item").GetValue(container, new Object[] { i });
 
-                    SQLInsert = new StringBuilder();
-
                     // Build an SQL Insert statement for the current item.
                     foreach (DBParameterInfo parameterInfo in rowData)
                     {
@@ -1491,7 +1482,7 @@ namespace IXLAVO
                                 var secondaryTable = ParameterValue(item, property.Name);
                                 // ParameterValue maps null to DBNull.Value. Because that is a
                                 // single shared instance, the reference comparisons with
-                                // (object)DBNull.Value below detect a missing child object.
+                                // DBNull.Value below detect a missing child object.
                                 var primaryKey1 = ParameterValue(item, attribute.PrimaryKey1Value);
 
                                 object primaryKey2 = null;
@@ -1512,7 +1503,7 @@ namespace IXLAVO
                                     // type, name and parent key before inserting.
                                     if (attribute.IsCustomField)
                                     {
-                                        if (!(ParameterValue(item, property.Name) == (object)DBNull.Value))
+                                        if (!(ParameterValue(item, property.Name) == DBNull.Value))
                                         {
                                             // The child type must have a Label property.
                                             // GetPropertyDataType returns null for an unknown
@@ -1531,7 +1522,7 @@ namespace IXLAVO
 
                                     if (attribute.IsCustomList)
                                     {
-                                        if (!(ParameterValue(item, property.Name) == (object)DBNull.Value))
+                                        if (!(ParameterValue(item, property.Name) == DBNull.Value))
                                         {
                                             if (!string.IsNullOrEmpty(Convert.ToString(ParameterValue(secondaryTable, "Label"))))
                                             {
@@ -1573,7 +1564,7 @@ namespace IXLAVO
                                     {
                                         // A single child object is inserted only when the parent's
                                         // property was not null.
-                                        if (!(secondaryTable == (object)DBNull.Value))
+                                        if (!(secondaryTable == DBNull.Value))
                                         {
                                             secondaryTable.GetType().GetProperty(attribute.PrimaryKey1).SetValue(secondaryTable, primaryKey1, null);
                                             if (primaryKey2 != null)
@@ -1593,7 +1584,6 @@ namespace IXLAVO
             {
                 // A non-list object becomes exactly one row, and its own secondary tables are
                 // processed after the row is added.
-                SQLInsert = new StringBuilder();
                 row = tables[tableName].ExtractDataTable.NewRow();
 
                 // Build an SQL Insert statement for the current item.
@@ -1672,7 +1662,7 @@ namespace IXLAVO
                             {
                                 if (attribute.IsCustomField)
                                 {
-                                    if (!(ParameterValue(container, property.Name) == (object)DBNull.Value))
+                                    if (!(ParameterValue(container, property.Name) == DBNull.Value))
                                     {
                                         if (!string.IsNullOrEmpty(Convert.ToString(ParameterValue(secondaryTable, "Label"))))
                                         {
@@ -1687,7 +1677,7 @@ namespace IXLAVO
 
                                 if (attribute.IsCustomList)
                                 {
-                                    if (!(ParameterValue(container, property.Name) == (object)DBNull.Value))
+                                    if (!(ParameterValue(container, property.Name) == DBNull.Value))
                                     {
                                         if (!string.IsNullOrEmpty(Convert.ToString(ParameterValue(secondaryTable, "Label"))))
                                         {
@@ -1721,7 +1711,7 @@ namespace IXLAVO
                                 }
                                 else
                                 {
-                                    if (!(secondaryTable == (object)DBNull.Value))
+                                    if (!(secondaryTable == DBNull.Value))
                                     {
                                         secondaryTable.GetType().GetProperty(attribute.PrimaryKey1).SetValue(secondaryTable, primaryKey1, null);
                                         if (primaryKey2 != null)
@@ -1851,7 +1841,6 @@ namespace IXLAVO
             bool secondaryTableValue = false;
             string secondaryTableColumn = string.Empty;
             Type t = o.GetType();
-            PropertyInfo[] pi = t.GetProperties();
 
             foreach (PropertyInfo item in t.GetProperties(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
             {
@@ -1918,8 +1907,7 @@ namespace IXLAVO
             // seeded from the first eight hex digits of a new GUID, so calls in the same clock
             // tick get different sequences. Digits above 7FFFFFFF parse to negative seeds, which
             // Random accepts.
-            int number = rndNum.Next(Low, High);
-            return number;
+            return rndNum.Next(Low, High);
         }
     }
 }
