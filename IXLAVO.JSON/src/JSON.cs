@@ -1544,20 +1544,20 @@ namespace IXLAVO
                                         // Insert data into the secondary tables for each item in the list
                                         for (int j = 0; j < ListCount(secondaryTable); j++)
                                         {
-                                            var item2 = secondaryTable.GetType().GetProperty("Item").GetValue(secondaryTable, new object[] { j });
+                                            var listItem = secondaryTable.GetType().GetProperty("Item").GetValue(secondaryTable, new object[] { j });
                                             // PrimaryKey1 names the child's property and
                                             // PrimaryKey1Value names the parent's. The parent's
                                             // value is copied into each list element before it is
                                             // inserted as its own row.
-                                            item2.GetType().GetProperty(attribute.PrimaryKey1).SetValue(item2, primaryKey1, null);
+                                            listItem.GetType().GetProperty(attribute.PrimaryKey1).SetValue(listItem, primaryKey1, null);
 
                                             if (primaryKey2 != null)
-                                                item2.GetType().GetProperty(attribute.PrimaryKey2).SetValue(item2, primaryKey2, null);
+                                                listItem.GetType().GetProperty(attribute.PrimaryKey2).SetValue(listItem, primaryKey2, null);
 
                                             if (primaryKey3 != null)
-                                                item2.GetType().GetProperty(attribute.PrimaryKey3).SetValue(item2, primaryKey3, null);
+                                                listItem.GetType().GetProperty(attribute.PrimaryKey3).SetValue(listItem, primaryKey3, null);
 
-                                            success = InsertData(ref tables, item2, ref totalRowsInserted, attribute.TableName);
+                                            success = InsertData(ref tables, listItem, ref totalRowsInserted, attribute.TableName);
                                         }
                                     }
                                     else
@@ -1697,16 +1697,16 @@ namespace IXLAVO
                                     // Insert data into the secondary tables for each item in the list
                                     for (int j = 0; j < ListCount(secondaryTable); j++)
                                     {
-                                        var item2 = secondaryTable.GetType().GetProperty("Item").GetValue(secondaryTable, new object[] { j });
-                                        item2.GetType().GetProperty(attribute.PrimaryKey1).SetValue(item2, primaryKey1, null);
+                                        var listItem = secondaryTable.GetType().GetProperty("Item").GetValue(secondaryTable, new object[] { j });
+                                        listItem.GetType().GetProperty(attribute.PrimaryKey1).SetValue(listItem, primaryKey1, null);
 
                                         if (primaryKey2 != null)
-                                            item2.GetType().GetProperty(attribute.PrimaryKey2).SetValue(item2, primaryKey2, null);
+                                            listItem.GetType().GetProperty(attribute.PrimaryKey2).SetValue(listItem, primaryKey2, null);
 
                                         if (primaryKey3 != null)
-                                            item2.GetType().GetProperty(attribute.PrimaryKey3).SetValue(item2, primaryKey3, null);
+                                            listItem.GetType().GetProperty(attribute.PrimaryKey3).SetValue(listItem, primaryKey3, null);
 
-                                        success = InsertData(ref tables, item2, ref totalRowsInserted, attribute.TableName);
+                                        success = InsertData(ref tables, listItem, ref totalRowsInserted, attribute.TableName);
                                     }
                                 }
                                 else
@@ -1743,7 +1743,7 @@ namespace IXLAVO
             // property must exist, because an unknown name leaves dataType null.
             object value = null;
             Type dataType = GetPropertyDataType(o, parameterName);
-            DateTime aResult = new DateTime();
+            DateTime parsedDate = new DateTime();
 
             // Bool values become "Y" or "N", matching the string-typed column CreateDataTable
             // makes for bools. Only a plain bool takes this branch; a bool? goes to the general
@@ -1770,8 +1770,8 @@ namespace IXLAVO
                 // The value makes a round trip through ToString and TryParse in the current
                 // culture. The default format has no fractional seconds, so a time with .750
                 // seconds is stored without the .750.
-                if (DateTime.TryParse(o.GetType().GetProperty(parameterName).GetValue(o, null).ToString(), out aResult))
-                    return aResult;
+                if (DateTime.TryParse(o.GetType().GetProperty(parameterName).GetValue(o, null).ToString(), out parsedDate))
+                    return parsedDate;
                 else
                     return DBNull.Value;
             }
@@ -1900,14 +1900,14 @@ namespace IXLAVO
         static int RandNumber(int Low, int High)
         {
             // Thread-safe random integer generator.
-            Random rndNum = new Random(int.Parse(Guid.NewGuid().ToString().Substring(0, 8),
+            Random random = new Random(int.Parse(Guid.NewGuid().ToString().Substring(0, 8),
                 System.Globalization.NumberStyles.HexNumber));
 
             // The upper bound is exclusive, so RandNumber(0, 5000) gives 0–4999. A new Random is
             // seeded from the first eight hex digits of a new GUID, so calls in the same clock
             // tick get different sequences. Digits above 7FFFFFFF parse to negative seeds, which
             // Random accepts.
-            return rndNum.Next(Low, High);
+            return random.Next(Low, High);
         }
     }
 }
