@@ -21,7 +21,7 @@ namespace IXLAVO.JSON_Classes.Common
         public Guid Address_UID { get; set; }
 
         [DBFieldProperty(ColumnName = "Address_ID", ColumnType = "DECIMAL(28,0)")]
-        public decimal Address_ID => (decimal)JSON.GUIDToLongIntHash(Address_UID);
+        public decimal Address_ID => JSON.GUIDToLongIntHash(Address_UID);
         
         /// <summary>
         /// Stays 0 when absent, so 0 cannot be told apart from a missing value.

@@ -33,7 +33,7 @@ namespace IXLAVO.JSON_Classes.Common
         public Guid CustomField_UID { get; set; }
 
         [DBFieldProperty(ColumnName = "CustomField_ID", ColumnType = "DECIMAL(28,0)")]
-        public decimal CustomField_ID => (decimal)JSON.GUIDToLongIntHash(CustomField_UID);
+        public decimal CustomField_ID => JSON.GUIDToLongIntHash(CustomField_UID);
 
         [DataMember(Name = "Label")]
         [DBFieldProperty(ColumnName = "Label", ColumnType = "CHAR(30)")]

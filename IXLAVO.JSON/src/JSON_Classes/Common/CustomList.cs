@@ -32,7 +32,7 @@ namespace IXLAVO.JSON_Classes.Common
         public Guid CustomList_UID { get; set; }
 
         [DBFieldProperty(ColumnName = "CustomList_ID", ColumnType = "DECIMAL(28,0)")]
-        public decimal CustomList_ID => (decimal)JSON.GUIDToLongIntHash(CustomList_UID);
+        public decimal CustomList_ID => JSON.GUIDToLongIntHash(CustomList_UID);
 
         [DBFieldProperty(ColumnName = "Label", ColumnType = "CHAR(30)")]
         [DataMember(Name = "Label")]

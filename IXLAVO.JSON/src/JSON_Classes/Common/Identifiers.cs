@@ -21,7 +21,7 @@ namespace IXLAVO.JSON_Classes.Common
         public Guid Identifier_UID { get; set; }
 
         [DBFieldProperty(ColumnName = "Identifier_ID", ColumnType = "DECIMAL(28,0)")]
-        public decimal Identifier_ID => (decimal)JSON.GUIDToLongIntHash(Identifier_UID);
+        public decimal Identifier_ID => JSON.GUIDToLongIntHash(Identifier_UID);
 
         /// <summary>
         /// Up to 255 characters for both label and value.

@@ -29,7 +29,7 @@ namespace IXLAVO.JSON_Classes.Contact
         /// Customer_UID changes.
         /// </summary>
         [DBFieldProperty(ColumnName = "Customer_ID", ColumnType = "DECIMAL(28,0)")]
-        public decimal Customer_ID { get => Convert.ToDecimal(IXLAVO.JSON.GUIDToLongIntHash(Customer_UID)); }
+        public decimal Customer_ID { get => IXLAVO.JSON.GUIDToLongIntHash(Customer_UID); }
 
         /// <summary>
         /// The three custom lists are written to the shared CustomList table rather than as

@@ -51,7 +51,7 @@ namespace IXLAVO.JSON_Classes.Contact
         /// deserialized, so it follows the UID.
         /// </summary>
         [DBFieldProperty(ColumnName = "Employee_ID", ColumnType = "DECIMAL(28,0)")]
-        public decimal Employee_ID { get => (decimal)IXLAVO.JSON.GUIDToLongIntHash(Employee_UID); }
+        public decimal Employee_ID { get => IXLAVO.JSON.GUIDToLongIntHash(Employee_UID); }
 
         /// <summary>
         /// Addresses go to the Address table rather than being a column, each row linked by

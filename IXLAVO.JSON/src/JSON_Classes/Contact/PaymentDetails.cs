@@ -25,7 +25,7 @@ namespace IXLAVO.JSON_Classes.Contact
         /// Derived from PaymentDetails_UID on every read.
         /// </summary>
         [DBFieldProperty(ColumnName = "PaymentDetails_ID", ColumnType = "DECIMAL(28,0)")]
-        public decimal PaymentDetails_ID { get => (decimal)IXLAVO.JSON.GUIDToLongIntHash(PaymentDetails_UID); }
+        public decimal PaymentDetails_ID { get => IXLAVO.JSON.GUIDToLongIntHash(PaymentDetails_UID); }
 
         [DBFieldProperty(ColumnName = "Method", ColumnType = "CHAR(50)")]
         [DataMember(Name = "Method")]

@@ -48,7 +48,7 @@ namespace IXLAVO.JSON_Classes.Contact
         /// A numeric key hashed from Personal_UID. It is derived only and never read from JSON.
         /// </summary>
         [DBFieldProperty(ColumnName = "Personal_ID", ColumnType = "DECIMAL(28,0)")]
-        public decimal Personal_ID { get => (decimal)IXLAVO.JSON.GUIDToLongIntHash(Personal_UID); }
+        public decimal Personal_ID { get => IXLAVO.JSON.GUIDToLongIntHash(Personal_UID); }
 
         /// <summary>
         /// Each address becomes its own row in the Address table, linked by Personal_UID.

@@ -25,7 +25,7 @@ namespace IXLAVO.JSON_Classes.Contact
         /// Hashed from Refund_UID, so when the UID is unset every refund gets the same ID.
         /// </summary>
         [DBFieldProperty(ColumnName = "Refund_ID", ColumnType = "DECIMAL(28,0)")]
-        public decimal Refund_ID { get => (decimal)IXLAVO.JSON.GUIDToLongIntHash(Refund_UID); }
+        public decimal Refund_ID { get => IXLAVO.JSON.GUIDToLongIntHash(Refund_UID); }
 
         [DBFieldProperty(ColumnName = "PaymentMethod", ColumnType = "CHAR(50)")]
         [DataMember(Name = "PaymentMethod")]

@@ -27,7 +27,7 @@ namespace IXLAVO.JSON_Classes.Contact
         /// ID; it has no setter and cannot be stored separately.
         /// </summary>
         [DBFieldProperty(ColumnName = "SellingDetails_ID", ColumnType = "DECIMAL(28,0)")]
-        public decimal SellingDetails_ID => (decimal)JSON.GUIDToLongIntHash(SellingDetails_UID);
+        public decimal SellingDetails_ID => JSON.GUIDToLongIntHash(SellingDetails_UID);
 
         [DBFieldProperty(ColumnName = "SaleLayout", ColumnType = "CHAR(15)")]
         [DataMember(Name = "SaleLayout")] public string SaleLayout { get; set; }

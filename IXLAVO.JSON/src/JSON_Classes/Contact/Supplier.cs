@@ -33,7 +33,7 @@ namespace IXLAVO.JSON_Classes.Contact
         /// Hashed from Supplier_UID, so an unset UID gives the same ID for every such supplier.
         /// </summary>
         [DBFieldProperty(ColumnName = "Supplier_ID", ColumnType = "DECIMAL(28,0)")]
-        public decimal Supplier_ID => (decimal)JSON.GUIDToLongIntHash(Supplier_UID);
+        public decimal Supplier_ID => JSON.GUIDToLongIntHash(Supplier_UID);
 
         /// <summary>
         /// Here the key type is set on PrimaryKey2Type while the value is on PrimaryKey1Value,

@@ -19,7 +19,7 @@ namespace IXLAVO.JSON_Classes.Contact
         public Guid Terms_UID { get; set; }
 
         [DBFieldProperty(ColumnName = "Terms_ID", ColumnType = "DECIMAL(28,0)")]
-        public decimal Terms_ID => (decimal)JSON.GUIDToLongIntHash(Terms_UID);
+        public decimal Terms_ID => JSON.GUIDToLongIntHash(Terms_UID);
 
         [DBFieldProperty(ColumnName = "PaymentIsDue", ColumnType = "CHAR(20)")]
         [DataMember(Name = "PaymentIsDue")] public string PaymentIsDue { get; set; }

@@ -25,7 +25,7 @@ namespace IXLAVO.JSON_Classes.General_Ledger
     /// account.
     /// </summary>
     [DBFieldProperty(ColumnName = "Account_ID", ColumnType = "DECIMAL(28,0)")]
-    public decimal Account_ID { get { return (decimal)(JSON.GUIDToLongIntHash(Account_UID)); } }
+    public decimal Account_ID { get { return JSON.GUIDToLongIntHash(Account_UID); } }
 
     [DBFieldProperty(ColumnName = "Name", ColumnType = "CHAR(255)")]
     [DataMember(Name = "Name")]

@@ -18,7 +18,7 @@ namespace IXLAVO.JSON_Classes.General_Ledger
     /// <summary>
     /// Computed from UID, so it is never serialized and always follows the UID.
     /// </summary>
-    public decimal ID { get { return (decimal)(JSON.GUIDToLongIntHash(UID)); } }
+    public decimal ID { get { return JSON.GUIDToLongIntHash(UID); } }
 
     [DataMember(Name = "Name")]
     public string Name { get; set; }

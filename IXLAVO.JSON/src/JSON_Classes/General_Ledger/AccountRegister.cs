@@ -30,7 +30,7 @@ namespace IXLAVO.JSON_Classes.General_Ledger
     {
       get
       {
-        return (decimal)JSON.GUIDToLongIntHash(AccountRegister_UID);
+        return JSON.GUIDToLongIntHash(AccountRegister_UID);
       }
     }
 

@@ -28,7 +28,7 @@ namespace IXLAVO.JSON_Classes.General_Ledger
     {
       get
       {
-        return (decimal)JSON.GUIDToLongIntHash(BankingDetails_UID);
+        return JSON.GUIDToLongIntHash(BankingDetails_UID);
       }
     }
 

@@ -46,7 +46,7 @@ namespace IXLAVO.JSON_Classes.General_Ledger
     {
       get
       {
-        return (decimal)JSON.GUIDToLongIntHash(Category_UID);
+        return JSON.GUIDToLongIntHash(Category_UID);
       }
     }
 
@@ -86,7 +86,7 @@ namespace IXLAVO.JSON_Classes.General_Ledger
     {
       get
       {
-        return (decimal)JSON.GUIDToLongIntHash(UID);
+        return JSON.GUIDToLongIntHash(UID);
       }
     }
 

@@ -43,7 +43,7 @@ namespace IXLAVO.JSON_Classes.General_Ledger
     {
       get
       {
-        return (decimal)JSON.GUIDToLongIntHash(Job_UID);
+        return JSON.GUIDToLongIntHash(Job_UID);
       }
     }
 
@@ -140,7 +140,7 @@ namespace IXLAVO.JSON_Classes.General_Ledger
     {
       get
       {
-        return (decimal)JSON.GUIDToLongIntHash(UID);
+        return JSON.GUIDToLongIntHash(UID);
       }
     }
 
@@ -196,7 +196,7 @@ namespace IXLAVO.JSON_Classes.General_Ledger
     {
       get
       {
-        return (decimal)JSON.GUIDToLongIntHash(Job_UID);
+        return JSON.GUIDToLongIntHash(Job_UID);
       }
     }
 
@@ -281,7 +281,7 @@ namespace IXLAVO.JSON_Classes.General_Ledger
     {
       get
       {
-        return (decimal)JSON.GUIDToLongIntHash(JobRegister_UID);
+        return JSON.GUIDToLongIntHash(JobRegister_UID);
       }
     }
 

@@ -43,7 +43,7 @@ namespace IXLAVO.JSON_Classes.General_Ledger
     {
       get
       {
-        return (decimal)JSON.GUIDToLongIntHash(Journal_UID);
+        return JSON.GUIDToLongIntHash(Journal_UID);
       }
     }
 
@@ -114,7 +114,7 @@ namespace IXLAVO.JSON_Classes.General_Ledger
     {
       get
       {
-        return (decimal)JSON.GUIDToLongIntHash(Journal_UID);
+        return JSON.GUIDToLongIntHash(Journal_UID);
       }
     }
 

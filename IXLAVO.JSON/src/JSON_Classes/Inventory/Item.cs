@@ -37,7 +37,7 @@ namespace IXLAVO.JSON_Classes.Inventory
     /// consistent with the other _ID columns built the same way from a UID.
     /// </summary>
     [DBFieldProperty(ColumnName = "Item_ID", ColumnType = "DECIMAL(28,0)")]
-    public decimal Item_ID { get { return (decimal)(JSON.GUIDToLongIntHash(Item_UID)); } }
+    public decimal Item_ID { get { return JSON.GUIDToLongIntHash(Item_UID); } }
 
     [DBFieldProperty(ColumnName = "Number", ColumnType = "CHAR(30)")]
     [DataMember(Name = "Number")]

@@ -17,7 +17,7 @@ namespace IXLAVO.JSON_Classes.Inventory
     public Guid UID { get; set; }
 
     [DBFieldProperty(ColumnName = "ID", ColumnType = "DECIMAL(28,0)")]
-    public decimal ID { get { return (decimal)(JSON.GUIDToLongIntHash(UID)); } }
+    public decimal ID { get { return JSON.GUIDToLongIntHash(UID); } }
 
     [DBFieldProperty(ColumnName = "Number", ColumnType = "CHAR(15)")]
     [DataMember(Name = "Number")]

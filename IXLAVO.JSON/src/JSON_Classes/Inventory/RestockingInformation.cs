@@ -20,7 +20,7 @@ namespace IXLAVO.JSON_Classes.Inventory
     public Guid RestockingInformation_UID { get; set; }
 
     [DBFieldProperty(ColumnName = "RestockingInformation_ID", ColumnType = "DECIMAL(28,0)")]
-    public decimal RestockingInformation_ID { get { return (decimal)(JSON.GUIDToLongIntHash(RestockingInformation_UID)); } }
+    public decimal RestockingInformation_ID { get { return JSON.GUIDToLongIntHash(RestockingInformation_UID); } }
 
 
     [DBFieldProperty(ColumnName = "MinimumLevelForRestockingAlert", ColumnType = "DECIMAL(16,3)")]

@@ -19,7 +19,7 @@ namespace IXLAVO.JSON_Classes.Inventory
     public Guid SellingDetails_UID { get; set; }
 
     [DBFieldProperty(ColumnName = "SellingDetails_ID", ColumnType = "DECIMAL(28,0)")]
-    public decimal SellingDetails_ID { get { return (decimal)(JSON.GUIDToLongIntHash(SellingDetails_UID)); } }
+    public decimal SellingDetails_ID { get { return JSON.GUIDToLongIntHash(SellingDetails_UID); } }
 
 
     /// <summary>

@@ -21,7 +21,7 @@ namespace IXLAVO.JSON_Classes.Sale
         {
             get
             {
-                return (decimal)JSON.GUIDToLongIntHash(UID);
+                return JSON.GUIDToLongIntHash(UID);
             }
         }
         [DataMember(Name = "Name")]

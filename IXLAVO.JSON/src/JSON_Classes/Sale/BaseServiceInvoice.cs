@@ -31,7 +31,7 @@ namespace IXLAVO.JSON_Classes.Sale
 		/// invoice and its lines.
 		/// </summary>
 		[DBFieldProperty(ColumnName = "TimeBillingInvoice_ID", ColumnType = "DECIMAL(28,0)")]
-		public decimal TimeBillingInvoiceID => (decimal)JSON.GUIDToLongIntHash(this.TimeBillingInvoice_UID);
+		public decimal TimeBillingInvoiceID => JSON.GUIDToLongIntHash(this.TimeBillingInvoice_UID);
 
 		/// <summary>
 		/// The sale order UID
@@ -44,7 +44,7 @@ namespace IXLAVO.JSON_Classes.Sale
 		/// The sale order header ID
 		/// </summary>
 		[DBFieldProperty(ColumnName = "SalesOrder_ID", ColumnType = "DECIMAL(28,0)")]
-		public decimal SalesOrder_ID => (decimal)JSON.GUIDToLongIntHash(this.SalesOrder_UID);
+		public decimal SalesOrder_ID => JSON.GUIDToLongIntHash(this.SalesOrder_UID);
 
 
 		/// <summary>
@@ -112,7 +112,7 @@ namespace IXLAVO.JSON_Classes.Sale
 		/// The invoice ID
 		/// </summary>
 		[DBFieldProperty(ColumnName = "ServiceInvoice_ID", ColumnType = "DECIMAL(28,0)")]
-		public decimal ServiceInvoice_ID => (decimal)JSON.GUIDToLongIntHash(this.ServiceInvoice_UID);
+		public decimal ServiceInvoice_ID => JSON.GUIDToLongIntHash(this.ServiceInvoice_UID);
 
 		/// <summary>
 		/// The invoice promised date
@@ -202,7 +202,7 @@ namespace IXLAVO.JSON_Classes.Sale
 		/// The invoice ID
 		/// </summary>
 		[DBFieldProperty(ColumnName = "ServiceInvoice_ID", ColumnType = "DECIMAL(28,0)")]
-		public decimal ServiceInvoice_ID => (decimal)JSON.GUIDToLongIntHash(this.ServiceInvoice_UID);
+		public decimal ServiceInvoice_ID => JSON.GUIDToLongIntHash(this.ServiceInvoice_UID);
 
 		/// <summary>
 		/// The account for this invoice line, when type Account

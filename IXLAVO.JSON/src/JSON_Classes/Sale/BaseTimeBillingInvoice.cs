@@ -50,7 +50,7 @@ namespace IXLAVO.JSON_Classes.Sale
 		/// The invoice ID
 		/// </summary>
 		[DBFieldProperty(ColumnName = "TimeBillingInvoice_ID", ColumnType = "DECIMAL(28,0)")]
-		public decimal ItemInvoice_ID => (decimal)JSON.GUIDToLongIntHash(this.TimeBillingInvoice_UID);
+		public decimal ItemInvoice_ID => JSON.GUIDToLongIntHash(this.TimeBillingInvoice_UID);
 
 		/// <summary>
 		/// The invoice promised date
@@ -152,7 +152,7 @@ namespace IXLAVO.JSON_Classes.Sale
 		/// The invoice ID
 		/// </summary>
 		[DBFieldProperty(ColumnName = "TimeBillingInvoice_ID", ColumnType = "DECIMAL(28,0)")]
-		public decimal TimeBillingInvoice_ID => (decimal)JSON.GUIDToLongIntHash(this.TimeBillingInvoice_UID);
+		public decimal TimeBillingInvoice_ID => JSON.GUIDToLongIntHash(this.TimeBillingInvoice_UID);
 
 		/// <summary>
 		/// The date of this invoice line. When date is associated with a sale timesheet, it must fall within

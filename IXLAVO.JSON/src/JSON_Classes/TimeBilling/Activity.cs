@@ -25,7 +25,7 @@ namespace IXLAVO.JSON_Classes.TimeBilling
         {
             get
             {
-                return (decimal)JSON.GUIDToLongIntHash(TimeBilling_UID);
+                return JSON.GUIDToLongIntHash(TimeBilling_UID);
             }
         }
         [DBFieldProperty(ColumnName = "DisplayID", ColumnType = "CHAR(30)")]

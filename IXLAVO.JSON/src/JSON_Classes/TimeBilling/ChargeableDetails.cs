@@ -29,7 +29,7 @@ namespace IXLAVO.JSON_Classes.TimeBilling
         {
             get
             {
-                return (decimal)JSON.GUIDToLongIntHash(ChargeableDetails_UID);
+                return JSON.GUIDToLongIntHash(ChargeableDetails_UID);
             }
         }
         /// <summary>

@@ -214,7 +214,7 @@ namespace IXLAVO.JSON_Classes.Sale.Order
 		/// The order ID
 		/// </summary>
 		[DBFieldProperty(ColumnName = "ItemSalesOrder_ID", ColumnType = "DECIMAL(28,0)")]
-		public decimal ItemSalesOrder_ID => (decimal)JSON.GUIDToLongIntHash(this.ItemSalesOrder_UID);
+		public decimal ItemSalesOrder_ID => JSON.GUIDToLongIntHash(this.ItemSalesOrder_UID);
 
 		/// <summary>
 		/// The invoice shipping address
@@ -298,7 +298,7 @@ namespace IXLAVO.JSON_Classes.Sale.Order
 		/// The order ID
 		/// </summary>
 		[DBFieldProperty(ColumnName = "ItemSalesOrder_ID", ColumnType = "DECIMAL(28,0)")]
-		public decimal ItemSalesOrder_ID => (decimal)JSON.GUIDToLongIntHash(this.ItemSalesOrder_UID);
+		public decimal ItemSalesOrder_ID => JSON.GUIDToLongIntHash(this.ItemSalesOrder_UID);
 
 		/// <summary>
 		/// The line sales quantity

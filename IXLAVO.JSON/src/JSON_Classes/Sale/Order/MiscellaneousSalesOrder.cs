@@ -47,7 +47,7 @@ namespace IXLAVO.JSON_Classes.Sale.Order
 		/// The order ID
 		/// </summary>
 		[DBFieldProperty(ColumnName = "MiscellaneousSalesOrder_ID", ColumnType = "DECIMAL(28,0)")]
-		public decimal MiscellaneousSalesOrder_ID => (decimal)JSON.GUIDToLongIntHash(this.MiscellaneousSalesOrder_UID);
+		public decimal MiscellaneousSalesOrder_ID => JSON.GUIDToLongIntHash(this.MiscellaneousSalesOrder_UID);
 
 		/// <summary>
 		/// The order terms
