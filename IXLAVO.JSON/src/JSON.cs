@@ -289,7 +289,6 @@ namespace IXLAVO
             string errorMessage, string innerException = null, string responseHeaders = null)
         {
             string altMessage = string.Empty;
-            string logEntry = string.Empty;
             // Inner exception text is added only when it is non-empty. Response headers, when
             // given, always come last.
             if (!string.IsNullOrEmpty(innerException))
@@ -324,7 +323,6 @@ namespace IXLAVO
         public static void ReportError(string className, string methodName, string message,
             string innerException = null)
         {
-            string altMessage = string.Empty;
             string logEntry = string.Empty;
             // Only null leaves out the parentheses; an empty innerException still writes "()".
             if (innerException == null)
@@ -367,7 +365,6 @@ namespace IXLAVO
             string selfLink = null;
 
             string json = string.Empty;
-            StringBuilder sb = new StringBuilder();
             ComLibs.FailureReason APIFailureReason = ComLibs.FailureReason.None;
             // Defaults when the caller passes nothing: user "Administrator", empty password,
             // timeout 100 seconds and 5 retries per batch size.
@@ -447,7 +444,7 @@ namespace IXLAVO
                 object destination = ComLibs.JSONToObject(destinationType, json);
                 // Without a Count field the status entry falls back to the wording that has no
                 // record count.
-                if (HasProperty(destinationType, "Count"))
+                if (HasField(destinationType, "Count"))
                     recordCount = Convert.ToInt32(destinationType.GetField("Count").GetValue(destination));
                 else
                     recordCount = null;
@@ -456,7 +453,7 @@ namespace IXLAVO
                     MethodType.Download, destinationType, tableName: tableName, recordCount: recordCount);
 
                 // Insert first page of data into in-memory datatable.
-                if (HasProperty(destinationType, "Items"))
+                if (HasField(destinationType, "Items"))
                 {
                     // A container with an Items field supplies a list of records. Without one, the
                     // whole response is inserted as a single record.
@@ -474,7 +471,7 @@ namespace IXLAVO
                 // Paging happens only for containers with a NextPageLink field and only while it
                 // is non-empty. Paged responses are always read through their Items field, so such
                 // containers must also have one.
-                if (HasProperty(destinationType, "NextPageLink"))
+                if (HasField(destinationType, "NextPageLink"))
                 {
                     if (!string.IsNullOrEmpty(Convert.ToString(destinationType.GetField("NextPageLink").GetValue(destination))))
 
@@ -516,24 +513,23 @@ namespace IXLAVO
                                     // group runs up to "$top=", so it keeps the "?".
                                     nextPageLink = $"{m.Groups["ENDPOINTURL"].Value}$top={apiDataBlockSize}&$skip={m.Groups["skip"].Value}";
                                 }
-                                string myobNextPageLink = nextPageLink;
 
                                 while (true)
                                 {
-                                    if (ComLibs.DownloadJSONData(myobNextPageLink, userName, password, APITimeoutSeconds,
+                                    if (ComLibs.DownloadJSONData(nextPageLink, userName, password, APITimeoutSeconds,
                                         ref json, ref returnMessage, ref APIFailureReason, ref dataLength))
                                     {
                                         dataDownloaded = true;
                                         ReportStatus(MethodBase.GetCurrentMethod().DeclaringType.Name,
                                             MethodBase.GetCurrentMethod().Name,
-                                            $"{dataLength:N0} bytes downloaded from {myobNextPageLink}");
+                                            $"{dataLength:N0} bytes downloaded from {nextPageLink}");
                                         break;
                                     }
                                     else
                                     {
                                         ReportError(MethodBase.GetCurrentMethod().DeclaringType.Name,
                                             MethodBase.GetCurrentMethod().Name,
-                                            $"Error returned from method ComLibs.DownloadJSONData() for URL: {myobNextPageLink}\r\n\t{returnMessage}");
+                                            $"Error returned from method ComLibs.DownloadJSONData() for URL: {nextPageLink}\r\n\t{returnMessage}");
 
                                         retryCount += 1;
 
@@ -667,7 +663,7 @@ namespace IXLAVO
                         case DBFieldPropertyAttribute.ColumnNameMethodType.ParentTableID:
                             // Make the column name.
                             columnName = $"{GetTableName(parentTable)}_UID";
-                            type = GetColumnType3(parentTable, fieldAttribute.ParentColumnName);
+                            type = GetPropertyType(parentTable, fieldAttribute.ParentColumnName);
                             break;
 
                         case DBFieldPropertyAttribute.ColumnNameMethodType.Value:
@@ -678,7 +674,7 @@ namespace IXLAVO
                             // of the nested object, matching how InsertData reads the value
                             // through the child.
                             if (!string.IsNullOrEmpty(fieldAttribute.ChildColumnName))
-                                type = GetColumnType3(property.PropertyType, fieldAttribute.ChildColumnName);
+                                type = GetPropertyType(property.PropertyType, fieldAttribute.ChildColumnName);
                             else
                                 type = property.PropertyType;
                             break;
@@ -735,7 +731,6 @@ namespace IXLAVO
         {
             // Fetches the company file description from APIBaseURI plus the company UID. On a
             // failed download it returns false and leaves dbInfo as it was.
-            bool success = true;
 
             string APIBaseURL = $"{APIBaseURI}/{companyUID}";
             string json = null;
@@ -750,7 +745,7 @@ namespace IXLAVO
             dbInfo = ComLibs.JsonToObject<JSON_Classes.SystemInfo.AccountRightLiveInfo>(json);
 
 
-            return success;
+            return true;
         }
 
         /// <summary>
@@ -1066,17 +1061,17 @@ namespace IXLAVO
         }
 
         /// <summary>
-        /// The HasProperty.
+        /// The HasField.
         /// </summary>
         /// <param name="type">The type<see cref="Type"/>.</param>
-        /// <param name="propertyName">The propertyName<see cref="string"/>.</param>
+        /// <param name="fieldName">The fieldName<see cref="string"/>.</param>
         /// <returns>The <see cref="bool"/>.</returns>
-        private static bool HasProperty(this Type type, string propertyName)
+        private static bool HasField(this Type type, string fieldName)
         {
             // Checks public instance fields, not properties. The response container types expose
             // Count, Items and NextPageLink as fields, which is why the callers read them with
             // GetField.
-            return type.GetFields(BindingFlags.Instance | BindingFlags.Public).Any(f => f.Name == propertyName);
+            return type.GetFields(BindingFlags.Instance | BindingFlags.Public).Any(f => f.Name == fieldName);
         }
 
         /// <summary>
@@ -1195,12 +1190,12 @@ namespace IXLAVO
         }
 
         /// <summary>
-        /// The GetColumnType2.
+        /// The GetColumnDeclaringType.
         /// </summary>
         /// <param name="T">The T<see cref="Type"/>.</param>
         /// <param name="columnName">The columnName<see cref="string"/>.</param>
         /// <returns>The <see cref="Type"/>.</returns>
-        private static Type GetColumnType2(Type T, string columnName)
+        private static Type GetColumnDeclaringType(Type T, string columnName)
         {
             // Returns the type that declares the matching property, which can be a base class of
             // T, not the property's own type. Returns null if nothing matches.
@@ -1230,12 +1225,12 @@ namespace IXLAVO
         }
 
         /// <summary>
-        /// The GetColumnType3.
+        /// The GetPropertyType.
         /// </summary>
         /// <param name="T">The T<see cref="Type"/>.</param>
-        /// <param name="columnName">The columnName<see cref="string"/>.</param>
+        /// <param name="propertyName">The propertyName<see cref="string"/>.</param>
         /// <returns>The <see cref="Type"/>.</returns>
-        private static Type GetColumnType3(Type T, string columnName)
+        private static Type GetPropertyType(Type T, string propertyName)
         {
             // Matches the property name itself, ignoring case, not the DBField column name.
             // Returns null if no property matches.
@@ -1243,7 +1238,7 @@ namespace IXLAVO
 
             foreach (PropertyInfo property in T.GetProperties(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
             {
-                if (property.Name.Equals(columnName, StringComparison.CurrentCultureIgnoreCase))
+                if (property.Name.Equals(propertyName, StringComparison.CurrentCultureIgnoreCase))
                 {
                     type = property.PropertyType;
                     break;
@@ -1307,8 +1302,6 @@ namespace IXLAVO
             string tableName = string.Empty;
             Type parentTable = null;
             int listCount = 0;
-            StringBuilder SQLInsert = new StringBuilder();
-            string haveSecondaryTableColumnName = string.Empty;
             string secondaryTableColumn = string.Empty;
             DataRow row = null;
             List<DBParameterInfo> rowData = new List<DBParameterInfo>();
@@ -1402,8 +1395,6 @@ namespace IXLAVO
                     row = tables[tableName].ExtractDataTable.NewRow();
                     var item = container.GetType().GetProperty("Item").GetValue(container, new Object[] { i });
 
-                    SQLInsert = new StringBuilder();
-
                     // Build an SQL Insert statement for the current item.
                     foreach (DBParameterInfo parameterInfo in rowData)
                     {
@@ -1491,7 +1482,7 @@ namespace IXLAVO
                                 var secondaryTable = ParameterValue(item, property.Name);
                                 // ParameterValue maps null to DBNull.Value. Because that is a
                                 // single shared instance, the reference comparisons with
-                                // (object)DBNull.Value below detect a missing child object.
+                                // DBNull.Value below detect a missing child object.
                                 var primaryKey1 = ParameterValue(item, attribute.PrimaryKey1Value);
 
                                 object primaryKey2 = null;
@@ -1512,7 +1503,7 @@ namespace IXLAVO
                                     // type, name and parent key before inserting.
                                     if (attribute.IsCustomField)
                                     {
-                                        if (!(ParameterValue(item, property.Name) == (object)DBNull.Value))
+                                        if (!(ParameterValue(item, property.Name) == DBNull.Value))
                                         {
                                             // The child type must have a Label property.
                                             // GetPropertyDataType returns null for an unknown
@@ -1531,7 +1522,7 @@ namespace IXLAVO
 
                                     if (attribute.IsCustomList)
                                     {
-                                        if (!(ParameterValue(item, property.Name) == (object)DBNull.Value))
+                                        if (!(ParameterValue(item, property.Name) == DBNull.Value))
                                         {
                                             if (!string.IsNullOrEmpty(Convert.ToString(ParameterValue(secondaryTable, "Label"))))
                                             {
@@ -1553,27 +1544,27 @@ namespace IXLAVO
                                         // Insert data into the secondary tables for each item in the list
                                         for (int j = 0; j < ListCount(secondaryTable); j++)
                                         {
-                                            var item2 = secondaryTable.GetType().GetProperty("Item").GetValue(secondaryTable, new object[] { j });
+                                            var listItem = secondaryTable.GetType().GetProperty("Item").GetValue(secondaryTable, new object[] { j });
                                             // PrimaryKey1 names the child's property and
                                             // PrimaryKey1Value names the parent's. The parent's
                                             // value is copied into each list element before it is
                                             // inserted as its own row.
-                                            item2.GetType().GetProperty(attribute.PrimaryKey1).SetValue(item2, primaryKey1, null);
+                                            listItem.GetType().GetProperty(attribute.PrimaryKey1).SetValue(listItem, primaryKey1, null);
 
                                             if (primaryKey2 != null)
-                                                item2.GetType().GetProperty(attribute.PrimaryKey2).SetValue(item2, primaryKey2, null);
+                                                listItem.GetType().GetProperty(attribute.PrimaryKey2).SetValue(listItem, primaryKey2, null);
 
                                             if (primaryKey3 != null)
-                                                item2.GetType().GetProperty(attribute.PrimaryKey3).SetValue(item2, primaryKey3, null);
+                                                listItem.GetType().GetProperty(attribute.PrimaryKey3).SetValue(listItem, primaryKey3, null);
 
-                                            success = InsertData(ref tables, item2, ref totalRowsInserted, attribute.TableName);
+                                            success = InsertData(ref tables, listItem, ref totalRowsInserted, attribute.TableName);
                                         }
                                     }
                                     else
                                     {
                                         // A single child object is inserted only when the parent's
                                         // property was not null.
-                                        if (!(secondaryTable == (object)DBNull.Value))
+                                        if (!(secondaryTable == DBNull.Value))
                                         {
                                             secondaryTable.GetType().GetProperty(attribute.PrimaryKey1).SetValue(secondaryTable, primaryKey1, null);
                                             if (primaryKey2 != null)
@@ -1593,7 +1584,6 @@ namespace IXLAVO
             {
                 // A non-list object becomes exactly one row, and its own secondary tables are
                 // processed after the row is added.
-                SQLInsert = new StringBuilder();
                 row = tables[tableName].ExtractDataTable.NewRow();
 
                 // Build an SQL Insert statement for the current item.
@@ -1672,7 +1662,7 @@ namespace IXLAVO
                             {
                                 if (attribute.IsCustomField)
                                 {
-                                    if (!(ParameterValue(container, property.Name) == (object)DBNull.Value))
+                                    if (!(ParameterValue(container, property.Name) == DBNull.Value))
                                     {
                                         if (!string.IsNullOrEmpty(Convert.ToString(ParameterValue(secondaryTable, "Label"))))
                                         {
@@ -1687,7 +1677,7 @@ namespace IXLAVO
 
                                 if (attribute.IsCustomList)
                                 {
-                                    if (!(ParameterValue(container, property.Name) == (object)DBNull.Value))
+                                    if (!(ParameterValue(container, property.Name) == DBNull.Value))
                                     {
                                         if (!string.IsNullOrEmpty(Convert.ToString(ParameterValue(secondaryTable, "Label"))))
                                         {
@@ -1707,21 +1697,21 @@ namespace IXLAVO
                                     // Insert data into the secondary tables for each item in the list
                                     for (int j = 0; j < ListCount(secondaryTable); j++)
                                     {
-                                        var item2 = secondaryTable.GetType().GetProperty("Item").GetValue(secondaryTable, new object[] { j });
-                                        item2.GetType().GetProperty(attribute.PrimaryKey1).SetValue(item2, primaryKey1, null);
+                                        var listItem = secondaryTable.GetType().GetProperty("Item").GetValue(secondaryTable, new object[] { j });
+                                        listItem.GetType().GetProperty(attribute.PrimaryKey1).SetValue(listItem, primaryKey1, null);
 
                                         if (primaryKey2 != null)
-                                            item2.GetType().GetProperty(attribute.PrimaryKey2).SetValue(item2, primaryKey2, null);
+                                            listItem.GetType().GetProperty(attribute.PrimaryKey2).SetValue(listItem, primaryKey2, null);
 
                                         if (primaryKey3 != null)
-                                            item2.GetType().GetProperty(attribute.PrimaryKey3).SetValue(item2, primaryKey3, null);
+                                            listItem.GetType().GetProperty(attribute.PrimaryKey3).SetValue(listItem, primaryKey3, null);
 
-                                        success = InsertData(ref tables, item2, ref totalRowsInserted, attribute.TableName);
+                                        success = InsertData(ref tables, listItem, ref totalRowsInserted, attribute.TableName);
                                     }
                                 }
                                 else
                                 {
-                                    if (!(secondaryTable == (object)DBNull.Value))
+                                    if (!(secondaryTable == DBNull.Value))
                                     {
                                         secondaryTable.GetType().GetProperty(attribute.PrimaryKey1).SetValue(secondaryTable, primaryKey1, null);
                                         if (primaryKey2 != null)
@@ -1753,7 +1743,7 @@ namespace IXLAVO
             // property must exist, because an unknown name leaves dataType null.
             object value = null;
             Type dataType = GetPropertyDataType(o, parameterName);
-            DateTime aResult = new DateTime();
+            DateTime parsedDate = new DateTime();
 
             // Bool values become "Y" or "N", matching the string-typed column CreateDataTable
             // makes for bools. Only a plain bool takes this branch; a bool? goes to the general
@@ -1780,8 +1770,8 @@ namespace IXLAVO
                 // The value makes a round trip through ToString and TryParse in the current
                 // culture. The default format has no fractional seconds, so a time with .750
                 // seconds is stored without the .750.
-                if (DateTime.TryParse(o.GetType().GetProperty(parameterName).GetValue(o, null).ToString(), out aResult))
-                    return aResult;
+                if (DateTime.TryParse(o.GetType().GetProperty(parameterName).GetValue(o, null).ToString(), out parsedDate))
+                    return parsedDate;
                 else
                     return DBNull.Value;
             }
@@ -1851,7 +1841,6 @@ namespace IXLAVO
             bool secondaryTableValue = false;
             string secondaryTableColumn = string.Empty;
             Type t = o.GetType();
-            PropertyInfo[] pi = t.GetProperties();
 
             foreach (PropertyInfo item in t.GetProperties(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
             {
@@ -1911,15 +1900,14 @@ namespace IXLAVO
         static int RandNumber(int Low, int High)
         {
             // Thread-safe random integer generator.
-            Random rndNum = new Random(int.Parse(Guid.NewGuid().ToString().Substring(0, 8),
+            Random random = new Random(int.Parse(Guid.NewGuid().ToString().Substring(0, 8),
                 System.Globalization.NumberStyles.HexNumber));
 
             // The upper bound is exclusive, so RandNumber(0, 5000) gives 0–4999. A new Random is
             // seeded from the first eight hex digits of a new GUID, so calls in the same clock
             // tick get different sequences. Digits above 7FFFFFFF parse to negative seeds, which
             // Random accepts.
-            int number = rndNum.Next(Low, High);
-            return number;
+            return random.Next(Low, High);
         }
     }
 }
