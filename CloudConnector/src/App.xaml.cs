@@ -283,9 +283,9 @@ namespace IXLAVO {
             }
 
             this.Organisation                                = Organisation;
-            (bool Success2, int NewPollInterval)             = window.GetPollInterval();
+            (bool GotPollInterval, int NewPollInterval)      = window.GetPollInterval();
 
-            if (!Success2) {
+            if (!GotPollInterval) {
                 PollIntervalMins                             = IXLAVO.Properties.Settings.Default.PollPeriodMinutes;
             }
             else {

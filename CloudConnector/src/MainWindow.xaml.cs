@@ -677,10 +677,10 @@ namespace IXLAVO
             else
             {
                 // Read the Company slots from the server
-                var (Item1, message, companySlots) = clComLibs.GetCompanySlotInformation(LogDirectory, Organisation.OrganisationID, Globals.DevServerMode ? Properties.Settings.Default.DevBIForMYOBWSURL : Properties.Settings.Default.BIForMYOBWSURL, APIKey, IRCloudUserName);
+                var (gotSlots, message, companySlots) = clComLibs.GetCompanySlotInformation(LogDirectory, Organisation.OrganisationID, Globals.DevServerMode ? Properties.Settings.Default.DevBIForMYOBWSURL : Properties.Settings.Default.BIForMYOBWSURL, APIKey, IRCloudUserName);
                 // A failed slot lookup returns with the window left open and its fields still
                 // disabled.
-                if (!Item1)
+                if (!gotSlots)
                 {
                     // Do nothing
                     return;
@@ -792,14 +792,14 @@ namespace IXLAVO
             if (AdvancedDB)
             {
                 // Get the list of Advanced Distributions
-                var (First, message, Third) = GetAdvancedProducts(DisplayAllProducts ? string.Empty : Organisation.OrganisationCountryCode);
+                var (gotProducts, message, products) = GetAdvancedProducts(DisplayAllProducts ? string.Empty : Organisation.OrganisationCountryCode);
 
-                if (!First)
+                if (!gotProducts)
                 {
                     MessageBox.Show(message, Properties.Resources.ApplicationName, MessageBoxButton.OK, MessageBoxImage.Error);
                     System.Environment.Exit(-1);
                 }
-                MYOBSTDCollections = Third;
+                MYOBSTDCollections = products;
 
                 // Add to the combo box
                 foreach (Collection cItem in MYOBSTDCollections)
@@ -810,14 +810,14 @@ namespace IXLAVO
             else
             {
                 // Get the list of STD Products
-                var (First, message, Third) = GetSTDMYOBProducts(Organisation.OrganisationCountryCode);
+                var (gotProducts, message, products) = GetSTDMYOBProducts(Organisation.OrganisationCountryCode);
 
-                if (!First)
+                if (!gotProducts)
                 {
                     MessageBox.Show(message, Properties.Resources.ApplicationName, MessageBoxButton.OK, MessageBoxImage.Error);
                     System.Environment.Exit(-1);
                 }
-                MYOBSTDCollections = Third;
+                MYOBSTDCollections = products;
 
                 // Add to the combo box
                 foreach (Collection cItem in MYOBSTDCollections)
@@ -2697,29 +2697,29 @@ namespace IXLAVO
             if (AdvancedDB)
             {
                 // Get the list of Advanced Distributions
-                var (First, message, Third) = GetAdvancedProducts(DisplayAllProducts ? string.Empty : Organisation.OrganisationCountryCode);
-                if (!First)
+                var (gotProducts, message, products) = GetAdvancedProducts(DisplayAllProducts ? string.Empty : Organisation.OrganisationCountryCode);
+                if (!gotProducts)
                 {
                     // Give up - reached polling interval
                     return false;
                 }
-                MYOBSTDCollections = Third;
+                MYOBSTDCollections = products;
             }
             else
             {
                 // Get the list of STD Products
-                var (First, message, Third) = GetSTDMYOBProducts(Organisation.OrganisationCountryCode);
-                if (!First)
+                var (gotProducts, message, products) = GetSTDMYOBProducts(Organisation.OrganisationCountryCode);
+                if (!gotProducts)
                 {
                     // Give up - reached polling interval
                     return false;
                 }
-                MYOBSTDCollections = Third;
+                MYOBSTDCollections = products;
             }
 
             // Read the Company slots from the server
-            var (Item1, _, companySlots) = clComLibs.GetCompanySlotInformation(LogDirectory, Organisation.OrganisationID, Globals.DevServerMode ? Properties.Settings.Default.DevBIForMYOBWSURL : Properties.Settings.Default.BIForMYOBWSURL, APIKey, IRCloudUserName);
-            if (!Item1)
+            var (gotSlots, _, companySlots) = clComLibs.GetCompanySlotInformation(LogDirectory, Organisation.OrganisationID, Globals.DevServerMode ? Properties.Settings.Default.DevBIForMYOBWSURL : Properties.Settings.Default.BIForMYOBWSURL, APIKey, IRCloudUserName);
+            if (!gotSlots)
             {
                 return false;
             }
@@ -2908,7 +2908,7 @@ namespace IXLAVO
         /// The fingerprint is the SyncParameters object as JSON, UTF-8 encoded, GZip-compressed and
         /// then Base64-encoded. This gives one printable string that fits in a single INI value.
         /// </summary>
-        private string DeflateSyncToken(SyncParameters s)
+        private string DeflateSyncToken(SyncParameters syncTokens)
         {
             // Compress the SyncParameters object to a string
             using (var memoryStream = new MemoryStream())
@@ -2920,7 +2920,7 @@ namespace IXLAVO
                 {
                     using (StreamWriter writer = new StreamWriter(stream, Encoding.UTF8))
                     {
-                        writer.Write(ComLibs.ComLibs.ObjectToJSON(s));
+                        writer.Write(ComLibs.ComLibs.ObjectToJSON(syncTokens));
                     }
                 }
                 return Convert.ToBase64String(memoryStream.ToArray());
@@ -2931,9 +2931,9 @@ namespace IXLAVO
         /// This reverses DeflateSyncToken. A value that is not Base64 or not GZip data throws here,
         /// and no caller shown catches it.
         /// </summary>
-        private SyncParameters InflateSyncToken(string str)
+        private SyncParameters InflateSyncToken(string fingerPrint)
         {
-            using (var memoryStream = new MemoryStream(Convert.FromBase64String(str)))
+            using (var memoryStream = new MemoryStream(Convert.FromBase64String(fingerPrint)))
             {
                 using (var stream = new GZipStream(memoryStream, CompressionMode.Decompress))
                 {
@@ -3165,8 +3165,8 @@ namespace IXLAVO
             }
 
             // Get the organisation details from the server
-            var (Item1, _, organisation) = GetSAASOrganisation();
-            if (!Item1)
+            var (gotOrganisation, _, organisation) = GetSAASOrganisation();
+            if (!gotOrganisation)
             {
                 // Give up
                 return;
@@ -3186,24 +3186,24 @@ namespace IXLAVO
             if (AdvancedDB)
             {
                 // Get the list of Advanced Distributions
-                var (First, message, Value) = GetAdvancedProducts(DisplayAllProducts ? string.Empty : organisation.OrganisationCountryCode);
-                if (!First)
+                var (gotProducts, message, products) = GetAdvancedProducts(DisplayAllProducts ? string.Empty : organisation.OrganisationCountryCode);
+                if (!gotProducts)
                 {
                     // Reached polling interval - taking the default
                     return;
                 }
-                MYOBSTDCollections = Value;
+                MYOBSTDCollections = products;
             }
             else
             {
                 // Get the list of STD Products
-                var (First, message, Value) = GetSTDMYOBProducts(organisation.OrganisationCountryCode);
-                if (!First)
+                var (gotProducts, message, products) = GetSTDMYOBProducts(organisation.OrganisationCountryCode);
+                if (!gotProducts)
                 {
                     // Reached polling interval - taking the default
                     return;
                 }
-                MYOBSTDCollections = Value;
+                MYOBSTDCollections = products;
             }
 
             // Read the Company slots from the server
