@@ -17,7 +17,7 @@ namespace IXLAVO
     {
         delegate void ClearAvailableDSNDelegate();
         delegate void ClearSQLServerInstancesDelegate();
-        delegate void ClearSQLServerDatabasesDelegatge();
+        delegate void ClearSQLServerDatabasesDelegate();
         delegate void AddDSNDelegate(DSNInfo dsn);
         delegate void AddSQLServerInstanceDelegate(SQLServerInfo instance);
         delegate void AddSQLServerDatabaseDelegate(string dbName);
@@ -86,7 +86,7 @@ namespace IXLAVO
         {
             if (!this.Dispatcher.CheckAccess())
             {
-                this.Dispatcher.Invoke(new ClearSQLServerDatabasesDelegatge(this.ClearSQLServerDatabases), new object[] { });
+                this.Dispatcher.Invoke(new ClearSQLServerDatabasesDelegate(this.ClearSQLServerDatabases), new object[] { });
                 return;
             }
 

@@ -268,7 +268,7 @@ namespace IXLAVO
 
         private void extractBW_DoWork(object sender, DoWorkEventArgs e)
         {
-            string irdbConnection = null;
+            string message = null;
 
             // Always the CompanyDetail passed from c_SyncButtonPressed.
             CompanyDetail companyDetail = (CompanyDetail)e.Argument;
@@ -349,7 +349,7 @@ namespace IXLAVO
             // CompanyID is stored as text and must convert to an int. The country gets " NOPROMPT"
             // appended, so "AU" becomes "AU NOPROMPT". ExtractStartTime is taken just before the
             // timer starts, so the elapsed display and the extract share one start time.
-            extractToProcess.DoExtract(Convert.ToInt32(companyDetail.Company.CompanyID),  ExtractStartTime, ref irdbConnection, true, string.Format("{0} NOPROMPT", companyDetail.Company.CompanyCountry), false, null, false, APIMaxRecordsCount, APITimeout, MaxRetryCount);
+            extractToProcess.DoExtract(Convert.ToInt32(companyDetail.Company.CompanyID),  ExtractStartTime, ref message, true, string.Format("{0} NOPROMPT", companyDetail.Company.CompanyCountry), false, null, false, APIMaxRecordsCount, APITimeout, MaxRetryCount);
 
             e.Result = companyDetail;
             
@@ -833,7 +833,7 @@ namespace IXLAVO
 
         private void extractCompaniesBW_DoWork(object sender, DoWorkEventArgs e)
         {
-            string irdbConnection = null;
+            string message = null;
             string APIValue = null;
             List<int> APIMaxRecordsCount = new List<int> { 1000, 800, 600, 400, 200, 100, 50, 25 };
             int APITimeout = 100;
@@ -899,7 +899,7 @@ namespace IXLAVO
                 ExtractTimer.Interval = new TimeSpan(0, 0, Properties.Settings.Default.TimerTickInterval);
                 ExtractTimer.Start();
 
-                extractToProcess.DoExtract(Convert.ToInt32(company.Company.CompanyID), ExtractStartTime, ref irdbConnection, true, string.Format("{0} NOPROMPT", company.Company.CompanyCountry), false, null, false, APIMaxRecordsCount, APITimeout, MaxRetryCount);
+                extractToProcess.DoExtract(Convert.ToInt32(company.Company.CompanyID), ExtractStartTime, ref message, true, string.Format("{0} NOPROMPT", company.Company.CompanyCountry), false, null, false, APIMaxRecordsCount, APITimeout, MaxRetryCount);
                 // Stop and show the company's result after each company so the next company's
                 // timer starts from its own ExtractStartTime.
                 ExtractTimer.Stop();

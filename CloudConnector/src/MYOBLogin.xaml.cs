@@ -105,7 +105,7 @@ namespace IXLAVO {
         }
 
         private void btnSavePassword_Click(object sender, RoutedEventArgs e) {
-            string LoggedInCompanyFile                = null;
+            string FailureMessage                     = null;
             // Passed by ref and starts as InvalidCredentials, so a failed check that leaves it
             // unchanged shows the invalid-password message.
             ComLibs.FailureReason FailureReason       = global::ComLibs.ComLibs.FailureReason.InvalidCredentials;
@@ -114,7 +114,7 @@ namespace IXLAVO {
             // Both branches use the typed user name and store it, with the password, only when
             // the login succeeds.
             if (AccountRightLive) {
-                if (ComLibs.CanLogIn(CompanyFilePath, ref FailureReason, ref LoggedInCompanyFile, APIBaseURI, txtUserName.Text, txtPassword.Password)) {
+                if (ComLibs.CanLogIn(CompanyFilePath, ref FailureReason, ref FailureMessage, APIBaseURI, txtUserName.Text, txtPassword.Password)) {
                     UserName = txtUserName.Text;
                     Password = txtPassword.Password;
                     // Setting DialogResult closes the dialog. On failure it stays open with the
@@ -139,7 +139,7 @@ namespace IXLAVO {
             else {
                 // The local file branch uses the typed user name and stores it only when the login
                 // succeeds.
-                if (ComLibs.CanLogInMYOBFile(CompanyFilePath, txtUserName.Text, txtPassword.Password, MYOBDriver, ref FailureReason, ref LoggedInCompanyFile)) {
+                if (ComLibs.CanLogInMYOBFile(CompanyFilePath, txtUserName.Text, txtPassword.Password, MYOBDriver, ref FailureReason, ref FailureMessage)) {
                     UserName = txtUserName.Text;
                     Password = txtPassword.Password;
                     DialogResult = true;

@@ -36,11 +36,11 @@ namespace IXLAVO
         }
         public override bool CanExecute(object parameter)
         {
-            var _ComLibs = InitialiseComLibs();
+            var comLibs = InitialiseComLibs();
 
             // A sync counts as in progress only when the INI "Sync" key equals "Y" exactly; a
             // missing key or any other value, including "y", allows a new sync.
-            if (_ComLibs.ReadINIFile(Path.Combine(this.ApplicationPath, Properties.Settings.Default.SettingsINIFile), Properties.Resources.ApplicationName, "Sync") != null && _ComLibs.ReadINIFile(Path.Combine(this.ApplicationPath, Properties.Settings.Default.SettingsINIFile), Properties.Resources.ApplicationName, "Sync").Equals("Y"))
+            if (comLibs.ReadINIFile(Path.Combine(this.ApplicationPath, Properties.Settings.Default.SettingsINIFile), Properties.Resources.ApplicationName, "Sync") != null && comLibs.ReadINIFile(Path.Combine(this.ApplicationPath, Properties.Settings.Default.SettingsINIFile), Properties.Resources.ApplicationName, "Sync").Equals("Y"))
             {
                 SyncInProgress = true;
             }

@@ -7,7 +7,7 @@ namespace IXLAVO
     /// </summary>
     public class OpenUtilityCommand : CommandBase<OpenUtilityCommand>
     {
-        private MainWindow w;
+        private MainWindow window;
 
         //Role of this variable is to ensure that only one instance of the utility window can be open at a time
         private bool CanOpen = true;
@@ -19,7 +19,7 @@ namespace IXLAVO
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
-        void w_Closed(object sender, EventArgs e)
+        void window_Closed(object sender, EventArgs e)
         {
             CanOpen = true;
         }
@@ -29,7 +29,7 @@ namespace IXLAVO
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
-        void w_Activated(object sender, EventArgs e)
+        void window_Activated(object sender, EventArgs e)
         {
             CanOpen = false;
         }
@@ -51,11 +51,11 @@ namespace IXLAVO
         /// <param name="parameter"></param>
         public override void Execute(object parameter)
         {
-            // Each run replaces w, so the handlers track only the most recently opened window.
-            w = new MainWindow(true);
-            w.Activated += w_Activated;
-            w.Closed += w_Closed;
-            w.Show();
+            // Each run replaces window, so the handlers track only the most recently opened window.
+            window = new MainWindow(true);
+            window.Activated += window_Activated;
+            window.Closed += window_Closed;
+            window.Show();
         }
     }
 }

@@ -90,7 +90,7 @@ namespace IXLAVO
             ComLibs comLibs = InitialiseComLibs();
 
             string validationErrorMessage = null;
-            bool? loginWindow = null;
+            bool? loginResult = null;
             ComLibs.FailureReason failureReason = ComLibs.FailureReason.NoFailure;
 
             // A non-empty APIBaseURI in the INI file overrides the ARLBaseURI setting. The same
@@ -121,11 +121,11 @@ namespace IXLAVO
                 {
                     MYOBLogin login = new MYOBLogin(null, companyFile["ID"] as string, "Administrator", true, APIBaseURI);
                     login.Owner = this;
-                    loginWindow = login.ShowDialog();
+                    loginResult = login.ShowDialog();
 
                     // A cancelled or closed dialog (false or null) leaves the chosen company
                     // properties unchanged and returns false.
-                    if (loginWindow.HasValue && Convert.ToBoolean(loginWindow))
+                    if (loginResult.HasValue && Convert.ToBoolean(loginResult))
                     {
                         loginValidated = true; // Validate login
 

@@ -136,14 +136,14 @@ namespace IXLAVO
             // = 1 s of sleeping plus the time of four requests, so the real wait can be much
             // longer than one second.
             BackgroundWorker checkConnectivity = new BackgroundWorker();
-            checkConnectivity.DoWork += (s, EventArgs) =>
+            checkConnectivity.DoWork += (s, args) =>
             {
                 // Check 4 times, 250ms apart.
                 for (int i = 0; i < 4; i++)
                 {
                     if (CheckInternetConnectivity())
                     {
-                        EventArgs.Result = true;
+                        args.Result = true;
                         return;
                     }
                     else
@@ -152,13 +152,13 @@ namespace IXLAVO
                         continue;
                     }
                 }
-                EventArgs.Result = false;
+                args.Result = false;
             };
 
-            checkConnectivity.RunWorkerCompleted += (s, EventArgs) =>
+            checkConnectivity.RunWorkerCompleted += (s, args) =>
             {
                 // RunWorkerCompleted runs on the UI thread because the worker was started from it.
-                if (!(bool)EventArgs.Result) // Check the result from the asynchronous DoWork method of the background worker
+                if (!(bool)args.Result) // Check the result from the asynchronous DoWork method of the background worker
                 {
                     // Rasie a messagebox if no internet & open the help article if the user selected OK/Yes.
                     if (MessageBox.Show(Properties.Resources.UnableToConnect, Properties.Resources.ApplicationName, MessageBoxButton.YesNo, MessageBoxImage.Hand) == MessageBoxResult.Yes)
@@ -188,7 +188,7 @@ namespace IXLAVO
             txtOutput.Text = null; // Wipe any existing login text
 
             BackgroundWorker authenticate = new BackgroundWorker();
-            authenticate.DoWork += (s, EventArgs) =>
+            authenticate.DoWork += (s, args) =>
             {
                 Auth0 auth0 = new Auth0(); // Initialise a new instance of the Auth0 class
                 auth0.AuthMessage += (authMessage, _) => { DisplayLoginMessage(authMessage.ToString()); }; // Subscribe to the AuthMessage event which occurs when we have a message to display
@@ -204,22 +204,22 @@ namespace IXLAVO
                 // null.
                 IsAdmin = auth0LoginValue.LoggedIn ? Convert.ToBoolean(auth0LoginValue.IsAdmin) : false;
 
-                EventArgs.Result = auth0LoginValue.LoggedIn;
+                args.Result = auth0LoginValue.LoggedIn;
             };
 
-            authenticate.RunWorkerCompleted += (s, EventArgs) =>
+            authenticate.RunWorkerCompleted += (s, args) =>
             {
                 btnLogin.IsEnabled = true; // Re-enable the login button
 
                 // A failed login leaves the window open, with Auth0's messages visible, so the
                 // user can retry. Setting DialogResult to true closes the window.
-                if (EventArgs.Error != null)
+                if (args.Error != null)
                 {
-                    DisplayLoginMessage(EventArgs.Error.Message); // Show why authentication failed
+                    DisplayLoginMessage(args.Error.Message); // Show why authentication failed
                 }
-                else if ((bool)EventArgs.Result)
+                else if ((bool)args.Result)
                 {
-                    DialogResult = (bool)EventArgs.Result; // Returns response to invoked form
+                    DialogResult = (bool)args.Result; // Returns response to invoked form
                 }
             };
 
