@@ -153,7 +153,7 @@ namespace IXLAVO {
 
             if (Silent) {
                 tb             = (TaskbarIcon) FindResource("TrayIcon");
-                tb.ToolTipText = String.Format("{0} - {1}", IXLAVO.Properties.Resources.ApplicationName, String.Format("Version: {0} {1}", Version.ToString(), (IXLAVO.Properties.Settings.Default.BetaVersion ? String.Format(" (Beta)", String.Empty) : String.Empty)));
+                tb.ToolTipText = String.Format("{0} - {1}", IXLAVO.Properties.Resources.ApplicationName, String.Format("Version: {0} {1}", Version.ToString(), (IXLAVO.Properties.Settings.Default.BetaVersion ? " (Beta)" : String.Empty)));
             }
 
             if (!File.Exists(Path.Combine(ApplicationPath, IXLAVO.Properties.Settings.Default.SettingsINIFile))) {
@@ -369,7 +369,7 @@ namespace IXLAVO {
                         client.OpenRead(url).Close();
                         return true;
                     }
-                    catch (Exception Exception) {
+                    catch (Exception) {
                         return false;
                     }
                 }

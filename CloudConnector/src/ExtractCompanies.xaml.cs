@@ -215,7 +215,7 @@ namespace IXLAVO
             extractCompaniesBW.RunWorkerCompleted += extractCompaniesBW_RunWorkerCompleted;
 
             DisplayApplicationStatusInformation(string.Empty);
-            lblApplicationVersion.Content = string.Format("Version: {0} {1}", appVersion.ToString(), Properties.Settings.Default.BetaVersion ? string.Format(" (Beta)") : string.Empty);
+            lblApplicationVersion.Content = string.Format("Version: {0} {1}", appVersion.ToString(), Properties.Settings.Default.BetaVersion ? " (Beta)" : string.Empty);
 
             DisplayCompanySlots();
 

@@ -17,8 +17,7 @@ namespace IXLAVO {
         /// </summary>
         public static string ApplicationVersion {
             get {
-                Version Version = Assembly.GetExecutingAssembly().GetName().Version;
-                return Version.ToString();
+                return Assembly.GetExecutingAssembly().GetName().Version.ToString();
             }
         }
     }

@@ -124,9 +124,7 @@ namespace IXLAVO
         #region Initialisation functions
         private ComLibs.ComLibs InitialiseComLibs()
         {
-            ComLibs.ComLibs clComLibs;
-            
-            clComLibs = new ComLibs.ComLibs(Assembly.GetExecutingAssembly().GetName().Name,
+            return new ComLibs.ComLibs(Assembly.GetExecutingAssembly().GetName().Name,
                                             Properties.Resources.ApplicationName,
                                             Properties.Settings.Default.MYOBProviderModel,
                                             Properties.Settings.Default.MYOBConnectionString,
@@ -152,16 +150,12 @@ namespace IXLAVO
                                             Properties.Settings.Default.SettingsINIFile,
                                             Properties.Resources.ApplicationName,
                                             null);
-
-            // Return
-            return clComLibs;
         }
 
         private Extract.Extract InitialiseExtract(string userName, string apiKey, OrganisationDefinition organisation, CompanyDefinition company, ETL_LogDirectory log)
         {
             string strAPIBaseURI;
             ComLibs.ComLibs clComLibs;
-            Extract.Extract clExtract;
 
             clComLibs = InitialiseComLibs();
 
@@ -175,10 +169,7 @@ namespace IXLAVO
                 strAPIBaseURI = Properties.Settings.Default.ARLBaseURI;
             }
 
-            clExtract = new Extract.Extract(Assembly.GetExecutingAssembly().GetName().Name, Properties.Resources.ApplicationName, userName, apiKey, organisation, company, log, Properties.Settings.Default.BIForMYOBWSURL, Properties.Settings.Default.UploadFileWSURL, Properties.Settings.Default.MYOBProviderModel, Properties.Settings.Default.MYOBConnectionString, Properties.Settings.Default.MYOBConnectionStringNoPrompt, Properties.Settings.Default.MYOBODBCDriverSignature, Properties.Settings.Default.IRDBImportConnectionString, Properties.Settings.Default.IRDBTemplate, Properties.Settings.Default.AdvancedIRDBTemplate, Properties.Settings.Default.BIForMYOBParentURL, Properties.Settings.Default.Force32BitLoad, Properties.Settings.Default.SQLServer_SchemaDB, Properties.Settings.Default.CustomSQLTemplate, Properties.Settings.Default.CopyDB, Properties.Settings.Default.CompressExtract, Properties.Settings.Default.PasswordProtectExtract, Properties.Settings.Default.MYOBInvalidODBCDriverMessage, Properties.Settings.Default.MYOBInvalidLoginDriverMessage, Properties.Resources.CannotCreateDirectoryMessage, Properties.Resources.CannotDownloadExtractTemplateMessage, Properties.Resources.InvalidCompanyFileConnection, Properties.Resources.CannotCopyFileError, Properties.Resources.CannotDeleteFileMessage, Properties.Resources.CannotMoveFileMessage, Properties.Resources.CompanyFileNotFound, Properties.Resources.CopyAccountingDB, Properties.Resources.ExtractingDataMessage, Properties.Resources.InvalidCompanyFile, Properties.Resources.InvalidPayrollFile, Properties.Resources.NoCompanyFileDataDownloaded, Properties.Resources.NoCompanyFilesFound, Properties.Resources.SilentCompanyExtractComplete, Properties.Resources.SilentExtractComplete, Properties.Resources.SilentStartingCompanyExtract, Properties.Resources.UploadingExtractMessage, Properties.Resources.VerifyingUploadMessage, Properties.Resources.SchedulePostProcessingMessage, Properties.Resources.InvalidCountryMessage, Properties.Settings.Default.BetaVersion, Properties.Settings.Default.DevBIForMYOBWSURL, Properties.Settings.Default.DevUploadFileWSURL, Properties.Settings.Default.DevBIForMYOBParentURL, Globals.DevServerMode, Globals.CountrySubstitutions, Properties.Settings.Default.SettingsINIFile, Properties.Resources.ApplicationName, null, Properties.Settings.Default.LowPriorityImport, strAPIBaseURI);
-
-            // Return the result
-            return clExtract;
+            return new Extract.Extract(Assembly.GetExecutingAssembly().GetName().Name, Properties.Resources.ApplicationName, userName, apiKey, organisation, company, log, Properties.Settings.Default.BIForMYOBWSURL, Properties.Settings.Default.UploadFileWSURL, Properties.Settings.Default.MYOBProviderModel, Properties.Settings.Default.MYOBConnectionString, Properties.Settings.Default.MYOBConnectionStringNoPrompt, Properties.Settings.Default.MYOBODBCDriverSignature, Properties.Settings.Default.IRDBImportConnectionString, Properties.Settings.Default.IRDBTemplate, Properties.Settings.Default.AdvancedIRDBTemplate, Properties.Settings.Default.BIForMYOBParentURL, Properties.Settings.Default.Force32BitLoad, Properties.Settings.Default.SQLServer_SchemaDB, Properties.Settings.Default.CustomSQLTemplate, Properties.Settings.Default.CopyDB, Properties.Settings.Default.CompressExtract, Properties.Settings.Default.PasswordProtectExtract, Properties.Settings.Default.MYOBInvalidODBCDriverMessage, Properties.Settings.Default.MYOBInvalidLoginDriverMessage, Properties.Resources.CannotCreateDirectoryMessage, Properties.Resources.CannotDownloadExtractTemplateMessage, Properties.Resources.InvalidCompanyFileConnection, Properties.Resources.CannotCopyFileError, Properties.Resources.CannotDeleteFileMessage, Properties.Resources.CannotMoveFileMessage, Properties.Resources.CompanyFileNotFound, Properties.Resources.CopyAccountingDB, Properties.Resources.ExtractingDataMessage, Properties.Resources.InvalidCompanyFile, Properties.Resources.InvalidPayrollFile, Properties.Resources.NoCompanyFileDataDownloaded, Properties.Resources.NoCompanyFilesFound, Properties.Resources.SilentCompanyExtractComplete, Properties.Resources.SilentExtractComplete, Properties.Resources.SilentStartingCompanyExtract, Properties.Resources.UploadingExtractMessage, Properties.Resources.VerifyingUploadMessage, Properties.Resources.SchedulePostProcessingMessage, Properties.Resources.InvalidCountryMessage, Properties.Settings.Default.BetaVersion, Properties.Settings.Default.DevBIForMYOBWSURL, Properties.Settings.Default.DevUploadFileWSURL, Properties.Settings.Default.DevBIForMYOBParentURL, Globals.DevServerMode, Globals.CountrySubstitutions, Properties.Settings.Default.SettingsINIFile, Properties.Resources.ApplicationName, null, Properties.Settings.Default.LowPriorityImport, strAPIBaseURI);
         }
         #endregion
 
@@ -483,7 +474,7 @@ namespace IXLAVO
             clComLibs = InitialiseComLibs();
 
             // Display version information for the user
-            lblApplicationVersion.Content = "Version: " + string.Format("{0} {1}", appVersion.ToString(), Properties.Settings.Default.BetaVersion ? string.Format(" (Beta)", new Object[] { }) : string.Empty);
+            lblApplicationVersion.Content = "Version: " + string.Format("{0} {1}", appVersion.ToString(), Properties.Settings.Default.BetaVersion ? " (Beta)" : string.Empty);
 
             // Login to the application
             loginBW.DoWork += new DoWorkEventHandler(loginBW_DoWork);
@@ -786,7 +777,7 @@ namespace IXLAVO
             }
 
             // Enumerate MYOB Drivers
-            EnumerateMYOBDrivers(string.IsNullOrEmpty(Organisation.ODBCCountyCode) ? Organisation.OrganisationCountryCode : Organisation.ODBCCountyCode, AdvancedDB ? true : false);
+            EnumerateMYOBDrivers(string.IsNullOrEmpty(Organisation.ODBCCountyCode) ? Organisation.OrganisationCountryCode : Organisation.ODBCCountyCode, AdvancedDB);
 
             DisplayApplicationStatusInformation("Downloading MYOB product information . . .");
             if (AdvancedDB)
@@ -2268,11 +2259,10 @@ namespace IXLAVO
                         int minorRevision = !string.IsNullOrEmpty(m.Groups["minorRevision"].Value) ? Convert.ToInt32(m.Groups["minorRevision"].Value) : 0;
 
                         // Determine is they are different or not
-                        Version installedValue = installedVersion;
                         Version availableValue = new Version(major, majorRevision, minor, minorRevision);
 
                         // Is the available value later?
-                        if (availableValue > installedValue)
+                        if (availableValue > installedVersion)
                         {
                             // A new version is available
                             blnStatus = false;
@@ -2692,7 +2682,7 @@ namespace IXLAVO
             }
 
             // Advanced or Standard?
-            EnumerateMYOBDrivers(string.IsNullOrEmpty(Organisation.ODBCCountyCode) ? Organisation.OrganisationCountryCode : Organisation.ODBCCountyCode, AdvancedDB ? true : false);
+            EnumerateMYOBDrivers(string.IsNullOrEmpty(Organisation.ODBCCountyCode) ? Organisation.OrganisationCountryCode : Organisation.ODBCCountyCode, AdvancedDB);
 
             if (AdvancedDB)
             {
@@ -2788,7 +2778,7 @@ namespace IXLAVO
                     ExtractStartTime = DateTime.Now;
 
                     // Start the extract process
-                    clExtract.DoExtract(Convert.ToInt32(company.CompanyID), ExtractStartTime, ref strError, true, String.Format("{0} NOPROMPT", company.CompanyCountry), tb != null ? true : false, null, false, apiMaxRecords, apiTimeout, maxRetryCount);
+                    clExtract.DoExtract(Convert.ToInt32(company.CompanyID), ExtractStartTime, ref strError, true, String.Format("{0} NOPROMPT", company.CompanyCountry), tb != null, null, false, apiMaxRecords, apiTimeout, maxRetryCount);
                 }
             }
 
@@ -3346,7 +3336,7 @@ namespace IXLAVO
                                 taskBar.ShowBalloonTip(IXLAVO.Properties.Resources.ApplicationName, string.Format(Properties.Resources.SilentStartingCompanyExtract, operationCompany.CompanyName), BalloonIcon.Info);
 
                                 // Start the extract process
-                                clExtract.DoExtract(Convert.ToInt32(operationCompany.CompanyID), ExtractStartTime, ref strError, true, String.Format("{0} NOPROMPT", operationCompany.CompanyCountry), tb != null ? true : false, desktopOp, false, apiMaxRecords, apiTimeout, maxRetryCount);
+                                clExtract.DoExtract(Convert.ToInt32(operationCompany.CompanyID), ExtractStartTime, ref strError, true, String.Format("{0} NOPROMPT", operationCompany.CompanyCountry), tb != null, desktopOp, false, apiMaxRecords, apiTimeout, maxRetryCount);
 
                                 // Unlock
                                 clComLibs.UpdateINIFile(Path.Combine(ApplicationPath, Properties.Settings.Default.SettingsINIFile), Properties.Resources.ApplicationName, "Sync", "N");
