@@ -397,7 +397,7 @@ namespace IXLAVO
         /// </summary>
         private void c_SyncButtonPressed(object sender, EventArgs e)
         {
-            ComLibs.FailureReason failureReason = 0;
+            ComLibs.FailureReason failureReason = ComLibs.FailureReason.None;
             string failureMessage = null;
             ComLibs comLibs = InitialiseComLibs();
             CompanyDetail companyDetail = sender as CompanyDetail;

@@ -597,7 +597,7 @@ namespace IXLAVO
 
         private void c_SyncButtonPressed(object sender, EventArgs e)
         {
-            ComLibs.ComLibs.FailureReason failureReason = 0;
+            ComLibs.ComLibs.FailureReason failureReason = ComLibs.ComLibs.FailureReason.None;
             string failureMessage = null;
             bool success = true;
  
@@ -726,7 +726,7 @@ namespace IXLAVO
 
         private void btnExtractAllCompanies_Click(object sender, RoutedEventArgs e)
         {
-            ComLibs.ComLibs.FailureReason failureReason = 0;
+            ComLibs.ComLibs.FailureReason failureReason = ComLibs.ComLibs.FailureReason.None;
             string failureMessage = null;
             ComLibs.ComLibs comLibs = InitialiseComLibs();
 

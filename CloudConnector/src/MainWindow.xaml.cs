@@ -1115,7 +1115,7 @@ namespace IXLAVO
             string strMYOBDriver;
 
             clComLibs = InitialiseComLibs();
-            failureReason = new ComLibs.ComLibs.FailureReason();
+            failureReason = ComLibs.ComLibs.FailureReason.None;
             strError = null;
             strCompanyName = null;
             strMYOBDriver = null;
@@ -1429,7 +1429,7 @@ namespace IXLAVO
             txtCompanyName.IsEnabled = false;
             btnAccountingFilePath.IsEnabled = false;
             btnDataExtract.IsEnabled = false;
-            failureReason = new ComLibs.ComLibs.FailureReason();
+            failureReason = ComLibs.ComLibs.FailureReason.None;
 
             // Read the API base URI
             strAPIBaseURI = clComLibs.ReadINIFile(Path.Combine(ApplicationPath, Properties.Settings.Default.SettingsINIFile), Properties.Resources.ApplicationName, "APIBaseURI");
@@ -2593,7 +2593,7 @@ namespace IXLAVO
             CompanySlots = new List<CompanySlotInformation>();
             MYOBSTDCollections = new List<Collection>();
             MYOBDrivers = new List<string>();
-            ComLibs.ComLibs.FailureReason failureReason = new ComLibs.ComLibs.FailureReason();
+            ComLibs.ComLibs.FailureReason failureReason = ComLibs.ComLibs.FailureReason.None;
             ComLibs.ComLibs clComLibs;
             
             clComLibs = InitialiseComLibs();
@@ -3099,7 +3099,7 @@ namespace IXLAVO
             CompanySlots = new List<CompanySlotInformation>();
             MYOBSTDCollections = new List<Collection>();
             MYOBDrivers = new List<string>();
-            ComLibs.ComLibs.FailureReason failureReason = new ComLibs.ComLibs.FailureReason();
+            ComLibs.ComLibs.FailureReason failureReason = ComLibs.ComLibs.FailureReason.None;
             ComLibs.ComLibs clComLibs = InitialiseComLibs();
             TaskbarIcon taskBar = tb as TaskbarIcon;
 
