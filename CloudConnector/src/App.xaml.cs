@@ -336,7 +336,6 @@ namespace IXLAVO {
         /// UI is not blocked, and it receives the tray icon as its argument.
         /// </summary>
         private void Timer_Tick(object sender, EventArgs e) {
-            ComLibs             ComLibs                       = InitialiseComLibs();
             TaskbarIcon         tb                            = (TaskbarIcon) FindResource("TrayIcon");
 
             if (loginPollMode) {

@@ -44,7 +44,7 @@ namespace IXLAVO.User_Controls
         #region Constructors
         public ucCompany()
         {
-            ArrayIndex = new Nullable<int>();
+            ArrayIndex = null;
             Organisation = null;
             DisplayEmpty = true;
             InitializeComponent();
@@ -52,8 +52,8 @@ namespace IXLAVO.User_Controls
 
         public ucCompany(int arrayIndex, int companyCode, OrganisationDefinition organisation)
         {
-            ArrayIndex = new Nullable<int>(arrayIndex);
-            CompanyCode = new Nullable<int>(companyCode);
+            ArrayIndex = arrayIndex;
+            CompanyCode = companyCode;
             Organisation = organisation;
             Company = null;
             DisplayEmpty = true;
@@ -63,8 +63,8 @@ namespace IXLAVO.User_Controls
 
         public ucCompany(int arrayIndex, int companyCode, OrganisationDefinition organisation, CompanyDefinition company)
         {
-            ArrayIndex = new Nullable<int>(arrayIndex);
-            CompanyCode = new Nullable<int>(companyCode);
+            ArrayIndex = arrayIndex;
+            CompanyCode = companyCode;
             Organisation = organisation;
             Company = company;
             DisplayEmpty = false;
