@@ -853,14 +853,14 @@ namespace IXLAVO
                 if (IsAdminUser)
                 {
                     // Do we have any installers left?
-                    var installersRemaining = CompanySlots.Where(s => s.DesktopFile && s.Used).Count();
+                    var desktopCompanies = CompanySlots.Where(s => s.DesktopFile && s.Used).Count();
                     // Admin start-up rule. If there is more than one desktop company, or one that
                     // already has a stored password, the app switches to advanced mode instead of
                     // the single-company form.
-                    if (installersRemaining > 0)
+                    if (desktopCompanies > 0)
                     {
                         // There is only one option so display it
-                        if (installersRemaining == 1)
+                        if (desktopCompanies == 1)
                         {
                             // Get the list of companies
                             companySlotInformation = CompanySlots.OrderBy(s => s.Slot).Where(s => s.DesktopFile && s.Used).FirstOrDefault();
@@ -870,7 +870,7 @@ namespace IXLAVO
                         }
 
                         // Do we still have them left after checks?
-                        if (installersRemaining > 1 || installersRemaining == 1 && !string.IsNullOrEmpty(Company.AccountingPassword))
+                        if (desktopCompanies > 1 || desktopCompanies == 1 && !string.IsNullOrEmpty(Company.AccountingPassword))
                         {
                             // Switch to advanced mode
                             clComLibs.UpdateINIFile(Path.Combine(ApplicationPath, Properties.Settings.Default.SettingsINIFile), Properties.Resources.ApplicationName, "AdvancedMode", "Y");
