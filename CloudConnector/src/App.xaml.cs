@@ -153,7 +153,7 @@ namespace IXLAVO {
 
             if (Silent) {
                 tb             = (TaskbarIcon) FindResource("TrayIcon");
-                tb.ToolTipText = String.Format("{0} - {1}", IXLAVO.Properties.Resources.ApplicationName, String.Format("Version: {0} {1}", Version.ToString(), (IXLAVO.Properties.Settings.Default.BetaVersion ? String.Format(" (Beta)", String.Empty) : String.Empty)));
+                tb.ToolTipText = String.Format("{0} - {1}", IXLAVO.Properties.Resources.ApplicationName, String.Format("Version: {0} {1}", Version.ToString(), (IXLAVO.Properties.Settings.Default.BetaVersion ? " (Beta)" : String.Empty)));
             }
 
             if (!File.Exists(Path.Combine(ApplicationPath, IXLAVO.Properties.Settings.Default.SettingsINIFile))) {
@@ -283,9 +283,9 @@ namespace IXLAVO {
             }
 
             this.Organisation                                = Organisation;
-            (bool Success2, int NewPollInterval)             = window.GetPollInterval();
+            (bool GotPollInterval, int NewPollInterval)      = window.GetPollInterval();
 
-            if (!Success2) {
+            if (!GotPollInterval) {
                 PollIntervalMins                             = IXLAVO.Properties.Settings.Default.PollPeriodMinutes;
             }
             else {
@@ -336,7 +336,6 @@ namespace IXLAVO {
         /// UI is not blocked, and it receives the tray icon as its argument.
         /// </summary>
         private void Timer_Tick(object sender, EventArgs e) {
-            ComLibs             ComLibs                       = InitialiseComLibs();
             TaskbarIcon         tb                            = (TaskbarIcon) FindResource("TrayIcon");
 
             if (loginPollMode) {
@@ -369,7 +368,7 @@ namespace IXLAVO {
                         client.OpenRead(url).Close();
                         return true;
                     }
-                    catch (Exception Exception) {
+                    catch (Exception) {
                         return false;
                     }
                 }

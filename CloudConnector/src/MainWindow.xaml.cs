@@ -124,9 +124,7 @@ namespace IXLAVO
         #region Initialisation functions
         private ComLibs.ComLibs InitialiseComLibs()
         {
-            ComLibs.ComLibs clComLibs;
-            
-            clComLibs = new ComLibs.ComLibs(Assembly.GetExecutingAssembly().GetName().Name,
+            return new ComLibs.ComLibs(Assembly.GetExecutingAssembly().GetName().Name,
                                             Properties.Resources.ApplicationName,
                                             Properties.Settings.Default.MYOBProviderModel,
                                             Properties.Settings.Default.MYOBConnectionString,
@@ -152,16 +150,12 @@ namespace IXLAVO
                                             Properties.Settings.Default.SettingsINIFile,
                                             Properties.Resources.ApplicationName,
                                             null);
-
-            // Return
-            return clComLibs;
         }
 
         private Extract.Extract InitialiseExtract(string userName, string apiKey, OrganisationDefinition organisation, CompanyDefinition company, ETL_LogDirectory log)
         {
             string strAPIBaseURI;
             ComLibs.ComLibs clComLibs;
-            Extract.Extract clExtract;
 
             clComLibs = InitialiseComLibs();
 
@@ -175,10 +169,7 @@ namespace IXLAVO
                 strAPIBaseURI = Properties.Settings.Default.ARLBaseURI;
             }
 
-            clExtract = new Extract.Extract(Assembly.GetExecutingAssembly().GetName().Name, Properties.Resources.ApplicationName, userName, apiKey, organisation, company, log, Properties.Settings.Default.BIForMYOBWSURL, Properties.Settings.Default.UploadFileWSURL, Properties.Settings.Default.MYOBProviderModel, Properties.Settings.Default.MYOBConnectionString, Properties.Settings.Default.MYOBConnectionStringNoPrompt, Properties.Settings.Default.MYOBODBCDriverSignature, Properties.Settings.Default.IRDBImportConnectionString, Properties.Settings.Default.IRDBTemplate, Properties.Settings.Default.AdvancedIRDBTemplate, Properties.Settings.Default.BIForMYOBParentURL, Properties.Settings.Default.Force32BitLoad, Properties.Settings.Default.SQLServer_SchemaDB, Properties.Settings.Default.CustomSQLTemplate, Properties.Settings.Default.CopyDB, Properties.Settings.Default.CompressExtract, Properties.Settings.Default.PasswordProtectExtract, Properties.Settings.Default.MYOBInvalidODBCDriverMessage, Properties.Settings.Default.MYOBInvalidLoginDriverMessage, Properties.Resources.CannotCreateDirectoryMessage, Properties.Resources.CannotDownloadExtractTemplateMessage, Properties.Resources.InvalidCompanyFileConnection, Properties.Resources.CannotCopyFileError, Properties.Resources.CannotDeleteFileMessage, Properties.Resources.CannotMoveFileMessage, Properties.Resources.CompanyFileNotFound, Properties.Resources.CopyAccountingDB, Properties.Resources.ExtractingDataMessage, Properties.Resources.InvalidCompanyFile, Properties.Resources.InvalidPayrollFile, Properties.Resources.NoCompanyFileDataDownloaded, Properties.Resources.NoCompanyFilesFound, Properties.Resources.SilentCompanyExtractComplete, Properties.Resources.SilentExtractComplete, Properties.Resources.SilentStartingCompanyExtract, Properties.Resources.UploadingExtractMessage, Properties.Resources.VerifyingUploadMessage, Properties.Resources.SchedulePostProcessingMessage, Properties.Resources.InvalidCountryMessage, Properties.Settings.Default.BetaVersion, Properties.Settings.Default.DevBIForMYOBWSURL, Properties.Settings.Default.DevUploadFileWSURL, Properties.Settings.Default.DevBIForMYOBParentURL, Globals.DevServerMode, Globals.CountrySubstitutions, Properties.Settings.Default.SettingsINIFile, Properties.Resources.ApplicationName, null, Properties.Settings.Default.LowPriorityImport, strAPIBaseURI);
-
-            // Return the result
-            return clExtract;
+            return new Extract.Extract(Assembly.GetExecutingAssembly().GetName().Name, Properties.Resources.ApplicationName, userName, apiKey, organisation, company, log, Properties.Settings.Default.BIForMYOBWSURL, Properties.Settings.Default.UploadFileWSURL, Properties.Settings.Default.MYOBProviderModel, Properties.Settings.Default.MYOBConnectionString, Properties.Settings.Default.MYOBConnectionStringNoPrompt, Properties.Settings.Default.MYOBODBCDriverSignature, Properties.Settings.Default.IRDBImportConnectionString, Properties.Settings.Default.IRDBTemplate, Properties.Settings.Default.AdvancedIRDBTemplate, Properties.Settings.Default.BIForMYOBParentURL, Properties.Settings.Default.Force32BitLoad, Properties.Settings.Default.SQLServer_SchemaDB, Properties.Settings.Default.CustomSQLTemplate, Properties.Settings.Default.CopyDB, Properties.Settings.Default.CompressExtract, Properties.Settings.Default.PasswordProtectExtract, Properties.Settings.Default.MYOBInvalidODBCDriverMessage, Properties.Settings.Default.MYOBInvalidLoginDriverMessage, Properties.Resources.CannotCreateDirectoryMessage, Properties.Resources.CannotDownloadExtractTemplateMessage, Properties.Resources.InvalidCompanyFileConnection, Properties.Resources.CannotCopyFileError, Properties.Resources.CannotDeleteFileMessage, Properties.Resources.CannotMoveFileMessage, Properties.Resources.CompanyFileNotFound, Properties.Resources.CopyAccountingDB, Properties.Resources.ExtractingDataMessage, Properties.Resources.InvalidCompanyFile, Properties.Resources.InvalidPayrollFile, Properties.Resources.NoCompanyFileDataDownloaded, Properties.Resources.NoCompanyFilesFound, Properties.Resources.SilentCompanyExtractComplete, Properties.Resources.SilentExtractComplete, Properties.Resources.SilentStartingCompanyExtract, Properties.Resources.UploadingExtractMessage, Properties.Resources.VerifyingUploadMessage, Properties.Resources.SchedulePostProcessingMessage, Properties.Resources.InvalidCountryMessage, Properties.Settings.Default.BetaVersion, Properties.Settings.Default.DevBIForMYOBWSURL, Properties.Settings.Default.DevUploadFileWSURL, Properties.Settings.Default.DevBIForMYOBParentURL, Globals.DevServerMode, Globals.CountrySubstitutions, Properties.Settings.Default.SettingsINIFile, Properties.Resources.ApplicationName, null, Properties.Settings.Default.LowPriorityImport, strAPIBaseURI);
         }
         #endregion
 
@@ -483,7 +474,7 @@ namespace IXLAVO
             clComLibs = InitialiseComLibs();
 
             // Display version information for the user
-            lblApplicationVersion.Content = "Version: " + string.Format("{0} {1}", appVersion.ToString(), Properties.Settings.Default.BetaVersion ? string.Format(" (Beta)", new Object[] { }) : string.Empty);
+            lblApplicationVersion.Content = "Version: " + string.Format("{0} {1}", appVersion.ToString(), Properties.Settings.Default.BetaVersion ? " (Beta)" : string.Empty);
 
             // Login to the application
             loginBW.DoWork += new DoWorkEventHandler(loginBW_DoWork);
@@ -677,10 +668,10 @@ namespace IXLAVO
             else
             {
                 // Read the Company slots from the server
-                var (Item1, message, companySlots) = clComLibs.GetCompanySlotInformation(LogDirectory, Organisation.OrganisationID, Globals.DevServerMode ? Properties.Settings.Default.DevBIForMYOBWSURL : Properties.Settings.Default.BIForMYOBWSURL, APIKey, IRCloudUserName);
+                var (gotSlots, message, companySlots) = clComLibs.GetCompanySlotInformation(LogDirectory, Organisation.OrganisationID, Globals.DevServerMode ? Properties.Settings.Default.DevBIForMYOBWSURL : Properties.Settings.Default.BIForMYOBWSURL, APIKey, IRCloudUserName);
                 // A failed slot lookup returns with the window left open and its fields still
                 // disabled.
-                if (!Item1)
+                if (!gotSlots)
                 {
                     // Do nothing
                     return;
@@ -786,20 +777,20 @@ namespace IXLAVO
             }
 
             // Enumerate MYOB Drivers
-            EnumerateMYOBDrivers(string.IsNullOrEmpty(Organisation.ODBCCountyCode) ? Organisation.OrganisationCountryCode : Organisation.ODBCCountyCode, AdvancedDB ? true : false);
+            EnumerateMYOBDrivers(string.IsNullOrEmpty(Organisation.ODBCCountyCode) ? Organisation.OrganisationCountryCode : Organisation.ODBCCountyCode, AdvancedDB);
 
             DisplayApplicationStatusInformation("Downloading MYOB product information . . .");
             if (AdvancedDB)
             {
                 // Get the list of Advanced Distributions
-                var (First, message, Third) = GetAdvancedProducts(DisplayAllProducts ? string.Empty : Organisation.OrganisationCountryCode);
+                var (gotProducts, message, products) = GetAdvancedProducts(DisplayAllProducts ? string.Empty : Organisation.OrganisationCountryCode);
 
-                if (!First)
+                if (!gotProducts)
                 {
                     MessageBox.Show(message, Properties.Resources.ApplicationName, MessageBoxButton.OK, MessageBoxImage.Error);
                     System.Environment.Exit(-1);
                 }
-                MYOBSTDCollections = Third;
+                MYOBSTDCollections = products;
 
                 // Add to the combo box
                 foreach (Collection cItem in MYOBSTDCollections)
@@ -810,14 +801,14 @@ namespace IXLAVO
             else
             {
                 // Get the list of STD Products
-                var (First, message, Third) = GetSTDMYOBProducts(Organisation.OrganisationCountryCode);
+                var (gotProducts, message, products) = GetSTDMYOBProducts(Organisation.OrganisationCountryCode);
 
-                if (!First)
+                if (!gotProducts)
                 {
                     MessageBox.Show(message, Properties.Resources.ApplicationName, MessageBoxButton.OK, MessageBoxImage.Error);
                     System.Environment.Exit(-1);
                 }
-                MYOBSTDCollections = Third;
+                MYOBSTDCollections = products;
 
                 // Add to the combo box
                 foreach (Collection cItem in MYOBSTDCollections)
@@ -862,14 +853,14 @@ namespace IXLAVO
                 if (IsAdminUser)
                 {
                     // Do we have any installers left?
-                    var installersRemaining = CompanySlots.Where(s => s.DesktopFile && s.Used).Count();
+                    var desktopCompanies = CompanySlots.Where(s => s.DesktopFile && s.Used).Count();
                     // Admin start-up rule. If there is more than one desktop company, or one that
                     // already has a stored password, the app switches to advanced mode instead of
                     // the single-company form.
-                    if (installersRemaining > 0)
+                    if (desktopCompanies > 0)
                     {
                         // There is only one option so display it
-                        if (installersRemaining == 1)
+                        if (desktopCompanies == 1)
                         {
                             // Get the list of companies
                             companySlotInformation = CompanySlots.OrderBy(s => s.Slot).Where(s => s.DesktopFile && s.Used).FirstOrDefault();
@@ -879,7 +870,7 @@ namespace IXLAVO
                         }
 
                         // Do we still have them left after checks?
-                        if (installersRemaining > 1 || installersRemaining == 1 && !string.IsNullOrEmpty(Company.AccountingPassword))
+                        if (desktopCompanies > 1 || desktopCompanies == 1 && !string.IsNullOrEmpty(Company.AccountingPassword))
                         {
                             // Switch to advanced mode
                             clComLibs.UpdateINIFile(Path.Combine(ApplicationPath, Properties.Settings.Default.SettingsINIFile), Properties.Resources.ApplicationName, "AdvancedMode", "Y");
@@ -1124,7 +1115,7 @@ namespace IXLAVO
             string strMYOBDriver;
 
             clComLibs = InitialiseComLibs();
-            failureReason = new ComLibs.ComLibs.FailureReason();
+            failureReason = ComLibs.ComLibs.FailureReason.None;
             strError = null;
             strCompanyName = null;
             strMYOBDriver = null;
@@ -1438,7 +1429,7 @@ namespace IXLAVO
             txtCompanyName.IsEnabled = false;
             btnAccountingFilePath.IsEnabled = false;
             btnDataExtract.IsEnabled = false;
-            failureReason = new ComLibs.ComLibs.FailureReason();
+            failureReason = ComLibs.ComLibs.FailureReason.None;
 
             // Read the API base URI
             strAPIBaseURI = clComLibs.ReadINIFile(Path.Combine(ApplicationPath, Properties.Settings.Default.SettingsINIFile), Properties.Resources.ApplicationName, "APIBaseURI");
@@ -2268,11 +2259,10 @@ namespace IXLAVO
                         int minorRevision = !string.IsNullOrEmpty(m.Groups["minorRevision"].Value) ? Convert.ToInt32(m.Groups["minorRevision"].Value) : 0;
 
                         // Determine is they are different or not
-                        Version installedValue = installedVersion;
                         Version availableValue = new Version(major, majorRevision, minor, minorRevision);
 
                         // Is the available value later?
-                        if (availableValue > installedValue)
+                        if (availableValue > installedVersion)
                         {
                             // A new version is available
                             blnStatus = false;
@@ -2603,7 +2593,7 @@ namespace IXLAVO
             CompanySlots = new List<CompanySlotInformation>();
             MYOBSTDCollections = new List<Collection>();
             MYOBDrivers = new List<string>();
-            ComLibs.ComLibs.FailureReason failureReason = new ComLibs.ComLibs.FailureReason();
+            ComLibs.ComLibs.FailureReason failureReason = ComLibs.ComLibs.FailureReason.None;
             ComLibs.ComLibs clComLibs;
             
             clComLibs = InitialiseComLibs();
@@ -2692,34 +2682,34 @@ namespace IXLAVO
             }
 
             // Advanced or Standard?
-            EnumerateMYOBDrivers(string.IsNullOrEmpty(Organisation.ODBCCountyCode) ? Organisation.OrganisationCountryCode : Organisation.ODBCCountyCode, AdvancedDB ? true : false);
+            EnumerateMYOBDrivers(string.IsNullOrEmpty(Organisation.ODBCCountyCode) ? Organisation.OrganisationCountryCode : Organisation.ODBCCountyCode, AdvancedDB);
 
             if (AdvancedDB)
             {
                 // Get the list of Advanced Distributions
-                var (First, message, Third) = GetAdvancedProducts(DisplayAllProducts ? string.Empty : Organisation.OrganisationCountryCode);
-                if (!First)
+                var (gotProducts, message, products) = GetAdvancedProducts(DisplayAllProducts ? string.Empty : Organisation.OrganisationCountryCode);
+                if (!gotProducts)
                 {
                     // Give up - reached polling interval
                     return false;
                 }
-                MYOBSTDCollections = Third;
+                MYOBSTDCollections = products;
             }
             else
             {
                 // Get the list of STD Products
-                var (First, message, Third) = GetSTDMYOBProducts(Organisation.OrganisationCountryCode);
-                if (!First)
+                var (gotProducts, message, products) = GetSTDMYOBProducts(Organisation.OrganisationCountryCode);
+                if (!gotProducts)
                 {
                     // Give up - reached polling interval
                     return false;
                 }
-                MYOBSTDCollections = Third;
+                MYOBSTDCollections = products;
             }
 
             // Read the Company slots from the server
-            var (Item1, _, companySlots) = clComLibs.GetCompanySlotInformation(LogDirectory, Organisation.OrganisationID, Globals.DevServerMode ? Properties.Settings.Default.DevBIForMYOBWSURL : Properties.Settings.Default.BIForMYOBWSURL, APIKey, IRCloudUserName);
-            if (!Item1)
+            var (gotSlots, _, companySlots) = clComLibs.GetCompanySlotInformation(LogDirectory, Organisation.OrganisationID, Globals.DevServerMode ? Properties.Settings.Default.DevBIForMYOBWSURL : Properties.Settings.Default.BIForMYOBWSURL, APIKey, IRCloudUserName);
+            if (!gotSlots)
             {
                 return false;
             }
@@ -2788,7 +2778,7 @@ namespace IXLAVO
                     ExtractStartTime = DateTime.Now;
 
                     // Start the extract process
-                    clExtract.DoExtract(Convert.ToInt32(company.CompanyID), ExtractStartTime, ref strError, true, String.Format("{0} NOPROMPT", company.CompanyCountry), tb != null ? true : false, null, false, apiMaxRecords, apiTimeout, maxRetryCount);
+                    clExtract.DoExtract(Convert.ToInt32(company.CompanyID), ExtractStartTime, ref strError, true, String.Format("{0} NOPROMPT", company.CompanyCountry), tb != null, null, false, apiMaxRecords, apiTimeout, maxRetryCount);
                 }
             }
 
@@ -2908,7 +2898,7 @@ namespace IXLAVO
         /// The fingerprint is the SyncParameters object as JSON, UTF-8 encoded, GZip-compressed and
         /// then Base64-encoded. This gives one printable string that fits in a single INI value.
         /// </summary>
-        private string DeflateSyncToken(SyncParameters s)
+        private string DeflateSyncToken(SyncParameters syncTokens)
         {
             // Compress the SyncParameters object to a string
             using (var memoryStream = new MemoryStream())
@@ -2920,7 +2910,7 @@ namespace IXLAVO
                 {
                     using (StreamWriter writer = new StreamWriter(stream, Encoding.UTF8))
                     {
-                        writer.Write(ComLibs.ComLibs.ObjectToJSON(s));
+                        writer.Write(ComLibs.ComLibs.ObjectToJSON(syncTokens));
                     }
                 }
                 return Convert.ToBase64String(memoryStream.ToArray());
@@ -2931,9 +2921,9 @@ namespace IXLAVO
         /// This reverses DeflateSyncToken. A value that is not Base64 or not GZip data throws here,
         /// and no caller shown catches it.
         /// </summary>
-        private SyncParameters InflateSyncToken(string str)
+        private SyncParameters InflateSyncToken(string fingerPrint)
         {
-            using (var memoryStream = new MemoryStream(Convert.FromBase64String(str)))
+            using (var memoryStream = new MemoryStream(Convert.FromBase64String(fingerPrint)))
             {
                 using (var stream = new GZipStream(memoryStream, CompressionMode.Decompress))
                 {
@@ -3109,7 +3099,7 @@ namespace IXLAVO
             CompanySlots = new List<CompanySlotInformation>();
             MYOBSTDCollections = new List<Collection>();
             MYOBDrivers = new List<string>();
-            ComLibs.ComLibs.FailureReason failureReason = new ComLibs.ComLibs.FailureReason();
+            ComLibs.ComLibs.FailureReason failureReason = ComLibs.ComLibs.FailureReason.None;
             ComLibs.ComLibs clComLibs = InitialiseComLibs();
             TaskbarIcon taskBar = tb as TaskbarIcon;
 
@@ -3165,8 +3155,8 @@ namespace IXLAVO
             }
 
             // Get the organisation details from the server
-            var (Item1, _, organisation) = GetSAASOrganisation();
-            if (!Item1)
+            var (gotOrganisation, _, organisation) = GetSAASOrganisation();
+            if (!gotOrganisation)
             {
                 // Give up
                 return;
@@ -3186,24 +3176,24 @@ namespace IXLAVO
             if (AdvancedDB)
             {
                 // Get the list of Advanced Distributions
-                var (First, message, Value) = GetAdvancedProducts(DisplayAllProducts ? string.Empty : organisation.OrganisationCountryCode);
-                if (!First)
+                var (gotProducts, message, products) = GetAdvancedProducts(DisplayAllProducts ? string.Empty : organisation.OrganisationCountryCode);
+                if (!gotProducts)
                 {
                     // Reached polling interval - taking the default
                     return;
                 }
-                MYOBSTDCollections = Value;
+                MYOBSTDCollections = products;
             }
             else
             {
                 // Get the list of STD Products
-                var (First, message, Value) = GetSTDMYOBProducts(organisation.OrganisationCountryCode);
-                if (!First)
+                var (gotProducts, message, products) = GetSTDMYOBProducts(organisation.OrganisationCountryCode);
+                if (!gotProducts)
                 {
                     // Reached polling interval - taking the default
                     return;
                 }
-                MYOBSTDCollections = Value;
+                MYOBSTDCollections = products;
             }
 
             // Read the Company slots from the server
@@ -3346,7 +3336,7 @@ namespace IXLAVO
                                 taskBar.ShowBalloonTip(IXLAVO.Properties.Resources.ApplicationName, string.Format(Properties.Resources.SilentStartingCompanyExtract, operationCompany.CompanyName), BalloonIcon.Info);
 
                                 // Start the extract process
-                                clExtract.DoExtract(Convert.ToInt32(operationCompany.CompanyID), ExtractStartTime, ref strError, true, String.Format("{0} NOPROMPT", operationCompany.CompanyCountry), tb != null ? true : false, desktopOp, false, apiMaxRecords, apiTimeout, maxRetryCount);
+                                clExtract.DoExtract(Convert.ToInt32(operationCompany.CompanyID), ExtractStartTime, ref strError, true, String.Format("{0} NOPROMPT", operationCompany.CompanyCountry), tb != null, desktopOp, false, apiMaxRecords, apiTimeout, maxRetryCount);
 
                                 // Unlock
                                 clComLibs.UpdateINIFile(Path.Combine(ApplicationPath, Properties.Settings.Default.SettingsINIFile), Properties.Resources.ApplicationName, "Sync", "N");
