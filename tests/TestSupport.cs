@@ -123,7 +123,7 @@ namespace IXLAVO.Tests
                 {
                     Thread.Sleep(100);
                     Form box = Application.OpenForms.Cast<Form>().FirstOrDefault();
-                    if (box != null)
+                    if (box != null && box.Visible)
                     {
                         box.BeginInvoke(new Action(box.Close));
                         return box.Text;
